@@ -1,0 +1,7 @@
+using XLua;
+
+public class NetLogMsg
+{
+    public int type;
+    public string msg;
+}
