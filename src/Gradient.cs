@@ -35,7 +35,7 @@ public class Gradient : BaseMeshEffect
 			// The fade advances in 50 equal steps across the given duration.
 			yield return new WaitForSeconds(timer/50);
 			topColor = new Color(topColor.r , topColor.g , topColor.b , topOriginA - topOriginA / 50);
-			topColor = new Color(topColor.r , topColor.g , topColor.b , bottomOriginA - bottomOriginA / 50);
+			bottomColor = new Color(bottomColor.r , bottomColor.g , bottomColor.b , bottomOriginA - bottomOriginA / 50);
 			timeT += timer/50;
 		}
 

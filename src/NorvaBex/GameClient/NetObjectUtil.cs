@@ -159,7 +159,7 @@ namespace NorvaBex.GameClient
         }
 
         //读取值，返回一个object供放入lua table
-        private static System.Object ReadValue(BinaryReader reader, int type)
+        internal static System.Object ReadValue(BinaryReader reader, int type)
         {
             System.Object value = null;
 
@@ -215,7 +215,7 @@ namespace NorvaBex.GameClient
             return value;
         }
 
-        private static System.Object ReadValueAutoGetType(BinaryReader reader)
+        internal static System.Object ReadValueAutoGetType(BinaryReader reader)
         {
             short type = IPAddress.HostToNetworkOrder(reader.ReadInt16());
             return ReadValue(reader, type);

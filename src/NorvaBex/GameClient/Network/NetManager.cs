@@ -371,6 +371,7 @@ namespace NorvaBex.GameClient.Network {
             RegInnerMsg((int)InnerMsgDef.DISCONNECT, Handle_Disconnect);
             RegInnerMsg((int)InnerMsgDef.CONNECT_RESULT, Handle_ConnectResult);
             RegInnerMsg((int)InnerMsgDef.S2C_TELL_KEY, Handle_ClientKey);
+            RegInnerMsg((int)InnerMsgDef.S2C_LOGIN_RES, OnLoginRes);
             RegInnerMsg((int)InnerMsgDef.S2C_NETLOG, Handle_NetLog);
             RegInnerMsg((int)InnerMsgDef.LOAD_OBJECT, OnLoadObj);
             RegInnerMsg((int)InnerMsgDef.DELETE_OBJECT, OnDeleteObj);
@@ -1597,9 +1598,7 @@ namespace NorvaBex.GameClient.Network {
                     }
                     break;
                 case LoginAccountResult.LoginAccountResult_Maintenance: {
-                        // The check reads "main1Info" but the text shown is "mainInfo", and a
-                        // non-empty main1Info with no mainInfo throws here.
-                        content = Utilss.GetString(json, "main1Info", string.Empty).Equals(string.Empty) ? "服务器处于维护状态" : json["mainInfo"].ToString();
+                        content = Utilss.GetString(json, "mainInfo", string.Empty).Equals(string.Empty) ? "服务器处于维护状态" : json["mainInfo"].ToString();
                     }
                     break;
                 case LoginAccountResult.LoginAccountResult_deviceLimit: {

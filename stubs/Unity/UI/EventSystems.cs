@@ -1,0 +1,259 @@
+// Stand-in for the Unity engine's UI: UnityEngine.EventSystems (event data, handler interfaces) and PointerInput,
+// which plays the touch input module: the host and the tests call Down/Up/Click/Drag with screen points.
+//
+// UI coordinates: a UI object's RectTransform has a world position like any Transform; its screen point follows the
+// camera convention (screen = world * 100 + screen centre, pixels from the bottom-left). Its hit rect is sizeDelta
+// screen pixels centred on that point (scale and rotation ignored); a zero sizeDelta, or no RectTransform, covers
+// the whole screen. A point hits the topmost (last in hierarchy order: roots in creation order, then children in
+// sibling order, depth first) active and enabled Graphic with raycastTarget whose rect holds the point.
+// Events start at that object and go to the first object up its parents that has an active handler, as
+// Unity's ExecuteEvents does. Down: selection (ISelectHandler/IDeselectHandler) moves to the hit's first
+// ISelectHandler, then IPointerDownHandler; the pressed object is the one that took the down event, else the
+// first IPointerClickHandler up the parents. Up: IPointerUpHandler on the pressed object, then
+// IPointerClickHandler on it when the point's click handler is the same object and no drag happened;
+// IEndDragHandler ends a drag. clickCount is 2 (3...) when the same object is pressed again within 0.3 s of
+// game time (Time.time) and 20 pixels of the previous press.
+using System;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position;
+        public Vector2 pressPosition;
+        public Vector2 delta;
+        public int clickCount;
+        public float clickTime;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
+    public static class PointerInput
+    {
+        const float DoubleClickTime = 0.3f;
+        const float DoubleClickDistance = 20f;
+
+        static PointerEventData current;
+        static GameObject pressed, dragTarget, selected, lastPressed;
+        static bool dragging;
+        static float lastPressTime;
+        static Vector2 lastPressPosition;
+        static int clickCount;
+
+        public static void Down(Vector2 screenPos)
+        {
+            GameObject hit = Raycast(screenPos);
+            current = new PointerEventData { position = screenPos, pressPosition = screenPos };
+            dragging = false;
+
+            Select(hit != null ? HandlerOf<ISelectHandler>(hit) : null);
+            GameObject press = hit != null ? ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(current)) : null;
+            if (press == null && hit != null)
+            {
+                press = HandlerOf<IPointerClickHandler>(hit);
+            }
+
+            float now = Time.time;
+            if (press != null && press == lastPressed && now - lastPressTime < DoubleClickTime
+                && Vector2.Distance(screenPos, lastPressPosition) <= DoubleClickDistance)
+            {
+                clickCount++;
+            }
+            else
+            {
+                clickCount = 1;
+            }
+            lastPressed = press;
+            lastPressTime = now;
+            lastPressPosition = screenPos;
+            current.clickCount = clickCount;
+            current.clickTime = now;
+
+            pressed = press;
+            dragTarget = hit != null ? HandlerOf<IDragHandler>(hit) : null;
+        }
+
+        public static void Drag(Vector2 screenPos)
+        {
+            if (current == null || dragTarget == null)
+            {
+                return;
+            }
+            current.delta = screenPos - current.position;
+            current.position = screenPos;
+            if (!dragging)
+            {
+                dragging = true;
+                Execute<IBeginDragHandler>(dragTarget, h => h.OnBeginDrag(current));
+            }
+            Execute<IDragHandler>(dragTarget, h => h.OnDrag(current));
+        }
+
+        public static void Up(Vector2 screenPos)
+        {
+            if (current == null)
+            {
+                return;
+            }
+            current.position = screenPos;
+            GameObject hit = Raycast(screenPos);
+            if (pressed != null)
+            {
+                Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(current));
+                if (!dragging && hit != null && HandlerOf<IPointerClickHandler>(hit) == pressed)
+                {
+                    Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(current));
+                }
+            }
+            if (dragging && dragTarget != null)
+            {
+                Execute<IEndDragHandler>(dragTarget, h => h.OnEndDrag(current));
+            }
+            current = null;
+            pressed = null;
+            dragTarget = null;
+            dragging = false;
+        }
+
+        public static void Click(Vector2 screenPos)
+        {
+            Down(screenPos);
+            Up(screenPos);
+        }
+
+        // The topmost object under the point whose Graphic takes raycasts, or null.
+        public static GameObject Raycast(Vector2 screenPos)
+        {
+            GameObject hit = null;
+            foreach (GameObject go in GameObject.s_All.ToArray())
+            {
+                if (go.transform.parent == null)
+                {
+                    Visit(go.transform, screenPos, ref hit);
+                }
+            }
+            return hit;
+        }
+
+        // Depth first in hierarchy order, so the last object hit is the topmost.
+        static void Visit(Transform t, Vector2 p, ref GameObject hit)
+        {
+            if (!t.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Graphic g in t.GetComponents<Graphic>())
+            {
+                if (g.raycastTarget && g.IsActive() && Contains(g, p))
+                {
+                    hit = t.gameObject;
+                }
+            }
+            for (int i = 0; i < t.childCount; i++)
+            {
+                Visit(t.GetChild(i), p, ref hit);
+            }
+        }
+
+        static bool Contains(Graphic g, Vector2 p)
+        {
+            RectTransform rt = g.rectTransform;
+            if (rt == null || (rt.sizeDelta.x == 0 && rt.sizeDelta.y == 0))
+            {
+                return true;
+            }
+            Vector3 w = rt.position;
+            float cx = w.x * 100f + Screen.width / 2f;
+            float cy = w.y * 100f + Screen.height / 2f;
+            return Math.Abs(p.x - cx) <= rt.sizeDelta.x / 2 && Math.Abs(p.y - cy) <= rt.sizeDelta.y / 2;
+        }
+
+        static void Select(GameObject go)
+        {
+            if (go == selected)
+            {
+                return;
+            }
+            BaseEventData data = new BaseEventData();
+            if (selected != null)
+            {
+                Execute<IDeselectHandler>(selected, h => h.OnDeselect(data));
+            }
+            selected = go;
+            if (go != null)
+            {
+                Execute<ISelectHandler>(go, h => h.OnSelect(data));
+            }
+        }
+
+        static bool CanSend(Component c)
+        {
+            Behaviour b = c as Behaviour;
+            return b == null || (b.enabled && b.gameObject.activeInHierarchy);
+        }
+
+        // The first object from go up its parents with an active T component.
+        static GameObject HandlerOf<T>(GameObject go) where T : IEventSystemHandler
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                foreach (Component c in t.GetComponents<Component>())
+                {
+                    if (c is T && CanSend(c))
+                    {
+                        return t.gameObject;
+                    }
+                }
+            }
+            return null;
+        }
+
+        static bool Execute<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
+        {
+            if (go == null)
+            {
+                return false;
+            }
+            bool any = false;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (c is T && CanSend(c))
+                {
+                    // As in Unity, a handler's exception is logged and the event goes on.
+                    try
+                    {
+                        call((T)(object)c);
+                    }
+                    catch (Exception e)
+                    {
+                        Frames.LogException(e);
+                    }
+                    any = true;
+                }
+            }
+            return any;
+        }
+
+        static GameObject ExecuteHierarchy<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
+        {
+            GameObject target = HandlerOf<T>(go);
+            Execute(target, call);
+            return target;
+        }
+    }
+}
