@@ -18,6 +18,7 @@ public class LandPanel : MB_Singleton<LandPanel>
     public void CheckNextLogin(bool cancelled, bool expired)
     {
         Debug.Log("LandPanel.CheckNextLogin " + cancelled + " " + expired);
+        PanelProgressCircle.Get().Hide();
         gameObject.SetActive(true);
         tipText.text = cancelled ? "登录已取消" : expired ? "登录已失效，请重新登录" : "登录失败，请重试";
     }

@@ -1,7 +1,6 @@
 // Stand-in for BansheeGz BGCurve: a cubic bezier curve component and the math/cursor/translate/rotate components that move an object along it.
 using System;
 using System.Collections.Generic;
-using BansheeGz.BGSpline.Components;
 using UnityEngine;
 
 namespace BansheeGz.BGSpline.Curve

@@ -1,3 +1,4 @@
+// Stand-in for the game's servers: the gate's objects and the encoder of NetObjectUtil's blob layout.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,4 @@
+// Stand-in for the game's servers: the frame ids and ClientSocket's framing on the server side.
 using System;
 using System.Buffers.Binary;
 using System.IO;

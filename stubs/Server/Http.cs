@@ -1,3 +1,4 @@
+// Stand-in for the game's servers: the content server, the login server and the admin paths.
 using System;
 using System.Collections.Generic;
 using System.IO;

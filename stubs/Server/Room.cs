@@ -1,3 +1,4 @@
+// Stand-in for the game's servers: the gate (the table, login, objects, admin pushes).
 using System;
 using System.Collections.Generic;
 using System.Linq;

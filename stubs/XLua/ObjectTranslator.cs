@@ -980,15 +980,10 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
             l.RawGet(1);
             string prefix = LuaDLL.Lua.ToString(l, -1);
             string full = prefix == "" ? name : prefix + "." + name;
-            Type t = null;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            Type t = FindType(full);
+            if (t == null && !tr.IsNamespace(full) && LoadReferences())
             {
-                t = a.GetType(full, false);
-                if (t != null && t.IsPublic)
-                {
-                    break;
-                }
-                t = null;
+                t = FindType(full);
             }
             if (t != null)
             {
@@ -1010,6 +1005,46 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
             l.PushCopy(-2);
             l.RawSet(1);
             return 1;
+        }
+
+        static Type FindType(string fullName)
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = a.GetType(fullName, false);
+                if (t != null && t.IsPublic)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+
+        // Assemblies load lazily: on a miss, load what the loaded ones reference (transitively). True if any was new.
+        static bool LoadReferences()
+        {
+            Assembly[] loaded = AppDomain.CurrentDomain.GetAssemblies();
+            HashSet<string> seen = new HashSet<string>(loaded.Select(a => a.GetName().Name));
+            Queue<Assembly> queue = new Queue<Assembly>(loaded);
+            bool any = false;
+            while (queue.Count > 0)
+            {
+                foreach (AssemblyName n in queue.Dequeue().GetReferencedAssemblies())
+                {
+                    if (seen.Add(n.Name))
+                    {
+                        try
+                        {
+                            queue.Enqueue(Assembly.Load(n));
+                            any = true;
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }
+            }
+            return any;
         }
 
         bool IsNamespace(string name)
