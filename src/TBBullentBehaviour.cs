@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using DG.Tweening.Core.Easing;
-using Framework.Core.Logic.Scene;
 using NorvaBex.GameClient;
 using NorvaBex.GameClient.Context;
 using NorvaBex.GameClient.Fish;

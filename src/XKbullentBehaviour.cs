@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Framework.Core.Logic.Scene;
 using NorvaBex.GameClient;
 using NorvaBex.GameClient.Fish;
 using Spine.Unity;

@@ -70,4 +70,89 @@ function StartLogin()
     NetManager.Get():StartLogin(false, false)
 end
 
+-- The fish and gun scripts' calls: sounds, shakes, tips and panels are logged; the rest answer as the Lua layer does.
+function PlayAudio(name)
+    log("PlayAudio", name)
+end
+
+function StopAudio(name)
+    log("StopAudio", name)
+end
+
+function StopBGM(name)
+    log("StopBGM", name)
+end
+
+function ShakeScene(kind)
+    log("ShakeScene", kind)
+end
+
+function SetFrozenEffect(on)
+    log("SetFrozenEffect", on)
+end
+
+function ShowFuncFishAppear(index)
+    log("ShowFuncFishAppear", index)
+end
+
+function BossCome(fishType, arg, fishInfo)
+    log("BossCome", fishType, arg, fishInfo and fishInfo.name)
+end
+
+function ShowDropTips(itemId, text, count)
+    log("ShowDropTips", itemId, text, count)
+end
+
+function ShowLeilongDropTips(count)
+    log("ShowLeilongDropTips", count)
+end
+
+function SetDicePoint(point, damage, diceType, pos)
+    log("SetDicePoint", point, damage, diceType, pos)
+end
+
+function OpenGameFishGain(panelId, gold)
+    log("OpenGameFishGain", panelId, gold)
+end
+
+function OpenSaveMoneyPanel()
+    log("OpenSaveMoneyPanel")
+end
+
+function PayLeader()
+    log("PayLeader")
+end
+
+function ChongZhiAnNiu()
+    log("ChongZhiAnNiu")
+end
+
+function ShowDialog(content, single, okText, cancelText, onOk, onCancel, a, b, tag)
+    log("ShowDialog", content, okText, cancelText, tag)
+end
+
+-- The boss die animation: plays for FISH_DIE_ANIM_SECONDS, which C# waits before the drop.
+local FISH_DIE_ANIM_SECONDS = 2.5
+function openAndPlayFishDieAnim(animType, money, seat)
+    log("openAndPlayFishDieAnim", animType, money, seat)
+    return FISH_DIE_ANIM_SECONDS
+end
+
+-- The item table (the game's Data/Config/ItemConfig.json: {itemId: {field: value}}), read once through the assets.
+local itemConfig = nil
+function getItemConfig(itemId, field)
+    if itemConfig == nil then
+        local asset = CS.UnityEngine.Assets.Load("Config/ItemConfig.json", typeof(CS.UnityEngine.TextAsset))
+        itemConfig = CS.SimpleJson.SimpleJson.DeserializeObject(asset.text)
+    end
+    if not itemConfig:ContainsKey(itemId) then
+        return ""
+    end
+    local item = itemConfig:get_Item(itemId)
+    if not item:ContainsKey(field) then
+        return ""
+    end
+    return tostring(item:get_Item(field))
+end
+
 log("main.lua loaded")

@@ -58,6 +58,12 @@ namespace UnityEngine
             get { return (Transform)m_Components[0]; }
         }
 
+        /// <summary>The object itself, as in Unity.</summary>
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public int layer { get; set; }
 
         public string tag { get; set; }

@@ -1,12 +1,8 @@
-using NorvaBex.GameClient.Ads;
-using NorvaBex.Licai;
 using System.Collections.Generic;
-using NorvaBex.GameClient.Common;
 using NorvaBex.GameClient.Network;
 using PathologicalGames;
 using UnityEngine;
 using NorvaBex.GameClient.Fish;
-using NorvaBex.Core;
 using UnityEngine.UI;
 
 namespace NorvaBex.GameClient.Fish
@@ -91,13 +87,12 @@ namespace NorvaBex.GameClient.Fish
 			dropItemMap["item_skill_dice_5"] = new DropItemInfo("item_skill_dice_5", (int)DropItemType.Skill_dice_5);
 			dropItemMap["item_skill_dice_6"] = new DropItemInfo("item_skill_dice_6", (int)DropItemType.Skill_dice_6);
 
-			// All four assignments write the same "BombCoin" key. Only the last one survives, so
-			// "BombCoin" resolves to the Skill_Double entry named "item_skill_double", and the
-			// rage and summon ids have no entry of their own.
+			// The rage, summon and double items are keyed by their own ids, as the drop readers
+			// look them up by DropInfo.Itemid.
 			dropItemMap["BombCoin"] = new DropItemInfo("item_skill_dice_6", (int)DropItemType.BombCoin);
-			dropItemMap["BombCoin"] = new DropItemInfo("item_skill_rage", (int)DropItemType.Skill_Rage);
-			dropItemMap["BombCoin"] = new DropItemInfo("item_skill_summon", (int)DropItemType.Skill_Summon);
-			dropItemMap["BombCoin"] = new DropItemInfo("item_skill_double", (int)DropItemType.Skill_Double);
+			dropItemMap["item_skill_rage"] = new DropItemInfo("item_skill_rage", (int)DropItemType.Skill_Rage);
+			dropItemMap["item_skill_summon"] = new DropItemInfo("item_skill_summon", (int)DropItemType.Skill_Summon);
+			dropItemMap["item_skill_double"] = new DropItemInfo("item_skill_double", (int)DropItemType.Skill_Double);
 
 			// Lower numbers win. When a fish drops several of these ids, only the one with the
 			// smallest order is shown. Dictionary.Add throws on a duplicate key, so each id may
@@ -147,9 +142,9 @@ namespace NorvaBex.GameClient.Fish
                 return;
             }
 
-            // Bet / 10 is integer division, so Ceil has no effect. For example, Bet 35 gives 3 * 2
-            // + 1 = 7 coins, Bet 5 gives 1 coin, and any Bet of 100 or more is capped at 20.
-            int jinbiNum = (int)(Mathf.Ceil(dieFishInfo.Bet / 10) * 2 + 1);
+            // Bet / 10 is rounded up. For example, Bet 35 gives 4 * 2 + 1 = 9 coins, Bet 5 gives
+            // 3 coins, Bet 0 gives 1 coin, and any Bet above 90 is capped at 20.
+            int jinbiNum = (int)(Mathf.Ceil(dieFishInfo.Bet / 10f) * 2 + 1);
             if (jinbiNum >= 20)
                 jinbiNum = 20;
 

@@ -249,6 +249,15 @@ namespace NorvaBex.GameClient.Fish
             effectPool.Despawn(trans);
         }
 
+        /// <summary>
+        /// The coins of a skill's gold for seat seatId (0-based); GunMgr's IE_PlayBoomFishCoin calls it 1.5 s after
+        /// a result.
+        /// </summary>
+        public void PlayBoomFishCoin(int seatId, int gold)
+        {
+            // TODO(issue 4/5): burst coins worth gold that fly to the seat's gun.
+        }
+
         public void ShowTinder(OnStartTinder InStartTinder)
         {
             // Seatid is shifted by one here, but the effects below do not use it.

@@ -1,6 +1,3 @@
-using Jusfr;
-using Jusfr.UI;
-using NewProtocol;
 using UnityEngine;
 using UnityEngine.UI;
 

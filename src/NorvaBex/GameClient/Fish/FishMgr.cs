@@ -1489,7 +1489,7 @@ namespace NorvaBex.GameClient.Fish
             return;
         }
 
-        FishScoreMgr.Get().CreateFishScore(seatId, p, score);
+        FishScoreMgr.Get().CreateFishScore(seatId, p, score, false);
 
         // Hits every visible, live fish of the linked type. The same score is shown for each of
         // them.
@@ -1504,7 +1504,7 @@ namespace NorvaBex.GameClient.Fish
                 p = Camera.main.WorldToScreenPoint(item.Value.transform.position);
                 p.x = p.x * ResolutionMgr.Get().canvasWidth / Screen.width;
                 p.y = p.y * ResolutionMgr.Get().canvasHeight / Screen.height;
-                FishScoreMgr.Get().CreateFishScore(seatId, p, score);
+                FishScoreMgr.Get().CreateFishScore(seatId, p, score, false);
             }
         }
     }

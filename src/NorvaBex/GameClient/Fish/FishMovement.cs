@@ -1,7 +1,6 @@
 using UnityEngine;
 using BansheeGz.BGSpline.Curve;
 using BansheeGz.BGSpline.Components;
-using BansheeGz.BGSpline.Examples;
 
 namespace NorvaBex.GameClient.Fish
 {

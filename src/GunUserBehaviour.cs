@@ -1,0 +1,55 @@
+using NorvaBex.GameClient;
+using UnityEngine;
+
+/// <summary>
+/// A seat's player info ("UserInfo" child of each gun): the player and the coins shown for them.
+/// </summary>
+public class GunUserBehaviour : MonoBehaviour
+{
+    /// <summary>The 1-based gun number (SeatID + 1).</summary>
+    [HideInInspector]
+    public int index;
+    [HideInInspector]
+    public int uid;
+    /// <summary>The coins shown for the player.</summary>
+    [HideInInspector]
+    public long curGoldNum;
+
+    NetObject player;
+
+    /// <summary>Follows the player's "Gold".</summary>
+    public void InitHandle()
+    {
+        NetObjMgr.Instance.UnReg("Gold", OnGoldChanged);
+        NetObjMgr.Instance.RegProChanged("Gold", OnGoldChanged);
+    }
+
+    public void SetGunUserInfo(int uid, NetObject player)
+    {
+        this.uid = uid;
+        this.player = player;
+        curGoldNum = player != null ? player.GetLong("Gold") : 0;
+        // TODO(issue 5): show the player's name and coins.
+    }
+
+    public void Clear()
+    {
+        NetObjMgr.Instance.UnReg("Gold", OnGoldChanged);
+        player = null;
+        uid = 0;
+        curGoldNum = 0;
+    }
+
+    void OnGoldChanged(NetObject obj, string name)
+    {
+        if (obj == player)
+        {
+            curGoldNum = obj.GetLong("Gold");
+        }
+    }
+
+    void OnDestroy()
+    {
+        NetObjMgr.Instance.UnReg("Gold", OnGoldChanged);
+    }
+}

@@ -1,0 +1,60 @@
+using DG.Tweening;
+using UnityEngine;
+
+namespace NorvaBex.GameClient.Fish
+{
+    /// <summary>
+    /// A pooled coin or reward item ("DropItem" pool): it appears where the fish died, waits, flies to its seat's
+    /// gun and returns itself to the pool.
+    /// </summary>
+    public class DropItem : MonoBehaviour
+    {
+        /// <summary>Seconds an item stays where it dropped before it flies, and the flight's length.</summary>
+        const float ShowTime = 1f;
+        const float FlyTime = 0.8f;
+
+        [HideInInspector]
+        public int seatId;
+        /// <summary>1 = coin, 39 = bomb coin, otherwise a DropItemType.</summary>
+        [HideInInspector]
+        public int type;
+        [HideInInspector]
+        public int count;
+
+        Tween tween;
+
+        /// <summary>seatId is the 0-based seat (GunMgr.panelGunList's index); delay holds the item back before it
+        /// starts (coins are staggered by 0.05 s).</summary>
+        public void SetInfo(int seatId, Vector3 pos, int type, int count, float delay)
+        {
+            this.seatId = seatId;
+            this.type = type;
+            this.count = count;
+            // TODO(issue 4/5): show the item's look for its type and count.
+            transform.position = new Vector3(pos.x, pos.y, 0);
+            if (tween != null)
+            {
+                tween.Kill();
+            }
+
+            GunMgr gunMgr = GunMgr.Get();
+            GunBehaviour gun = gunMgr != null && seatId >= 0 && seatId < gunMgr.panelGunList.Length ? gunMgr.panelGunList[seatId] : null;
+            Vector3 target = gun != null && gun.gunObj != null ? gun.gunObj.transform.position : transform.position;
+            tween = transform.DOMove(target, FlyTime).SetDelay(delay + ShowTime).OnComplete(() =>
+            {
+                tween = null;
+                DropItemMgr.Get().DespawnDropItem(this);
+            });
+        }
+
+        /// <summary>The pool took the item back (also when a FIFO limit recycles it early).</summary>
+        void OnDespawned()
+        {
+            if (tween != null)
+            {
+                tween.Kill();
+                tween = null;
+            }
+        }
+    }
+}

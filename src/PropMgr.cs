@@ -1,0 +1,38 @@
+using NorvaBex.GameClient.Fish;
+
+/// <summary>
+/// The results of the props (bombs and tinder) the server announces.
+/// </summary>
+public class PropMgr
+{
+    static PropMgr instance;
+
+    public static PropMgr Get()
+    {
+        if (instance == null)
+        {
+            instance = new PropMgr();
+        }
+        return instance;
+    }
+
+    /// <summary>A bomb's result (S2C_ON_USE_BOMB): its fish die.</summary>
+    public void UseBombHandler2(OnUseBomb msg)
+    {
+        FishMgr fishMgr = FishMgr.Get();
+        if (fishMgr != null)
+        {
+            fishMgr.FishDieByBomb(msg);
+        }
+    }
+
+    /// <summary>A tinder's result (S2C_ON_USE_TINDER): its fish die with the tinder effect (bomb type 11).</summary>
+    public void UseHuoZHongHandler(OnUseBomb msg)
+    {
+        FishMgr fishMgr = FishMgr.Get();
+        if (fishMgr != null)
+        {
+            fishMgr.FishDieByBomb(msg, 11);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The gun skins' table: each skin's index and its battery skill's hit area.
+/// </summary>
+public class SkinIndexMgr
+{
+    static SkinIndexMgr instance;
+
+    public static SkinIndexMgr Get()
+    {
+        if (instance == null)
+        {
+            instance = new SkinIndexMgr();
+        }
+        return instance;
+    }
+
+    /// <summary>The battery skill's hit area per entry (FishMgr indexes it with the 1-based seat - 1).</summary>
+    public List<GunMallInfo> gunMall = new List<GunMallInfo>();
+
+    /// <summary>Skin id ("BatteryInUse") → 0-based skin index.</summary>
+    public Dictionary<int, int> GunIndexBySkinId = new Dictionary<int, int>();
+
+    // TODO(issue 5): fill gunMall and GunIndexBySkinId from the guns' skin table.
+}
+
+/// <summary>One entry of SkinIndexMgr.gunMall: the battery skill's hit area.</summary>
+public class GunMallInfo
+{
+    /// <summary>The rectangle's half-width (skins 1 and 5), world units.</summary>
+    public float posX;
+    /// <summary>The sector's radius, world units.</summary>
+    public float distance;
+    /// <summary>The sector's half-angle, degrees.</summary>
+    public float angle;
+}
