@@ -1,11 +1,16 @@
+using System.Collections.Generic;
+using NorvaBex.GameClient.Fish;
 using UnityEngine;
 
 /// <summary>
-/// A gun's bullet: flies from the muzzle at the gun's angle and reports the fish it hits. It counts towards its
-/// gun's cap while it is active.
+/// A gun's bullet: flies from the muzzle at the gun's angle, bouncing off the screen's edges (towards the gun's
+/// locked fish, if any, and then hitting only it), until it hits a fish on the fish layer; the local player's hit
+/// is reported. It counts towards its gun's cap while it is active.
 /// </summary>
 public class BulletBehaviour : MonoBehaviour
 {
+    /// <summary>World units per second.</summary>
+    public float speed = 10f;
     /// <summary>The firing gun's 1-based id.</summary>
     [HideInInspector]
     public int gunId;
@@ -14,12 +19,22 @@ public class BulletBehaviour : MonoBehaviour
     [HideInInspector]
     public bool isMine;
 
-    public void Fire(int gunId, float angle, bool isBackRow, bool isMine, int bulletId)
+    GunBehaviour gun;
+    Vector3 velocity;
+    FishBehaviour target;
+    int targetIndex;
+
+    /// <summary>angle: the world z angle (0 = up the screen).</summary>
+    public void Fire(GunBehaviour gun, int gunId, float angle, bool isMine, int bulletId)
     {
+        this.gun = gun;
         this.gunId = gunId;
         this.isMine = isMine;
         this.bulletId = bulletId;
-        // TODO(issue 5): set the flight direction from angle (and isBackRow) and its speed.
+        velocity = Quaternion.Euler(0, 0, angle) * Vector3.up * speed;
+        transform.localEulerAngles = new Vector3(0, 0, angle);
+        target = gun.lockFish;
+        targetIndex = target != null ? target.fishIndex : 0;
     }
 
     void OnEnable()
@@ -38,6 +53,55 @@ public class BulletBehaviour : MonoBehaviour
         }
     }
 
-    // TODO(issue 5): Update: fly, bounce off the screen edges; OnTriggerEnter2D with a fish (layer "Layer8"): the
-    // local player's bullet reports it (GunMgr.HitFishToService(bulletId, 1, [fishIndex])); then the bullet ends.
+    void Update()
+    {
+        if (target != null && (!target.gameObject.activeInHierarchy || target.isDead || target.isDying || target.fishIndex != targetIndex))
+        {
+            target = null;
+        }
+        if (target != null)
+        {
+            Vector3 to = target.transform.position - transform.position;
+            to.z = 0;
+            velocity = to.normalized * speed;
+        }
+        Vector3 p = transform.position + velocity * Time.deltaTime;
+        float limitX = ResolutionMgr.Get().limitX;
+        float limitY = ResolutionMgr.Get().limitY;
+        if (p.x > limitX && velocity.x > 0 || p.x < -limitX && velocity.x < 0)
+        {
+            velocity.x = -velocity.x;
+        }
+        if (p.y > limitY && velocity.y > 0 || p.y < -limitY && velocity.y < 0)
+        {
+            velocity.y = -velocity.y;
+        }
+        transform.position = p;
+    }
+
+    /// <summary>A fish (layer "Layer8") is hit: the local player's bullet reports it (a robot or hosted seat's is
+    /// reported for its owner), and the bullet ends.</summary>
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (((1 << other.gameObject.layer) & LayerMask.GetMask("Layer8")) == 0 || FishMgr.Get() == null)
+        {
+            return;
+        }
+        FishBehaviour fish = FishMgr.Get().GetFishByObj(other.gameObject);
+        if (fish == null || fish.isDead || fish.isDying || (target != null && fish != target))
+        {
+            return;
+        }
+        fish.TakeDamage(isMine);
+        List<int> hit = new List<int> { fish.fishIndex };
+        if (isMine)
+        {
+            GunMgr.Get().HitFishToService(bulletId, 1, hit);
+        }
+        else if (gun.uidObj != null && gun.uidObj.GetValue("Overtaker") != null)
+        {
+            GunMgr.Get().HitFishToService(bulletId, 1, hit, gun.uidObj.m_objid);
+        }
+        gameObject.SetActive(false);
+    }
 }

@@ -1,15 +1,20 @@
 using System.Collections.Generic;
 using NorvaBex.GameClient;
+using UnityEngine;
 
 /// <summary>
-/// The guns' bullets: fires them and keeps each gun under its cap of live bullets.
+/// The guns' bullets: fires them from a pool of bulletPrefab clones under this object and keeps each gun under its
+/// cap of live bullets.
 /// </summary>
 public class BulletMgr : MB_Singleton<BulletMgr>
 {
     /// <summary>Live bullets allowed per gun.</summary>
     public int maxBulletsPerGun = 20;
+    public GameObject bulletPrefab;
 
     readonly List<BulletBehaviour> bullets = new List<BulletBehaviour>();
+    readonly List<BulletBehaviour> pool = new List<BulletBehaviour>();
+    int lastBulletId;
 
     void Awake()
     {
@@ -30,10 +35,25 @@ public class BulletMgr : MB_Singleton<BulletMgr>
         return count < maxBulletsPerGun;
     }
 
-    /// <summary>Fires a bullet from the gun's muzzle at angle (the gun's local z angle); bulletId 0 = none.</summary>
-    public void Fire(GunBehaviour gun, int gunId, float angle, bool isBackRow, bool isMine, int bulletId)
+    /// <summary>Fires a bullet from the gun's muzzle along its barrel; the local player's bullets get their id here,
+    /// other seats' keep the server's (0 = none). Returns the bullet's id.</summary>
+    public int Fire(GunBehaviour gun, int gunId, bool isMine, int bulletId)
     {
-        // TODO(issue 5): spawn a BulletBehaviour at gun.firePosition and start it (BulletBehaviour.Fire).
+        BulletBehaviour bullet = pool.Find(b => !b.gameObject.activeSelf);
+        if (bullet == null)
+        {
+            bullet = Instantiate(bulletPrefab, transform).GetComponent<BulletBehaviour>();
+            pool.Add(bullet);
+        }
+        if (isMine)
+        {
+            bulletId = ++lastBulletId;
+        }
+        Vector3 muzzle = gun.firePosition.position;
+        bullet.transform.position = new Vector3(muzzle.x, muzzle.y, 0);
+        bullet.gameObject.SetActive(true);
+        bullet.Fire(gun, gunId, gun.gunObj.transform.eulerAngles.z, isMine, bulletId);
+        return bulletId;
     }
 
     internal void Add(BulletBehaviour bullet)

@@ -18,4 +18,7 @@ public enum Cmd
     S2C_BATTERY_Skill = 12,
     S2C_SKILL_INIT = 13,
     S2C_SKILL_RESULT = 14,
+    /// <summary>The local player's shot (a SyncFire: its seat, angle and bullet id), which the server passes on to the
+    /// other seats as S2C_SYNC_FIRE.</summary>
+    C2S_FIRE = 15,
 }

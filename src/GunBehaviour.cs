@@ -1,33 +1,61 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DG.Tweening;
+using Google.Protobuf;
 using NorvaBex.GameClient;
 using NorvaBex.GameClient.Fish;
+using NorvaBex.GameClient.Network;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// A seat's gun ("DownUI/Gun1", "DownUI/Gun2", "UpUI/Gun3", "UpUI/Gun4" under GunMgr; GunMgr.panelGunList holds
 /// them by 0-based seat): the barrel's aim, firing, locking, the lucky disk, the tinder button and the skill
-/// cannons. Its parts are set in the scene.
+/// cannons. Its parts are set in the scene; the upper guns are turned 180 degrees, so a seat's angle (the barrel's
+/// local z angle, 0 = away from its own edge) is the same number on every client.
 /// </summary>
 public class GunBehaviour : MonoBehaviour
 {
+    const float LuckyDiskTime = 3f;
+    const float NormalCannonMove = 0.3f;
+
     /// <summary>The display slot 1..4 (the GunN object); 3 and 4 are the upper guns, which face down.</summary>
     public int posIndex;
-    /// <summary>The rotating barrel; its local z angle is the gun's angle.</summary>
+    /// <summary>The rotating barrel (the normal cannon); its local z angle is the gun's angle.</summary>
     public GameObject gunObj;
     /// <summary>The muzzle point.</summary>
     public Transform firePosition;
-    /// <summary>The lucky disk shown for a big kill.</summary>
+    /// <summary>The lucky disk shown for a big kill, and its score.</summary>
     public GameObject luckyDisk;
-    /// <summary>The tinder (火种) button.</summary>
+    public Text luckyDiskText;
+    /// <summary>The tinder (火种) button, its count and the mask over it.</summary>
     public GameObject huoZhongObj;
+    public Text huoZhongText;
+    public GameObject huoZhongMask;
     /// <summary>The battery skill's button.</summary>
     public GameObject skillAnNiu;
-    /// <summary>The skill cannon the gun holds while a skill fish's skill is equipped.</summary>
-    public BaseFunctionCannon skillCannon;
+    /// <summary>The bet per shot shown on the gun.</summary>
+    public Text gunValueText;
+    /// <summary>The looks: auto fire, the lock marker (on the locked fish), the battery skill, the dice, the rage
+    /// form, a skill from Lua (its id) and the trial auto fire (its time left).</summary>
+    public GameObject autoEffect;
+    public GameObject lockObj;
+    public GameObject skillVfx;
+    public GameObject touziObj;
+    public GameObject rageObj;
+    public Text skillText;
+    public Text trialAutoText;
+    /// <summary>The skill fish's cannons (TBSkillCannon, XKSkillCannon, a BaseFunctionCannon for the rabbit), made
+    /// under the gun the first time the seat takes one.</summary>
+    public GameObject tbCannonPrefab;
+    public GameObject xkCannonPrefab;
+    public GameObject robbitCannonPrefab;
 
+    /// <summary>The skill cannon the gun holds while a skill fish's skill is equipped.</summary>
+    [HideInInspector]
+    public BaseFunctionCannon skillCannon;
     /// <summary>The 1-based gun number (SeatID + 1).</summary>
     [HideInInspector]
     public int index;
@@ -56,6 +84,12 @@ public class GunBehaviour : MonoBehaviour
     NetObject player;
     int rageState;
     readonly Queue<LuckyDiskInfo> luckyDisks = new Queue<LuckyDiskInfo>();
+    readonly BaseFunctionCannon[] cannons = new BaseFunctionCannon[4];
+    Vector3 normalPos;
+    Action robbitArrived;
+    bool robbitMine;
+    int robbitGold;
+    int robbitResults;
 
     /// <summary>The seat's player (null when the seat is empty).</summary>
     public NetObject uidObj
@@ -69,9 +103,29 @@ public class GunBehaviour : MonoBehaviour
         get { return rageState; }
     }
 
+    void Awake()
+    {
+        normalPos = gunObj.transform.localPosition;
+    }
+
+    /// <summary>Follows the seat player's bet ("BulletValue").</summary>
     public void InitHandle()
     {
-        // TODO(issue 5): follow the seat player's properties the gun shows (its bet "BulletValue", rage, skin).
+        NetObjMgr.Instance.UnReg("BulletValue", OnBulletValue);
+        NetObjMgr.Instance.RegProChanged("BulletValue", OnBulletValue);
+    }
+
+    void OnBulletValue(NetObject obj, string name)
+    {
+        if (obj == player)
+        {
+            SetGunValue(obj.GetInt("BulletValue"));
+        }
+    }
+
+    void OnDestroy()
+    {
+        NetObjMgr.Instance.UnReg("BulletValue", OnBulletValue);
     }
 
     /// <summary>Seats the player (null empties the seat): the gun shows only while it has a player.</summary>
@@ -81,19 +135,40 @@ public class GunBehaviour : MonoBehaviour
         this.player = player;
         if (player != null)
         {
-            curGunValue = player.GetInt("BulletValue");
+            SetGunValue(player.GetInt("BulletValue"));
         }
         gameObject.SetActive(player != null);
+    }
+
+    void SetGunValue(int value)
+    {
+        curGunValue = value;
+        if (gunValueText != null)
+        {
+            gunValueText.text = value.ToString();
+        }
     }
 
     public void Clear()
     {
         player = null;
         uid = 0;
-        lockFish = null;
+        UnLockFish();
         followFish = null;
         bIsLocking = false;
         CloseLuckyDisk();
+    }
+
+    /// <summary>While a fish is locked the barrel keeps turning to it and the lock marker sits on it.</summary>
+    void Update()
+    {
+        bool locked = lockFish != null && lockFish.gameObject.activeInHierarchy && !lockFish.isDead && !lockFish.isDying;
+        if (locked)
+        {
+            AimAt(lockFish.transform.position);
+            lockObj.transform.position = lockFish.transform.position;
+        }
+        lockObj.SetActive(locked);
     }
 
     /// <summary>Aims the barrel at the touched screen point; the new angle.</summary>
@@ -105,31 +180,30 @@ public class GunBehaviour : MonoBehaviour
     }
 
     /// <summary>Turns the barrel towards a world point (0 degrees = up the screen, counter-clockwise positive, in
-    /// the barrel's parent's frame).</summary>
+    /// the barrel's parent's frame) from the seat's place (the barrel's pivot when it is not moved away).</summary>
     void AimAt(Vector3 target)
     {
-        if (gunObj == null)
-        {
-            return;
-        }
-        Vector3 from = gunObj.transform.position;
+        Vector3 from = transform.TransformPoint(normalPos);
         float worldAngle = Mathf.Atan2(-(target.x - from.x), target.y - from.y) * Mathf.Rad2Deg;
         Transform parent = gunObj.transform.parent;
-        rotateAngel = worldAngle - (parent != null ? parent.eulerAngles.z : 0);
+        float angle = worldAngle - (parent != null ? parent.eulerAngles.z : 0);
+        rotateAngel = ((angle % 360) + 540) % 360 - 180;
         gunObj.transform.localEulerAngles = new Vector3(0, 0, rotateAngel);
     }
 
-    /// <summary>Fires one shot: gunId is 1-based, angle the barrel's angle; isMine false for other seats' shots
-    /// replayed from the server, with their bulletId (0 = none).</summary>
+    /// <summary>Fires one shot: gunId is 1-based, angle the barrel's angle (isBackRow: the seat is across the table,
+    /// which the upper guns' turn already gives); isMine false for other seats' shots replayed from the server, with
+    /// their bulletId (0 = none). The local player's shot is told to the server (C2S_FIRE) with its bullet id.</summary>
     public void DoFire(int gunId, float angle, bool isBackRow, bool isMine = true, int bulletId = 0)
     {
         rotateAngel = angle;
-        if (gunObj != null)
+        gunObj.transform.localEulerAngles = new Vector3(0, 0, angle);
+        int id = BulletMgr.Get().Fire(this, gunId, isMine, bulletId);
+        if (isMine)
         {
-            gunObj.transform.localEulerAngles = new Vector3(0, 0, angle);
+            SyncFire fire = new SyncFire { Seatid = gunId - 1, Angle = angle, Bulletid = id };
+            NetManager.Get().SendMsg((int)Cmd.C2S_FIRE, fire.ToByteArray());
         }
-        BulletMgr.Get().Fire(this, gunId, angle, isBackRow, isMine, bulletId);
-        // TODO(issue 5): the fire look and sound; the local player's shot is told to the server.
     }
 
     /// <summary>Steps the bet down to the largest of steps ('_'-separated, ascending) the coins cover; false
@@ -149,23 +223,23 @@ public class GunBehaviour : MonoBehaviour
         {
             return false;
         }
-        curGunValue = best;
+        SetGunValue(best);
         return true;
     }
 
     /// <summary>The Huolong room: the bet goes back to the room's minimum.</summary>
     public void ChangeCurGunValueHuolong(int minBV)
     {
-        curGunValue = minBV;
+        SetGunValue(minBV);
     }
 
     public void SetRageState(int state)
     {
         rageState = state;
-        // TODO(issue 5): the rage form's look.
+        rageObj.SetActive(state > 0);
     }
 
-    /// <summary>Locks the fish: the barrel turns to it at once.</summary>
+    /// <summary>Locks the fish: the barrel turns to it at once and follows it (Update).</summary>
     public void LockFish(FishBehaviour fish)
     {
         lockFish = fish;
@@ -173,13 +247,12 @@ public class GunBehaviour : MonoBehaviour
         {
             AimAt(fish.transform.position);
         }
-        // TODO(issue 5): show the lock line/marker and keep aiming at the fish while it is locked.
     }
 
     public void UnLockFish()
     {
         lockFish = null;
-        // TODO(issue 5): hide the lock line/marker.
+        lockObj.SetActive(false);
     }
 
     /// <summary>A hosted seat's aim follows the fish: the barrel turns to it at once.</summary>
@@ -194,39 +267,52 @@ public class GunBehaviour : MonoBehaviour
 
     public void ShowAutoEffect(bool show)
     {
-        // TODO(issue 5): show or hide the auto-fire effect.
+        autoEffect.SetActive(show);
     }
 
-    /// <summary>The battery (skin) skill's effect.</summary>
+    /// <summary>The battery (skin) skill's effect, shown while the skill plays.</summary>
     public void PlaySkillVFX()
     {
-        // TODO(issue 5): play the skin skill's effect.
+        skillVfx.SetActive(true);
+        CancelInvoke("HideSkillVFX");
+        Invoke("HideSkillVFX", 1.5f);
+    }
+
+    void HideSkillVFX()
+    {
+        skillVfx.SetActive(false);
     }
 
     /// <summary>Shakes (or stops) the dice.</summary>
     public void setShakeTouzi(bool shake)
     {
-        // TODO(issue 5): the dice shake.
+        touziObj.SetActive(shake);
     }
 
+    /// <summary>A skill of the seat's player (from Lua) shows on the gun until it stops.</summary>
     public void OnUseSkill(string skillId)
     {
-        // TODO(issue 5): the skill's look on this gun.
+        skillText.text = skillId;
+        skillText.gameObject.SetActive(true);
     }
 
     public void OnStopSkill(string skillId)
     {
-        // TODO(issue 5): end the skill's look on this gun.
+        if (skillText.text == skillId)
+        {
+            skillText.gameObject.SetActive(false);
+        }
     }
 
     public void OnTrialAutoFire(bool trial)
     {
-        // TODO(issue 5): show the trial auto-fire state.
+        trialAutoText.gameObject.SetActive(trial);
     }
 
+    /// <summary>The trial auto fire's time left.</summary>
     public void OnTrialAutoFireTimer(string time)
     {
-        // TODO(issue 5): show the trial auto-fire time left.
+        trialAutoText.text = time;
     }
 
     // the lucky disk
@@ -237,30 +323,29 @@ public class GunBehaviour : MonoBehaviour
         luckyDisks.Enqueue(info);
     }
 
-    /// <summary>Shows the next queued lucky disk.</summary>
+    /// <summary>Shows the next queued lucky disk for LuckyDiskTime, then the next one; the disk closes when the
+    /// queue is empty.</summary>
     public void ShowLuckyDisk()
     {
         if (luckyDisks.Count == 0)
         {
+            CloseLuckyDisk();
             return;
         }
+        LuckyDiskInfo info = luckyDisks.Dequeue();
         isShowingLuckyDisk = true;
-        if (luckyDisk != null)
-        {
-            luckyDisk.SetActive(true);
-        }
-        // TODO(issue 4/5): show the dequeued disk's score (by its type and crit), hide it after its time, then show
-        // the next queued one; isShowingLuckyDisk stays true until the queue is empty.
+        luckyDisk.SetActive(true);
+        luckyDiskText.text = (info.isCrit ? "暴击 " : "") + info.score;
+        CancelInvoke("ShowLuckyDisk");
+        Invoke("ShowLuckyDisk", LuckyDiskTime);
     }
 
     public void CloseLuckyDisk()
     {
         luckyDisks.Clear();
         isShowingLuckyDisk = false;
-        if (luckyDisk != null)
-        {
-            luckyDisk.SetActive(false);
-        }
+        CancelInvoke("ShowLuckyDisk");
+        luckyDisk.SetActive(false);
     }
 
     // the tinder button
@@ -268,79 +353,148 @@ public class GunBehaviour : MonoBehaviour
     /// <summary>Shows the tinder button with the tinder count.</summary>
     public void ShowHuoZhong(int count)
     {
-        if (huoZhongObj != null)
-        {
-            huoZhongObj.SetActive(count > 0);
-        }
-        // TODO(issue 5): show count on the button.
+        huoZhongObj.SetActive(count > 0);
+        huoZhongText.text = count.ToString();
     }
 
     /// <summary>Masks the tinder button (during a fish tide) or unmasks it.</summary>
     public void HuoZHongMask(bool mask)
     {
-        // TODO(issue 5): the mask over the tinder button.
+        huoZhongMask.SetActive(mask);
     }
 
     // the skill cannons
 
-    /// <summary>Flies the skill cannon of type (FishSkillType) from `from` (the fish) to `to` (the gun) and calls
-    /// onArrived when it is there.</summary>
+    /// <summary>Flies the skill cannon of type (FishSkillType) from `from` (the fish) to `to` (the gun) in n seconds
+    /// and calls onArrived when it is there; the rabbit comes through EffectMgr's smoke, which puts it in place
+    /// (InstantiateRobbitCannon).</summary>
     public void CreateSkillCannonMove(int type, int n, Vector3 from, Vector3 to, Action onArrived, bool isMine)
     {
-        // TODO(issue 5): the cannon's flight (for Rabbit through EffectMgr.CreateRobbitYan); for now it is there at
-        // once.
-        if (onArrived != null)
+        if (type == (int)FishSkillType.Rabbit)
         {
-            onArrived();
+            robbitArrived = onArrived;
+            robbitMine = isMine;
+            StartCoroutine(EffectMgr.Get().CreateRobbitYan(from, to, this, isMine));
+            return;
         }
+        TakeCannon(type, isMine, from).transform.DOMove(to, n).OnComplete(() =>
+        {
+            if (onArrived != null)
+            {
+                onArrived();
+            }
+        });
     }
 
-    /// <summary>Moves the normal cannon out of (or back into) the way of the skill cannon, then calls onDone.</summary>
+    /// <summary>The seat's cannon of type, made the first time, put at pos, shown and made ready.</summary>
+    BaseFunctionCannon TakeCannon(int type, bool isMine, Vector3 pos)
+    {
+        if (cannons[type] == null)
+        {
+            GameObject prefab = type == (int)FishSkillType.Eat ? tbCannonPrefab : type == (int)FishSkillType.Missile ? xkCannonPrefab : robbitCannonPrefab;
+            cannons[type] = Instantiate(prefab, transform).GetComponent<BaseFunctionCannon>();
+        }
+        skillCannon = cannons[type];
+        skillCannon.skillType = type;
+        skillCannon.seatId = index - 1;
+        skillCannon.isPlayer = isMine;
+        skillCannon.transform.position = pos;
+        skillCannon.transform.localEulerAngles = Vector3.zero;
+        skillCannon.gameObject.SetActive(true);
+        skillCannon.Equip();
+        robbitGold = 0;
+        return skillCannon;
+    }
+
+    /// <summary>Without skillCannon, the normal cannon moves down out of the skill cannon's way; at the skill's end
+    /// (the skill cannon given) it comes back up. onDone runs when the move is over. Both callers pass b true.</summary>
     public void MoveUpDownNormalCannon(bool b, Action onDone = null, Transform skillCannon = null)
     {
-        // TODO(issue 5): the normal cannon's move; for now onDone runs at once.
-        if (onDone != null)
+        Vector3 to = skillCannon == null ? normalPos + Vector3.down * 1.5f : normalPos;
+        gunObj.transform.DOKill();
+        gunObj.transform.DOLocalMove(to, NormalCannonMove).OnComplete(() =>
         {
-            onDone();
-        }
+            if (onDone != null)
+            {
+                onDone();
+            }
+        });
     }
 
     /// <summary>Uses the equipped skill cannon: Eat fires the TongBao projectile, Missile opens, refreshes or aims
-    /// the beam.</summary>
+    /// the beam. The local player's calls pass angle 0: the aim is the barrel's. A seat across the table is back
+    /// row. Another seat's skill that arrives before its cannon is put on the gun at once.</summary>
     public void UseSkillCannonSkill(int type, bool isMine, bool backRow, float angle, bool isOpenOrRefresh, bool isGunLive)
     {
-        // TODO(issue 5): Missile → XKBullentBehaviour.StartFire(angle, backRow, isOpenOrRefresh, isGunLive); Eat →
-        // TBBullentBehaviour.Fire(angle, backRow); the local player's calls pass angle 0, so the aim comes from
-        // rotateAngel.
+        BaseFunctionCannon cannon = type > 0 && type < cannons.Length ? cannons[type] : null;
+        if (cannon == null || !cannon.gameObject.activeSelf)
+        {
+            if (!isGunLive)
+            {
+                return;
+            }
+            cannon = TakeCannon(type, isMine, transform.TransformPoint(normalPos));
+        }
+        if (isMine)
+        {
+            angle = rotateAngel;
+            GunMgr.Get().bIsFiringPeriod = true;
+        }
+        cannon.Use(angle, backRow || posIndex >= 3, isOpenOrRefresh, isGunLive);
     }
 
-    /// <summary>Takes the skill cannon off the gun.</summary>
+    /// <summary>Takes the skill cannon off the gun and brings the normal cannon back.</summary>
     public void ResetSkillGun()
     {
         if (skillCannon != null)
         {
             skillCannon.gameObject.SetActive(false);
+            skillCannon = null;
         }
-        // TODO(issue 5): bring the normal cannon back.
+        gunObj.transform.DOKill();
+        gunObj.transform.localPosition = normalPos;
     }
 
-    /// <summary>Shows the rabbit skill's gold.</summary>
+    /// <summary>A rabbit skill's result (any seat): the cannon shows the gold won so far; 2 s after the last
+    /// result the skill ends.</summary>
     public IEnumerator RobbitNumUpdate(int gold)
     {
-        // TODO(issue 5): show gold on the rabbit cannon.
-        yield break;
+        BaseFunctionCannon cannon = cannons[(int)FishSkillType.Rabbit];
+        if (cannon == null || !cannon.gameObject.activeSelf)
+        {
+            yield break;
+        }
+        robbitGold += gold;
+        int result = ++robbitResults;
+        cannon.numText.text = robbitGold.ToString();
+        yield return new WaitForSeconds(2f);
+        if (result == robbitResults && cannon.gameObject.activeSelf)
+        {
+            cannon.OnSkillEnd();
+        }
     }
 
-    /// <summary>The rabbit cannon's firing animation.</summary>
+    /// <summary>The rabbit cannon's firing: it swells for a moment.</summary>
     public IEnumerator RobbitFashe()
     {
-        // TODO(issue 5): the rabbit cannon's fire animation.
-        yield break;
+        BaseFunctionCannon cannon = cannons[(int)FishSkillType.Rabbit];
+        if (cannon == null)
+        {
+            yield break;
+        }
+        cannon.transform.localScale = Vector3.one * 1.2f;
+        yield return new WaitForSeconds(0.3f);
+        cannon.transform.localScale = Vector3.one;
     }
 
-    /// <summary>Puts the rabbit cannon (type 3) at pos.</summary>
+    /// <summary>Puts the rabbit cannon (type 3) at pos when its smoke clears: the skill is there.</summary>
     public void InstantiateRobbitCannon(int type, Vector3 pos)
     {
-        // TODO(issue 5): create the rabbit cannon at pos.
+        TakeCannon(type, robbitMine, pos);
+        if (robbitArrived != null)
+        {
+            robbitArrived();
+            robbitArrived = null;
+        }
     }
 }

@@ -1,11 +1,14 @@
 using NorvaBex.GameClient;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// A seat's player info ("UserInfo" child of each gun): the player and the coins shown for them.
+/// A seat's player info ("UserInfo" child of each gun): the player's name and the coins shown for them.
 /// </summary>
 public class GunUserBehaviour : MonoBehaviour
 {
+    public Text nameText;
+    public Text goldText;
     /// <summary>The 1-based gun number (SeatID + 1).</summary>
     [HideInInspector]
     public int index;
@@ -28,8 +31,14 @@ public class GunUserBehaviour : MonoBehaviour
     {
         this.uid = uid;
         this.player = player;
-        curGoldNum = player != null ? player.GetLong("Gold") : 0;
-        // TODO(issue 5): show the player's name and coins.
+        nameText.text = player != null ? player.GetString("Name") : "";
+        SetGold(player != null ? player.GetLong("Gold") : 0);
+    }
+
+    void SetGold(long gold)
+    {
+        curGoldNum = gold;
+        goldText.text = gold.ToString();
     }
 
     public void Clear()
@@ -37,14 +46,14 @@ public class GunUserBehaviour : MonoBehaviour
         NetObjMgr.Instance.UnReg("Gold", OnGoldChanged);
         player = null;
         uid = 0;
-        curGoldNum = 0;
+        SetGold(0);
     }
 
     void OnGoldChanged(NetObject obj, string name)
     {
         if (obj == player)
         {
-            curGoldNum = obj.GetLong("Gold");
+            SetGold(obj.GetLong("Gold"));
         }
     }
 

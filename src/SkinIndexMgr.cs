@@ -1,11 +1,21 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The gun skins' table: each skin's index and its battery skill's hit area.
+/// The gun skins' table: each skin's index and its battery skill's hit area. The project has six skins, ids 0..5
+/// ("BatteryInUse"); skins 1 and 5 (1-based numbers) hit a rectangle along the barrel, the others a sector.
 /// </summary>
 public class SkinIndexMgr
 {
     static SkinIndexMgr instance;
+
+    SkinIndexMgr()
+    {
+        for (int i = 0; i < 6; i++)
+        {
+            GunIndexBySkinId[i] = i;
+            gunMall.Add(new GunMallInfo { posX = 1f, distance = 6f, angle = 30f });
+        }
+    }
 
     public static SkinIndexMgr Get()
     {
@@ -21,8 +31,6 @@ public class SkinIndexMgr
 
     /// <summary>Skin id ("BatteryInUse") → 0-based skin index.</summary>
     public Dictionary<int, int> GunIndexBySkinId = new Dictionary<int, int>();
-
-    // TODO(issue 5): fill gunMall and GunIndexBySkinId from the guns' skin table.
 }
 
 /// <summary>One entry of SkinIndexMgr.gunMall: the battery skill's hit area.</summary>

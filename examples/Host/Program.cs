@@ -30,6 +30,7 @@ public static class Program
         Assets.RegisterFolder(Path.Combine(AppContext.BaseDirectory, "Data"));
         SceneManager.Register("start", BuildStartScene);
         SceneManager.Register("login", BuildLoginScene);
+        SceneManager.Register("game", GameScene.Build);
         SceneManager.LoadScene("start");
 
         Thread input = new Thread(ReadInput);
@@ -127,7 +128,7 @@ public static class Program
     // ---- scenes ----
 
     // Everything lives under App, which keeps itself across scene loads.
-    static void BuildStartScene()
+    public static void BuildStartScene()
     {
         GameObject app = new GameObject("App");
         app.SetActive(false);
@@ -179,7 +180,7 @@ public static class Program
         app.SetActive(true);
     }
 
-    static void BuildLoginScene()
+    public static void BuildLoginScene()
     {
         GameObject panel = UI(null, "LandPanel", 1280, 720);
         panel.SetActive(false);

@@ -24,6 +24,14 @@ function TryToChangeScene(sceneName)
     SceneManager.LoadScene(sceneName)
 end
 
+-- After enter game: once the player's own role has loaded (the desk comes before it), the game scene.
+local NetObjMgr = CS.NorvaBex.GameClient.NetObjMgr
+NetObjMgr.Instance:RegAddObj(function(obj)
+    if obj == NetObjMgr.Instance:GetMainRole() and SceneManager.GetActiveScene().name ~= "game" then
+        TryToChangeScene("game")
+    end
+end)
+
 function GoBackLogin()
     log("GoBackLogin")
     NetManager.Get():CloseNet()

@@ -56,6 +56,12 @@ namespace ServerStub
         /// <summary>Registers the fish and gun messages' handlers (written with those messages).</summary>
         partial void InitGame();
 
+        /// <summary>After a player entered the game (Room.Game.cs).</summary>
+        partial void Entered(Player p);
+
+        /// <summary>The game's admin verbs (Room.Game.cs); done tells whether what was one of them.</summary>
+        partial void PushGame(Player p, string what, Dictionary<string, string> q, ref bool done);
+
         public IEnumerable<Player> Online
         {
             get { return Players.Values.Where(p => p.Conn != null); }
@@ -192,6 +198,7 @@ namespace ServerStub
                     SendView(p, view.Key);
                 }
                 p.Obj.Set("IsNew", 4, false);
+                Entered(p);
                 return p;
             }
         }
@@ -261,7 +268,7 @@ namespace ServerStub
         /// The admin path: changes the state and pushes the change to the clients. q["what"] is one of
         /// prop, addrow, delrow, setval, clear, delobj (object: obj=main|desk|id, default the
         /// player's own), addvp, delvp, additem, delitem, itemprop (the player's viewports), custom,
-        /// drop, heartbeat (on=0|1). The player is uid=..., default the last one logged in.
+        /// drop, heartbeat (on=0|1), and the game verbs of Room.Game.cs. The player is uid=..., default the last one logged in.
         /// </summary>
         public string Push(Dictionary<string, string> q)
         {
@@ -363,7 +370,13 @@ namespace ServerStub
                         p.Conn.Close();
                         break;
                     default:
-                        throw new ArgumentException("unknown what=" + what);
+                        bool done = false;
+                        PushGame(p, what, q, ref done);
+                        if (!done)
+                        {
+                            throw new ArgumentException("unknown what=" + what);
+                        }
+                        break;
                 }
                 return "ok";
             }

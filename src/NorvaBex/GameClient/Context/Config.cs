@@ -10,7 +10,7 @@ namespace NorvaBex.GameClient.Context
     {
         public string ResUrl
         {
-            get { return Utilss.GetString(App.Settings, "resUrl"); }
+            get { return App.Get().resUrl; }
         }
 
         public string UpdatePath

@@ -17,6 +17,7 @@ namespace NorvaBex.GameClient.Context
         {
             luaPath = game.Config.UpdatePath;
             Env = new LuaEnv();
+            XLua.CSObjectWrap.NorvaBexGameClientFishFishMgrWrap.__Register(Env.L);
             Env.AddLoader(LoadLuaFile);
             try
             {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace NorvaBex.GameClient.Fish
 {
@@ -20,6 +21,8 @@ namespace NorvaBex.GameClient.Fish
         public int type;
         [HideInInspector]
         public int count;
+        /// <summary>The item's count label ("x3"; empty for the coins, which have no count).</summary>
+        public Text countText;
 
         Tween tween;
 
@@ -30,7 +33,7 @@ namespace NorvaBex.GameClient.Fish
             this.seatId = seatId;
             this.type = type;
             this.count = count;
-            // TODO(issue 4/5): show the item's look for its type and count.
+            countText.text = count > 0 ? "x" + count : "";
             transform.position = new Vector3(pos.x, pos.y, 0);
             if (tween != null)
             {

@@ -251,11 +251,11 @@ namespace NorvaBex.GameClient.Fish
 
         /// <summary>
         /// The coins of a skill's gold for seat seatId (0-based); GunMgr's IE_PlayBoomFishCoin calls it 1.5 s after
-        /// a result.
+        /// a result. They are DropItemMgr's burst of coins from the screen centre, flying to the seat's gun.
         /// </summary>
         public void PlayBoomFishCoin(int seatId, int gold)
         {
-            // TODO(issue 4/5): burst coins worth gold that fly to the seat's gun.
+            MB_Singleton<DropItemMgr>.Get().UnlockDropCoin(seatId, Vector3.zero, gold);
         }
 
         public void ShowTinder(OnStartTinder InStartTinder)

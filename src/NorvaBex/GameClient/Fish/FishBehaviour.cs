@@ -65,15 +65,42 @@ namespace NorvaBex.GameClient.Fish
         [HideInInspector]
         public DateTime last;
 
+        /// <summary>Seconds the hit tint lasts after the last hit.</summary>
+        const float HitTintTime = 0.2f;
+        static readonly Color FrozenColor = new Color(0.5f, 0.8f, 1f);
+
+        /// <summary>The transporter effect (optional child), shown for the fish types FishMgr names.</summary>
+        public GameObject transporterObj;
+
         void Awake()
         {
             AniInit();
         }
 
-        // TODO(issue 4/5): per frame: the out-of-screen state (isOutScreen/hasShowed from the position against limit
-        // and outScreenOffset), the hit tint's end (damageStart and `last` older than the tint time → ResetFishColor),
-        // and the end of the path (fishMovement.isMoveEnd → FishMgr.Get().DespawnSingleFish(this)).
-        // (FarmFishBehaviour declares its own Update, which hides this one, as in Unity.)
+        /// <summary>Per frame: the out-of-screen state, the hit tint's end and the end of the path. (FarmFishBehaviour
+        /// declares its own Update, which hides this one, as in Unity.)</summary>
+        void Update()
+        {
+            // Out of the screen while the centre is beyond limit (world units from the screen centre) less
+            // outScreenOffset, which big fish use to count as out while only their edge still shows.
+            Vector3 p = transform.position;
+            isOutScreen = Mathf.Abs(p.x) > limit.x - outScreenOffset || Mathf.Abs(p.y) > limit.y - outScreenOffset;
+            if (!isOutScreen)
+            {
+                hasShowed = true;
+            }
+
+            if (damageStart && (DateTime.Now - last).TotalSeconds > HitTintTime)
+            {
+                ResetFishColor();
+            }
+
+            if (fishMovement != null && fishMovement.isMoveEnd && !isDying && !isDead)
+            {
+                isDead = true;
+                FishMgr.Get().DespawnSingleFish(this);
+            }
+        }
 
         /// <summary>(Re)initialises a pooled fish; does not change whether the object is active.</summary>
         public void SetInfo(int fishType, int fishIndex, FishInfo fishInfo, int pathId)
@@ -115,50 +142,58 @@ namespace NorvaBex.GameClient.Fish
             fishMovement = movement;
         }
 
-        /// <summary>Normal death.</summary>
+        /// <summary>Normal death: the die animation plays with isDying set, dieDelay seconds later the fish is
+        /// despawned. A dying or dead fish ignores it.</summary>
         public virtual void Die()
         {
-            // TODO(issue 4/5): play the die animation (StartCoroutine(PlayFishDieAni())) with isDying set, wait
-            // dieDelay, then despawn; for now the fish is removed at once.
             if (isDying || isDead)
             {
                 return;
             }
             isDying = true;
             SetCollide(false);
+            StartCoroutine(DieAndDespawn());
+        }
+
+        IEnumerator DieAndDespawn()
+        {
+            yield return StartCoroutine(PlayFishDieAni());
+            yield return new WaitForSeconds(dieDelay);
             isDying = false;
             isDead = true;
             FishMgr.Get().DespawnSingleFish(this);
         }
 
-        /// <summary>Death by a same-type bomb: kills and removes the fish; a second call does nothing.</summary>
+        /// <summary>Death by a same-type bomb (SameBombMgr draws the link): a normal death; a second call does
+        /// nothing.</summary>
         public void DieBySameBomb()
         {
-            // TODO(issue 4/5): the same-type bomb's own die look, if any (SameBombMgr draws the link); for now a
-            // normal Die.
-            if (isDying || isDead)
-            {
-                return;
-            }
             Die();
         }
 
-        /// <summary>The fish's frozen look (its movement is stopped by FishMovement.SetSpeed(bool)).</summary>
+        /// <summary>The fish's frozen look, an icy tint (its movement is stopped by FishMovement.SetSpeed(bool)).</summary>
         public void SetFrozen(bool frozen)
         {
-            // TODO(issue 4/5): show or hide the frozen look.
+            Renderer[] renderers = GetComponentsInChildren<Renderer>();
+            for (int i = 0; i < renderers.Length; i++)
+            {
+                renderers[i].material.color = frozen ? FrozenColor : Color.white;
+            }
         }
 
-        /// <summary>A fish summoned by a player (OutFish.Flag 6) has just been spawned.</summary>
+        /// <summary>A fish summoned by a player (OutFish.Flag 6) has just been spawned; its look is the SummonBuff
+        /// effect FishMgr places over it, so the fish itself has nothing more to do.</summary>
         public void OnSummon()
         {
-            // TODO(issue 4/5): the summoned fish's own reaction (FishMgr spawns the SummonBuff effect itself).
         }
 
         /// <summary>Shows (true) or hides (false) the fish's transporter effect.</summary>
         public void showTransporter(bool show)
         {
-            // TODO(issue 4/5): show or hide the transporter effect.
+            if (transporterObj != null)
+            {
+                transporterObj.SetActive(show);
+            }
         }
 
         /// <summary>A hit; isMine is true for the local player's hits (the tint and hit sound are theirs only).
@@ -183,20 +218,23 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>The lock marker's state on spawn.</summary>
+        /// <summary>The lock marker's state on spawn: no gun has locked a new fish, so it starts hidden
+        /// (FishMgr.SetSuoDing shows it once a gun locks the fish).</summary>
         protected void SetSuoDing()
         {
-            // TODO(issue 4/5): show the marker when locking is on and the fish qualifies (FishMgr.SetSuoDing shows
-            // it for rate >= 60); for now it starts hidden.
             if (suodingObj != null)
             {
                 suodingObj.SetActive(false);
             }
         }
 
+        /// <summary>The hit sound: the fish's own voice (FishInfo.attackAudio), which only some fish have.</summary>
         protected void PlayHitMusic()
         {
-            // TODO(issue 4/5): the hit sound (GlobalCSharpCallLua.PlayAudio).
+            if (fishInfo != null && !string.IsNullOrEmpty(fishInfo.attackAudio))
+            {
+                GlobalCSharpCallLua.Get().PlayAudio(fishInfo.attackAudio);
+            }
         }
 
         /// <summary>Caches the animation component; called once.</summary>

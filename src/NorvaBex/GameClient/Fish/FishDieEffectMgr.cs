@@ -1,9 +1,11 @@
+using PathologicalGames;
 using UnityEngine;
 
 namespace NorvaBex.GameClient.Fish
 {
     /// <summary>
-    /// The die effects FishMgr.FishDie shows at a dead fish's world position for some fish categories.
+    /// The die effects FishMgr.FishDie shows at a dead fish's world position for some fish categories: one-shot
+    /// effects of the "Effect" pool (each an Effect that returns itself after 2 s).
     /// </summary>
     public class FishDieEffectMgr
     {
@@ -21,19 +23,28 @@ namespace NorvaBex.GameClient.Fish
         /// <summary>A tinder (item_huozhong) dropped for the local player.</summary>
         public void SpawnHuoZHongEffect(Vector3 pos)
         {
-            // TODO(issue 4/5): spawn the tinder drop effect at pos.
+            Spawn("HuoZhongDrop", pos);
         }
 
         /// <summary>The local player's energy fish (belongType 11) died.</summary>
         public void SpawnFishDieEffect(Vector3 pos)
         {
-            // TODO(issue 4/5): spawn the die effect at pos.
+            Spawn("EnergyFishDie", pos);
         }
 
-        /// <summary>A dragon ball, dice (belongType 12, 13) or tinder fish (14) died: the bubble effect.</summary>
+        /// <summary>A dragon ball, dice (belongType 12, 13) or tinder fish (14) died: the bubble effect, cleared
+        /// early by QiPaoMgr.DespawnAll.</summary>
         public void SpawnQiPaoEffect(Vector3 pos)
         {
-            // TODO(issue 4/5): spawn the bubble effect at pos (cleared by QiPaoMgr.DespawnAll).
+            QiPaoMgr.Get().Add(Spawn("QiPao", pos));
+        }
+
+        static Transform Spawn(string effectName, Vector3 pos)
+        {
+            SpawnPool pool = PoolManager.Pools["Effect"];
+            Transform t = pool.Spawn(pool.prefabs[effectName], pool.transform);
+            t.GetComponent<Effect>().SetInfo(pos);
+            return t;
         }
     }
 }

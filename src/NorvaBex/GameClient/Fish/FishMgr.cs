@@ -313,8 +313,8 @@ namespace NorvaBex.GameClient.Fish
         foreach (KeyValuePair<int, FishBehaviour> item in newfishMapWithId)
         {
             FarmFishBehaviour fishCS = item.Value.transform.GetComponent<FarmFishBehaviour>();
-            // Fish owned by the main role stay, and every other pond fish is despawned.
-            if (fishCS.m_farmFishInfo.masterId != NetObjMgr.Instance.GetMainRole().GetString("Uid"))
+            // Fish owned by the main role stay, and every other pond fish is despawned; other fish are not pond fish.
+            if (fishCS != null && fishCS.m_farmFishInfo.masterId != NetObjMgr.Instance.GetMainRole().GetString("Uid"))
             {
                 if (fishCS.m_fishStatusTf)
                 {

@@ -29,10 +29,12 @@ namespace NorvaBex.GameClient.Fish
             panel.GetComponent<DropAwardPanel>().InitView(count, itemId, seatId);
         }
 
-        /// <summary>The gold rain for a big prize of gold coins.</summary>
+        /// <summary>The gold rain for the local player's big prize: the award panel's icons (iconName, e.g.
+        /// "ico_gold_1") fly to the player's gun with the tip "金币*gold". What a and b mean is not known from the
+        /// callers, which pass 1, 1; they are not used.</summary>
         public void SpawnRedPage(long gold, string iconName, int a, int b)
         {
-            // TODO(issue 4/5): the gold rain (what a and b mean is not known from the callers, which pass 1, 1).
+            SpawnDropAwardPanel((int)System.Math.Min(gold, int.MaxValue), iconName, NetObjMgr.Instance.GetMainRole().GetShort("SeatID"));
         }
     }
 }

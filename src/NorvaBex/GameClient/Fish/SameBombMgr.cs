@@ -1,12 +1,17 @@
+using DG.Tweening;
+using PathologicalGames;
 using UnityEngine;
 
 namespace NorvaBex.GameClient.Fish
 {
     /// <summary>
-    /// The same-type bomb (大龙炮): the link from the bomb fish to each fish of its linked type that dies with it.
+    /// The same-type bomb (大龙炮): the link from the bomb fish to each fish of its linked type that dies with it, a
+    /// "SameBomb" effect of the "Effect" pool flying from the bomb fish to the target (it returns itself after 2 s).
     /// </summary>
     public class SameBombMgr : MB_Singleton<SameBombMgr>
     {
+        const float FlyTime = 0.3f;
+
         void Awake()
         {
             SetInstance(this);
@@ -15,7 +20,10 @@ namespace NorvaBex.GameClient.Fish
         /// <summary>fromPos is the bomb fish's world position; target is a fish killed with it.</summary>
         public void CreateSameBomb(Vector3 fromPos, FishBehaviour target)
         {
-            // TODO(issue 4/5): show the bomb effect from fromPos to target.
+            SpawnPool pool = PoolManager.Pools["Effect"];
+            Transform t = pool.Spawn(pool.prefabs["SameBomb"], pool.transform);
+            t.GetComponent<Effect>().SetInfo(fromPos);
+            t.DOMove(target.transform.position, FlyTime);
         }
     }
 }

@@ -1,0 +1,169 @@
+using System.Reflection;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The game scene, gun side, under the game scene's root: GunMgr with the children it finds (the full-screen "Bg"
+/// that takes the touches, the four seats' guns with their "UserInfo", the empty-seat bubbles, the auto-fire
+/// button, "BanTouch", "SpiritScore", "DownUI/Gun1/Pochan"), BulletMgr with the bullet prefab, and the skill
+/// cannons' prefabs (TongBao, XuKong, rabbit) the guns make their cannons from. Positions are world units (100
+/// screen pixels a unit, the screen's centre at 0,0). The lower guns sit at the bottom corners; the upper ones
+/// (3 top-right, 4 top-left, across from 1 and 2) are turned 180 degrees, so they face down.
+/// </summary>
+internal static class GunScene
+{
+    internal static void Build(GameObject root)
+    {
+        GameObject mgr = Node(root, "GunMgr");
+        mgr.SetActive(false);
+        Node(mgr, "Bg", 0, 0, 0, 0).AddComponent<Image>();
+        GameObject down = Node(mgr, "DownUI");
+        GameObject up = Node(mgr, "UpUI");
+        GameObject prefabs = Prefabs();
+        Gun(down, 1, -3.2f, -3.2f, prefabs);
+        Gun(down, 2, 3.2f, -3.2f, prefabs);
+        Gun(up, 3, 3.2f, 3.2f, prefabs);
+        Gun(up, 4, -3.2f, 3.2f, prefabs);
+        Node(mgr.transform.Find("DownUI/Gun1").gameObject, "Pochan").SetActive(false);
+        GameObject icon = Node(Node(Node(Node(down, "Down"), "ToggleAuto"), "Mask"), "Icon", 5.8f, -3.1f, 80, 80);
+        icon.AddComponent<Image>();
+        icon.AddComponent<Button>();
+        Label(icon, "Text", 0, 0, "自动");
+        Node(mgr, "SpiritScore");
+        GameObject banTouch = Node(mgr, "BanTouch", 0, 0, 0, 0);
+        banTouch.AddComponent<Image>();
+        banTouch.SetActive(false);
+        mgr.AddComponent<GunMgr>();
+        mgr.SetActive(true);
+
+        BulletMgr bulletMgr = Node(root, "BulletMgr").AddComponent<BulletMgr>();
+        bulletMgr.bulletPrefab = prefabs.transform.Find("Bullet").gameObject;
+    }
+
+    /// <summary>A seat's gun (slot n), hidden until a player sits there, and its empty-seat bubble.</summary>
+    static void Gun(GameObject parent, int n, float x, float y, GameObject prefabs)
+    {
+        float turn = n > 2 ? 180 : 0;
+        GameObject bubble = Node(parent, "NotHave" + n, x, y);
+        Label(bubble, "Text", 0, 0, "等待加入");
+
+        GameObject go = Node(parent, "Gun" + n, x, y);
+        go.transform.localEulerAngles = new Vector3(0, 0, turn);
+        go.SetActive(false);
+        GunBehaviour gun = go.AddComponent<GunBehaviour>();
+        gun.posIndex = n;
+        gun.gunObj = Node(go, "Gun");
+        gun.firePosition = Node(gun.gunObj, "FirePos", 0, 0.9f).transform;
+        gun.gunValueText = Label(go, "GunValue", 0, -0.35f, "");
+        gun.luckyDisk = Node(go, "LuckyDisk", 0, 1.8f);
+        gun.luckyDiskText = Label(gun.luckyDisk, "Score", 0, 0, "");
+        gun.luckyDisk.SetActive(false);
+        gun.huoZhongObj = Node(go, "HuoZhong", -1.3f, 0.3f);
+        gun.huoZhongText = Label(gun.huoZhongObj, "Count", 0, 0, "");
+        gun.huoZhongMask = Hidden(gun.huoZhongObj, "Mask");
+        gun.huoZhongObj.SetActive(false);
+        gun.skillAnNiu = Hidden(go, "SkillBtn");
+        gun.autoEffect = Hidden(go, "AutoEffect");
+        gun.lockObj = Hidden(go, "Lock");
+        gun.skillVfx = Hidden(go, "SkillVFX");
+        gun.touziObj = Hidden(go, "Touzi");
+        gun.rageObj = Hidden(go, "Rage");
+        gun.skillText = Label(go, "Skill", 0, 1.2f, "");
+        gun.skillText.gameObject.SetActive(false);
+        gun.trialAutoText = Label(go, "TrialAuto", 1.3f, 0.6f, "");
+        gun.trialAutoText.gameObject.SetActive(false);
+        gun.tbCannonPrefab = prefabs.transform.Find("TBSkillCannon").gameObject;
+        gun.xkCannonPrefab = prefabs.transform.Find("XKSkillCannon").gameObject;
+        gun.robbitCannonPrefab = prefabs.transform.Find("RobbitCannon").gameObject;
+
+        GameObject info = Node(go, "UserInfo", 1.4f, 0);
+        GunUserBehaviour user = info.AddComponent<GunUserBehaviour>();
+        user.nameText = Label(info, "Name", 0, 0.15f, "");
+        user.goldText = Label(info, "Gold", 0, -0.15f, "");
+    }
+
+    /// <summary>The bullet and the skill cannons, under the asset holder so only their clones run (made once).</summary>
+    static GameObject Prefabs()
+    {
+        Transform made = Assets.Holder.Find("GunPrefabs");
+        if (made != null)
+        {
+            return made.gameObject;
+        }
+        GameObject prefabs = Node(Assets.Holder.gameObject, "GunPrefabs");
+
+        GameObject bullet = Node(prefabs, "Bullet");
+        bullet.AddComponent<BulletBehaviour>();
+        bullet.AddComponent<CircleCollider2D>().isTrigger = true;
+        bullet.GetComponent<CircleCollider2D>().radius = 0.15f;
+
+        // TongBao: the cannon and its bouncing projectile (spine, curves, six particle groups, a trigger collider).
+        GameObject tb = Node(prefabs, "TBSkillCannon");
+        TBSkillCannon tbCannon = tb.AddComponent<TBSkillCannon>();
+        GameObject tbBullet = Node(tb, "Bullet");
+        tbCannon.bullet = tbBullet.AddComponent<TBBullentBehaviour>();
+        tbBullet.AddComponent<CircleCollider2D>().isTrigger = true;
+        Transform[] groups = new Transform[6];
+        for (int i = 0; i < groups.Length; i++)
+        {
+            groups[i] = Node(tbBullet, "Particles" + i).transform;
+            Node(groups[i].gameObject, "PS").AddComponent<ParticleSystem>();
+        }
+        Set(tbCannon.bullet, "m_spineAni", Node(tbBullet, "Spine").AddComponent<SkeletonGraphic>());
+        Set(tbCannon.bullet, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        Set(tbCannon.bullet, "_rotateCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        Set(tbCannon.bullet, "_CannonParent", tbCannon);
+        Set(tbCannon.bullet, "m_goParticleList", groups);
+
+        // XuKong: the cannon with its meter and the beam (its effects, spine and fire point, the beam's far end).
+        GameObject xk = Node(prefabs, "XKSkillCannon");
+        XKSkillCannon xkCannon = xk.AddComponent<XKSkillCannon>();
+        xkCannon.numText = Label(xk, "Power", 0, -0.6f, "");
+        GameObject beam = Node(xk, "Beam");
+        xkCannon.beam = beam.AddComponent<XKBullentBehaviour>();
+        foreach (string vfx in new[] { "m_vfxdianliu", "m_vfxyan", "m_vfxdianliu1", "m_vfxjuguangKai", "m_vfxjuguangjieshu" })
+        {
+            Set(xkCannon.beam, vfx, Node(beam, vfx.Substring(2)).transform);
+        }
+        Set(xkCannon.beam, "_firePos", Node(beam, "FirePos", 0, 8).transform);
+        Set(xkCannon.beam, "m_spineAni", Node(beam, "Spine").AddComponent<SkeletonGraphic>());
+        Set(xkCannon.beam, "_CannonParent", xkCannon);
+
+        GameObject robbit = Node(prefabs, "RobbitCannon");
+        robbit.AddComponent<BaseFunctionCannon>().numText = Label(robbit, "Num", 0, 0.8f, "");
+        return prefabs;
+    }
+
+    /// <summary>Sets a script's serialized field, as the scene file would.</summary>
+    static void Set(object script, string field, object value)
+    {
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(script, value);
+    }
+
+    static GameObject Hidden(GameObject parent, string name)
+    {
+        GameObject go = Node(parent, name);
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>A label; it takes no touches.</summary>
+    static Text Label(GameObject parent, string name, float x, float y, string text)
+    {
+        Text label = Node(parent, name, x, y, 160, 30).AddComponent<Text>();
+        label.text = text;
+        label.raycastTarget = false;
+        return label;
+    }
+
+    /// <summary>A UI node at local x, y (world units) of width by height screen pixels (0 by 0: the whole screen).</summary>
+    static GameObject Node(GameObject parent, string name, float x = 0, float y = 0, float width = 0, float height = 0)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = new Vector3(x, y, 0);
+        ((RectTransform)go.transform).sizeDelta = new Vector2(width, height);
+        return go;
+    }
+}
