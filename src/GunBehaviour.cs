@@ -47,11 +47,11 @@ public class GunBehaviour : MonoBehaviour
     public GameObject rageObj;
     public Text skillText;
     public Text trialAutoText;
-    /// <summary>The skill fish's cannons (TBSkillCannon, XKSkillCannon, a BaseFunctionCannon for the rabbit), made
-    /// under the gun the first time the seat takes one.</summary>
-    public GameObject tbCannonPrefab;
-    public GameObject xkCannonPrefab;
-    public GameObject robbitCannonPrefab;
+    /// <summary>The skill fish's cannons the seat can take (hidden on the gun until then; the rabbit's is a plain
+    /// BaseFunctionCannon).</summary>
+    public TBSkillCannon tbCannon;
+    public XKSkillCannon xkCannon;
+    public BaseFunctionCannon robbitCannon;
 
     /// <summary>The skill cannon the gun holds while a skill fish's skill is equipped.</summary>
     [HideInInspector]
@@ -84,7 +84,7 @@ public class GunBehaviour : MonoBehaviour
     NetObject player;
     int rageState;
     readonly Queue<LuckyDiskInfo> luckyDisks = new Queue<LuckyDiskInfo>();
-    readonly BaseFunctionCannon[] cannons = new BaseFunctionCannon[4];
+    BaseFunctionCannon[] cannons;
     Vector3 normalPos;
     Action robbitArrived;
     bool robbitMine;
@@ -106,6 +106,7 @@ public class GunBehaviour : MonoBehaviour
     void Awake()
     {
         normalPos = gunObj.transform.localPosition;
+        cannons = new BaseFunctionCannon[] { null, tbCannon, xkCannon, robbitCannon };
     }
 
     /// <summary>Follows the seat player's bet ("BulletValue").</summary>
@@ -386,14 +387,9 @@ public class GunBehaviour : MonoBehaviour
         });
     }
 
-    /// <summary>The seat's cannon of type, made the first time, put at pos, shown and made ready.</summary>
+    /// <summary>The seat's cannon of type put at pos, shown and made ready.</summary>
     BaseFunctionCannon TakeCannon(int type, bool isMine, Vector3 pos)
     {
-        if (cannons[type] == null)
-        {
-            GameObject prefab = type == (int)FishSkillType.Eat ? tbCannonPrefab : type == (int)FishSkillType.Missile ? xkCannonPrefab : robbitCannonPrefab;
-            cannons[type] = Instantiate(prefab, transform).GetComponent<BaseFunctionCannon>();
-        }
         skillCannon = cannons[type];
         skillCannon.skillType = type;
         skillCannon.seatId = index - 1;
@@ -426,8 +422,8 @@ public class GunBehaviour : MonoBehaviour
     /// row. Another seat's skill that arrives before its cannon is put on the gun at once.</summary>
     public void UseSkillCannonSkill(int type, bool isMine, bool backRow, float angle, bool isOpenOrRefresh, bool isGunLive)
     {
-        BaseFunctionCannon cannon = type > 0 && type < cannons.Length ? cannons[type] : null;
-        if (cannon == null || !cannon.gameObject.activeSelf)
+        BaseFunctionCannon cannon = cannons[type];
+        if (!cannon.gameObject.activeSelf)
         {
             if (!isGunLive)
             {
@@ -459,32 +455,26 @@ public class GunBehaviour : MonoBehaviour
     /// result the skill ends.</summary>
     public IEnumerator RobbitNumUpdate(int gold)
     {
-        BaseFunctionCannon cannon = cannons[(int)FishSkillType.Rabbit];
-        if (cannon == null || !cannon.gameObject.activeSelf)
+        if (!robbitCannon.gameObject.activeSelf)
         {
             yield break;
         }
         robbitGold += gold;
         int result = ++robbitResults;
-        cannon.numText.text = robbitGold.ToString();
+        robbitCannon.numText.text = robbitGold.ToString();
         yield return new WaitForSeconds(2f);
-        if (result == robbitResults && cannon.gameObject.activeSelf)
+        if (result == robbitResults && robbitCannon.gameObject.activeSelf)
         {
-            cannon.OnSkillEnd();
+            robbitCannon.OnSkillEnd();
         }
     }
 
     /// <summary>The rabbit cannon's firing: it swells for a moment.</summary>
     public IEnumerator RobbitFashe()
     {
-        BaseFunctionCannon cannon = cannons[(int)FishSkillType.Rabbit];
-        if (cannon == null)
-        {
-            yield break;
-        }
-        cannon.transform.localScale = Vector3.one * 1.2f;
+        robbitCannon.transform.localScale = Vector3.one * 1.2f;
         yield return new WaitForSeconds(0.3f);
-        cannon.transform.localScale = Vector3.one;
+        robbitCannon.transform.localScale = Vector3.one;
     }
 
     /// <summary>Puts the rabbit cannon (type 3) at pos when its smoke clears: the skill is there.</summary>

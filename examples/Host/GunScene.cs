@@ -5,11 +5,11 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The game scene, gun side, under the game scene's root: GunMgr with the children it finds (the full-screen "Bg"
-/// that takes the touches, the four seats' guns with their "UserInfo", the empty-seat bubbles, the auto-fire
-/// button, "BanTouch", "SpiritScore", "DownUI/Gun1/Pochan"), BulletMgr with the bullet prefab, and the skill
-/// cannons' prefabs (TongBao, XuKong, rabbit) the guns make their cannons from. Positions are world units (100
-/// screen pixels a unit, the screen's centre at 0,0). The lower guns sit at the bottom corners; the upper ones
-/// (3 top-right, 4 top-left, across from 1 and 2) are turned 180 degrees, so they face down.
+/// that takes the touches, the four seats' guns with their "UserInfo" and hidden skill cannons (TongBao, XuKong,
+/// rabbit), the empty-seat bubbles, the auto-fire button, "BanTouch", "SpiritScore", "DownUI/Gun1/Pochan"), and
+/// BulletMgr with the bullet prefab. Positions are world units (100 screen pixels a unit, the screen's centre at
+/// 0,0). The lower guns sit at the bottom corners; the upper ones (3 top-right, 4 top-left, across from 1 and 2)
+/// are turned 180 degrees, so they face down.
 /// </summary>
 internal static class GunScene
 {
@@ -20,11 +20,10 @@ internal static class GunScene
         Node(mgr, "Bg", 0, 0, 0, 0).AddComponent<Image>();
         GameObject down = Node(mgr, "DownUI");
         GameObject up = Node(mgr, "UpUI");
-        GameObject prefabs = Prefabs();
-        Gun(down, 1, -3.2f, -3.2f, prefabs);
-        Gun(down, 2, 3.2f, -3.2f, prefabs);
-        Gun(up, 3, 3.2f, 3.2f, prefabs);
-        Gun(up, 4, -3.2f, 3.2f, prefabs);
+        Gun(down, 1, -3.2f, -3.2f);
+        Gun(down, 2, 3.2f, -3.2f);
+        Gun(up, 3, 3.2f, 3.2f);
+        Gun(up, 4, -3.2f, 3.2f);
         Node(mgr.transform.Find("DownUI/Gun1").gameObject, "Pochan").SetActive(false);
         GameObject icon = Node(Node(Node(Node(down, "Down"), "ToggleAuto"), "Mask"), "Icon", 5.8f, -3.1f, 80, 80);
         icon.AddComponent<Image>();
@@ -38,11 +37,11 @@ internal static class GunScene
         mgr.SetActive(true);
 
         BulletMgr bulletMgr = Node(root, "BulletMgr").AddComponent<BulletMgr>();
-        bulletMgr.bulletPrefab = prefabs.transform.Find("Bullet").gameObject;
+        bulletMgr.bulletPrefab = BulletPrefab();
     }
 
     /// <summary>A seat's gun (slot n), hidden until a player sits there, and its empty-seat bubble.</summary>
-    static void Gun(GameObject parent, int n, float x, float y, GameObject prefabs)
+    static void Gun(GameObject parent, int n, float x, float y)
     {
         float turn = n > 2 ? 180 : 0;
         GameObject bubble = Node(parent, "NotHave" + n, x, y);
@@ -73,9 +72,7 @@ internal static class GunScene
         gun.skillText.gameObject.SetActive(false);
         gun.trialAutoText = Label(go, "TrialAuto", 1.3f, 0.6f, "");
         gun.trialAutoText.gameObject.SetActive(false);
-        gun.tbCannonPrefab = prefabs.transform.Find("TBSkillCannon").gameObject;
-        gun.xkCannonPrefab = prefabs.transform.Find("XKSkillCannon").gameObject;
-        gun.robbitCannonPrefab = prefabs.transform.Find("RobbitCannon").gameObject;
+        Cannons(go, gun);
 
         GameObject info = Node(go, "UserInfo", 1.4f, 0);
         GunUserBehaviour user = info.AddComponent<GunUserBehaviour>();
@@ -83,56 +80,63 @@ internal static class GunScene
         user.goldText = Label(info, "Gold", 0, -0.15f, "");
     }
 
-    /// <summary>The bullet and the skill cannons, under the asset holder so only their clones run (made once).</summary>
-    static GameObject Prefabs()
+    /// <summary>The bullet prefab, under the asset holder so only its clones run (made once).</summary>
+    static GameObject BulletPrefab()
     {
-        Transform made = Assets.Holder.Find("GunPrefabs");
+        Transform made = Assets.Holder.Find("Bullet");
         if (made != null)
         {
             return made.gameObject;
         }
-        GameObject prefabs = Node(Assets.Holder.gameObject, "GunPrefabs");
-
-        GameObject bullet = Node(prefabs, "Bullet");
+        GameObject bullet = Node(Assets.Holder.gameObject, "Bullet");
         bullet.AddComponent<BulletBehaviour>();
-        bullet.AddComponent<CircleCollider2D>().isTrigger = true;
-        bullet.GetComponent<CircleCollider2D>().radius = 0.15f;
+        CircleCollider2D collider = bullet.AddComponent<CircleCollider2D>();
+        collider.isTrigger = true;
+        collider.radius = 0.15f;
+        return bullet;
+    }
 
-        // TongBao: the cannon and its bouncing projectile (spine, curves, six particle groups, a trigger collider).
-        GameObject tb = Node(prefabs, "TBSkillCannon");
-        TBSkillCannon tbCannon = tb.AddComponent<TBSkillCannon>();
+    /// <summary>The gun's skill cannons, hidden: TongBao (the cannon and its bouncing projectile with spine, curves,
+    /// six particle groups and a trigger collider), XuKong (the cannon with its meter, the beam with its effects,
+    /// spine and fire point at the beam's far end) and the rabbit's.</summary>
+    static void Cannons(GameObject go, GunBehaviour gun)
+    {
+        GameObject tb = Node(go, "TBSkillCannon");
+        gun.tbCannon = tb.AddComponent<TBSkillCannon>();
         GameObject tbBullet = Node(tb, "Bullet");
-        tbCannon.bullet = tbBullet.AddComponent<TBBullentBehaviour>();
+        TBBullentBehaviour projectile = gun.tbCannon.bullet = tbBullet.AddComponent<TBBullentBehaviour>();
         tbBullet.AddComponent<CircleCollider2D>().isTrigger = true;
         Transform[] groups = new Transform[6];
         for (int i = 0; i < groups.Length; i++)
         {
-            groups[i] = Node(tbBullet, "Particles" + i).transform;
+            groups[i] = Hidden(tbBullet, "Particles" + i).transform;
             Node(groups[i].gameObject, "PS").AddComponent<ParticleSystem>();
         }
-        Set(tbCannon.bullet, "m_spineAni", Node(tbBullet, "Spine").AddComponent<SkeletonGraphic>());
-        Set(tbCannon.bullet, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-        Set(tbCannon.bullet, "_rotateCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-        Set(tbCannon.bullet, "_CannonParent", tbCannon);
-        Set(tbCannon.bullet, "m_goParticleList", groups);
+        Set(projectile, "m_spineAni", Node(tbBullet, "Spine").AddComponent<SkeletonGraphic>());
+        Set(projectile, "_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        Set(projectile, "_rotateCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        Set(projectile, "_CannonParent", gun.tbCannon);
+        Set(projectile, "m_goParticleList", groups);
+        tb.SetActive(false);
 
-        // XuKong: the cannon with its meter and the beam (its effects, spine and fire point, the beam's far end).
-        GameObject xk = Node(prefabs, "XKSkillCannon");
-        XKSkillCannon xkCannon = xk.AddComponent<XKSkillCannon>();
-        xkCannon.numText = Label(xk, "Power", 0, -0.6f, "");
+        GameObject xk = Node(go, "XKSkillCannon");
+        gun.xkCannon = xk.AddComponent<XKSkillCannon>();
+        gun.xkCannon.numText = Label(xk, "Power", 0, -0.6f, "");
         GameObject beam = Node(xk, "Beam");
-        xkCannon.beam = beam.AddComponent<XKBullentBehaviour>();
+        XKBullentBehaviour xkBeam = gun.xkCannon.beam = beam.AddComponent<XKBullentBehaviour>();
         foreach (string vfx in new[] { "m_vfxdianliu", "m_vfxyan", "m_vfxdianliu1", "m_vfxjuguangKai", "m_vfxjuguangjieshu" })
         {
-            Set(xkCannon.beam, vfx, Node(beam, vfx.Substring(2)).transform);
+            Set(xkBeam, vfx, Hidden(beam, vfx.Substring(2)).transform);
         }
-        Set(xkCannon.beam, "_firePos", Node(beam, "FirePos", 0, 8).transform);
-        Set(xkCannon.beam, "m_spineAni", Node(beam, "Spine").AddComponent<SkeletonGraphic>());
-        Set(xkCannon.beam, "_CannonParent", xkCannon);
+        Set(xkBeam, "_firePos", Node(beam, "FirePos", 0, 8).transform);
+        Set(xkBeam, "m_spineAni", Node(beam, "Spine").AddComponent<SkeletonGraphic>());
+        Set(xkBeam, "_CannonParent", gun.xkCannon);
+        xk.SetActive(false);
 
-        GameObject robbit = Node(prefabs, "RobbitCannon");
-        robbit.AddComponent<BaseFunctionCannon>().numText = Label(robbit, "Num", 0, 0.8f, "");
-        return prefabs;
+        GameObject robbit = Node(go, "RobbitCannon");
+        gun.robbitCannon = robbit.AddComponent<BaseFunctionCannon>();
+        gun.robbitCannon.numText = Label(robbit, "Num", 0, 0.8f, "");
+        robbit.SetActive(false);
     }
 
     /// <summary>Sets a script's serialized field, as the scene file would.</summary>

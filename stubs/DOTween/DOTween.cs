@@ -119,7 +119,7 @@ namespace DG.Tweening
             ease = Ease.Linear;
         }
 
-        public Sequence Append(Tween t)
+        internal Sequence Add(Tween t)
         {
             if (started || !active || t == null || !t.active || t.sequence != null)
             {
@@ -247,6 +247,12 @@ namespace DG.Tweening
     /// <summary>SetEase, SetDelay and OnComplete, chainable on any tween.</summary>
     public static class TweenSettingsExtensions
     {
+        /// <summary>Adds the tween at the sequence's end; on a null sequence it does nothing.</summary>
+        public static Sequence Append(this Sequence s, Tween t)
+        {
+            return s == null ? null : s.Add(t);
+        }
+
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             t.ease = ease;

@@ -32,6 +32,13 @@ NetObjMgr.Instance:RegAddObj(function(obj)
     end
 end)
 
+-- Once the game scene is up (its scripts started, a frame later), the seats' guns.
+SceneManager.sceneLoaded('+', function(scene, mode)
+    if scene.name == "game" then
+        CS.GunMgr.Get():Invoke("InitGun", 0)
+    end
+end)
+
 function GoBackLogin()
     log("GoBackLogin")
     NetManager.Get():CloseNet()

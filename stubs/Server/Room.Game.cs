@@ -17,7 +17,7 @@ namespace ServerStub
             FARM_FISH = 65, FARM_DIE = 66, FARM_CLEAR = 68, SYNC_REPLY = 102, FARM_REWARD = 110;
         public const int C2S_ON_HIT_FISH = 2, S2C_SYNC_FIRE = 3, C2S_LOCK_FISH = 5, C2S_USE_BATTERY = 6, C2S_USE_TINDER = 7,
             S2C_USE_TINDER = 8, S2C_ON_USE_BOMB = 9, S2C_START_USE_TINDER = 10, S2C_ON_USE_TINDER = 11, S2C_BATTERY_Skill = 12,
-            S2C_SKILL_INIT = 13, S2C_SKILL_RESULT = 14;
+            S2C_SKILL_INIT = 13, S2C_SKILL_RESULT = 14, C2S_FIRE = 15;
     }
 
     /// <summary>A fish type as the client's FishMgr table has it: FishType id, rate, speed, linked type (同类), boss.</summary>
@@ -36,6 +36,13 @@ namespace ServerStub
         public DateTime Born;
         public double Life;
         public string Owner;
+    }
+
+    public sealed partial class StubServer
+    {
+        /// <summary>The room's timer (spawns, robots' fire, late-join syncs) runs while set; tests clear it and push
+        /// each message by hand.</summary>
+        public volatile bool RoomTimer = true;
     }
 
     sealed partial class Room
@@ -81,6 +88,7 @@ namespace ServerStub
         partial void InitGame()
         {
             CustomHandlers[GameMsg.C2S_ON_HIT_FISH] = OnHit;
+            CustomHandlers[GameMsg.C2S_FIRE] = (p, d) => Cast(GameMsg.S2C_SYNC_FIRE, SyncFire.Parser.ParseFrom(d), p);
             CustomHandlers[GameMsg.C2S_LOCK_FISH] = (p, d) => SetProp(p.Obj, "LockFish", 2, LockFish.Parser.ParseFrom(d).Fishindex);
             CustomHandlers[GameMsg.C2S_USE_BATTERY] = (p, d) =>
                 Cast(GameMsg.S2C_BATTERY_Skill, new SyncBatterySkill { Seatid = p.Seat, Angle = UseBatterySkill.Parser.ParseFrom(d).Angle }, p);
@@ -117,7 +125,7 @@ namespace ServerStub
         {
             lock (Sync)
             {
-                if (Online.Any())
+                if (server.RoomTimer && Online.Any())
                 {
                     ticks++;
                     Tick(DateTime.UtcNow);

@@ -133,6 +133,7 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
             public FieldInfo field;
             public PropertyInfo property;
             public Type nested;
+            public EventInfo ev;
         }
 
         // shared native entry points (static so they outlive any state; each finds its translator from L)
@@ -674,6 +675,7 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
             m.field = t.GetFields(flags).FirstOrDefault(x => x.Name == name);
             m.property = t.GetProperties(flags).FirstOrDefault(x => x.Name == name && x.GetIndexParameters().Length == 0);
             m.nested = isStatic ? t.GetNestedType(name, BindingFlags.Public) : null;
+            m.ev = t.GetEvent(name, flags);
             if (m.methods.Length == 0)
             {
                 m.methods = null;
@@ -787,6 +789,17 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
             else if (m.nested != null)
             {
                 l.RawGetInteger(LuaRegistry.Index, tr.ClassTables(l, m.nested).cls);
+            }
+            else if (m.ev != null)
+            {
+                // T.event('+', f) adds a handler, as xLua's Lua code does
+                EventInfo ev = m.ev;
+                tr.PushFunction(l, L2 =>
+                {
+                    KeraLua.Lua l2 = KeraLua.Lua.FromIntPtr(L2);
+                    ev.AddEventHandler(null, (Delegate)tr.GetObject(l2, 2, ev.EventHandlerType));
+                    return 0;
+                });
             }
             else
             {

@@ -34,6 +34,7 @@ public class FishMgrWrapTests : IDisposable
         lua.Dispose();
         Application.SetPersistentDataPath(savedDataPath);
         Frames.Reset();
+        NetObjMgr.Instance.Clear();
     }
 
     static GameObject Node(string name, GameObject parent = null)

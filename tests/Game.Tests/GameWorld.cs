@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using NorvaBex.GameClient;
+using NorvaBex.GameClient.Fish;
 using NorvaBex.GameClient.Network;
 using ServerStub;
 using UnityEngine;
@@ -87,6 +89,21 @@ public sealed class GameWorld : IDisposable
         Lua("StartLogin()");
         Until(() => NetObjMgr.Instance.GetMainRole() != null && NetObjMgr.Instance.GetDesk() != null, "the main role and desk");
         return NetObjMgr.Instance.GetMainRole();
+    }
+
+    /// <summary>Logs in with the room's timer off (each test pushes what it needs) into the host's game scene, the
+    /// guns set up as the Lua layer does (GunMgr.InitGun).</summary>
+    public NetObject ToFishGame()
+    {
+        Server.RoomTimer = false;
+        Assets.RegisterFolder(Path.Combine(AppContext.BaseDirectory, "Data"));
+        MethodInfo build = typeof(Program).Assembly.GetType("GameScene").GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Static);
+        SceneManager.Register("game", () => build.Invoke(null, null));
+        NetObject main = ToGame();
+        Until(() => FishMgr.Get() != null && GunMgr.Get() != null, "the game scene");
+        Frames.Step();
+        GunMgr.Get().InitGun();
+        return main;
     }
 
     public void Lua(string code)

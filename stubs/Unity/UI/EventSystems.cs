@@ -4,8 +4,9 @@
 // UI coordinates: a UI object's RectTransform has a world position like any Transform; its screen point follows the
 // camera convention (screen = world * 100 + screen centre, pixels from the bottom-left). Its hit rect is sizeDelta
 // screen pixels centred on that point (scale and rotation ignored); a zero sizeDelta, or no RectTransform, covers
-// the whole screen. A point hits the topmost (last in hierarchy order: roots in creation order, then children in
-// sibling order, depth first) active and enabled Graphic with raycastTarget whose rect holds the point.
+// the whole screen. A point hits the topmost (last in hierarchy order: the scene's roots, then the roots kept across
+// scene loads (the app's canvases, drawn above the scene), each in creation order, then children in sibling order,
+// depth first) active and enabled Graphic with raycastTarget whose rect holds the point.
 // Events start at that object and go to the first object up its parents that has an active handler, as
 // Unity's ExecuteEvents does. Down: selection (ISelectHandler/IDeselectHandler) moves to the hit's first
 // ISelectHandler, then IPointerDownHandler; the pressed object is the one that took the down event, else the
@@ -140,11 +141,15 @@ namespace UnityEngine.EventSystems
         public static GameObject Raycast(Vector2 screenPos)
         {
             GameObject hit = null;
-            foreach (GameObject go in GameObject.s_All.ToArray())
+            GameObject[] all = GameObject.s_All.ToArray();
+            foreach (bool kept in new[] { false, true })
             {
-                if (go.transform.parent == null)
+                foreach (GameObject go in all)
                 {
-                    Visit(go.transform, screenPos, ref hit);
+                    if (go.transform.parent == null && go.m_KeepOnLoad == kept)
+                    {
+                        Visit(go.transform, screenPos, ref hit);
+                    }
                 }
             }
             return hit;
