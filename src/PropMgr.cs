@@ -3,17 +3,11 @@ using NorvaBex.GameClient.Fish;
 /// <summary>
 /// The results of the props (bombs and tinder) the server announces.
 /// </summary>
-public class PropMgr
+public class PropMgr : Singleton<PropMgr>
 {
-    static PropMgr instance;
-
     public static PropMgr Get()
     {
-        if (instance == null)
-        {
-            instance = new PropMgr();
-        }
-        return instance;
+        return Instance;
     }
 
     /// <summary>A bomb's result (S2C_ON_USE_BOMB): its fish die.</summary>

@@ -4,17 +4,11 @@ using UnityEngine;
 /// The screen's and canvas's sizes for the code that maps between them. The canvas is the screen in pixels (one
 /// canvas unit per pixel) and the world is the main camera's view (100 pixels per unit, origin at the centre).
 /// </summary>
-public class ResolutionMgr
+public class ResolutionMgr : Singleton<ResolutionMgr>
 {
-    static ResolutionMgr instance;
-
     public static ResolutionMgr Get()
     {
-        if (instance == null)
-        {
-            instance = new ResolutionMgr();
-        }
-        return instance;
+        return Instance;
     }
 
     /// <summary>The canvas size in canvas units.</summary>

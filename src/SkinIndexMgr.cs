@@ -4,11 +4,9 @@ using System.Collections.Generic;
 /// The gun skins' table: each skin's index and its battery skill's hit area. The project has six skins, ids 0..5
 /// ("BatteryInUse"); skins 1 and 5 (1-based numbers) hit a rectangle along the barrel, the others a sector.
 /// </summary>
-public class SkinIndexMgr
+public class SkinIndexMgr : Singleton<SkinIndexMgr>
 {
-    static SkinIndexMgr instance;
-
-    SkinIndexMgr()
+    public SkinIndexMgr()
     {
         for (int i = 0; i < 6; i++)
         {
@@ -19,11 +17,7 @@ public class SkinIndexMgr
 
     public static SkinIndexMgr Get()
     {
-        if (instance == null)
-        {
-            instance = new SkinIndexMgr();
-        }
-        return instance;
+        return Instance;
     }
 
     /// <summary>The battery skill's hit area per entry (FishMgr indexes it with the 1-based seat - 1).</summary>

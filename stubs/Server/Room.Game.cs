@@ -404,10 +404,10 @@ namespace ServerStub
         /// <summary>
         /// The game verbs of /admin/push: spawn (type, path, count, flag; flag=6 summons), formation (fmt), fishdead (id,
         /// default the oldest fish; drop=id:count,...), skillkill (n), sync (froze=1; type=1 asks another player),
-        /// unfreeze, farm (type, mine=0|1, reward=0|1, size, path), farmdie (id), farmclear, bot, syncfire (angle,
-        /// bullet), bomb (n), tinder (level), skillinit (type 1|2|3, angle), skillresult (type, gold), gold (value or
-        /// add). seat= picks the seat (a player's or robot's); it defaults to the player's, for syncfire and skillinit
-        /// (other seats' messages) to the first robot's.
+        /// unfreeze, farm (type, mine=0|1, reward=0|1, size, path), farmdie (id), farmclear, bot, botprop (name, value,
+        /// type: a robot's property), botleave, syncfire (angle, bullet), bomb (n), tinder (level), skillinit (type
+        /// 1|2|3, angle), skillresult (type, gold), gold (value or add). seat= picks the seat (a player's or robot's); it
+        /// defaults to the player's, for syncfire, skillinit and the robot verbs to the first robot's.
         /// </summary>
         partial void PushGame(Player p, string what, Dictionary<string, string> q, ref bool done)
         {
@@ -447,6 +447,13 @@ namespace ServerStub
                     break;
                 case "bot":
                     AddBot();
+                    break;
+                case "botprop":
+                    SetProp(other.Obj, q["name"], short.Parse(Arg(q, "type", "2")), q["value"]);
+                    break;
+                case "botleave":
+                    bots.Remove(other);
+                    Broadcast(Msg.DELETE_OBJECT, new DeleteObject { ObjectId = other.Obj.Id });
                     break;
                 case "syncfire":
                     Cast(GameMsg.S2C_SYNC_FIRE, new SyncFire { Seatid = other.Seat, Angle = arg("angle", 0), Bulletid = arg("bullet", 0) });

@@ -47,6 +47,7 @@ public class DropTests
         Assert.Equal("x2", item.countText.text);
         Assert.True(Sea.Gone(item, 2));
         Assert.True(AtGun(item, gun));
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 
     [Fact]
@@ -59,6 +60,7 @@ public class DropTests
         DropItem[] drops = Sea.Live<DropItem>("DropItem");
         Assert.Equal(9, drops.Count(d => d.type == 1));
         Assert.Equal(new[] { 46, 47, 48 }, drops.Where(d => d.type != 1).Select(d => d.type).OrderBy(x => x));
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 
     [Fact]
@@ -80,5 +82,6 @@ public class DropTests
         Assert.False(score.scoreText.gameObject.activeSelf || score.add.activeSelf);
         Assert.True(Frames.RunUntil(() => drops.All(d => !d.gameObject.activeSelf), 2.5f));
         Assert.All(drops, d => Assert.True(AtGun(d, bot)));
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 }

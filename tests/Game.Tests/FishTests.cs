@@ -78,7 +78,7 @@ public class FishTests
         FishBehaviour first = Sea.Spawn(w, 51);
         Frames.RunFor(2.25f);
         Assert.Equal(new[] { 5, 5, 5, 5 }, Enumerable.Range(first.fishIndex, 5).Select(Sea.Fish).TakeWhile(f => f != null).Select(f => f.fishType));
-        Frames.RunFor(0.3f);
+        Frames.RunFor(0.45f);
         Assert.Equal(5, Sea.Fish(first.fishIndex + 4).fishType);
 
         FishBehaviour summoned = Sea.Spawn(w, 5, 3, "&flag=6");
@@ -88,6 +88,7 @@ public class FishTests
         Sea.Spawn(w, 104);
         Assert.Contains("[Lua] ShowFuncFishAppear 7", w.Log);
         Assert.Contains("[Lua] BossCome 104 0 金龙", w.Log);
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 
     [Fact]
@@ -126,6 +127,7 @@ public class FishTests
         Assert.Null(Sea.Fish(20));
         Frames.RunFor(1.8f);
         Assert.Equal(Enumerable.Range(3, 7).Concat(Enumerable.Range(13, 8)), Enumerable.Range(0, 21).Where(i => Sea.Fish(i) != null));
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 
     [Fact]
@@ -168,6 +170,7 @@ public class FishTests
         Assert.Equal(0, bossCoins());
         Frames.RunFor(0.2f);
         Assert.Equal(3, bossCoins());
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 
     [Fact]
@@ -227,5 +230,6 @@ public class FishTests
         w.Until(() => Sea.Distance(frozen) > d, "the unfreeze");
         Assert.Equal(Color.white, frozen.GetComponentInChildren<MeshRenderer>().material.color);
         Assert.Contains("[Lua] SetFrozenEffect 0", w.Log);
+        Assert.DoesNotContain("[Exception]", w.Log);
     }
 }

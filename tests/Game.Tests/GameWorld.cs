@@ -91,8 +91,8 @@ public sealed class GameWorld : IDisposable
         return NetObjMgr.Instance.GetMainRole();
     }
 
-    /// <summary>Logs in with the room's timer off (each test pushes what it needs) into the host's game scene, the
-    /// guns set up as the Lua layer does (GunMgr.InitGun).</summary>
+    /// <summary>Logs in with the room's timer off (each test pushes what it needs) into the host's game scene, and
+    /// waits for the guns the Lua layer sets up there (GunMgr.InitGun).</summary>
     public NetObject ToFishGame()
     {
         Server.RoomTimer = false;
@@ -100,9 +100,7 @@ public sealed class GameWorld : IDisposable
         MethodInfo build = typeof(Program).Assembly.GetType("GameScene").GetMethod("Build", BindingFlags.NonPublic | BindingFlags.Static);
         SceneManager.Register("game", () => build.Invoke(null, null));
         NetObject main = ToGame();
-        Until(() => FishMgr.Get() != null && GunMgr.Get() != null, "the game scene");
-        Frames.Step();
-        GunMgr.Get().InitGun();
+        Until(() => FishMgr.Get() != null && GunMgr.Get() != null && GunMgr.Get().myGun != 0, "the game scene's guns");
         return main;
     }
 

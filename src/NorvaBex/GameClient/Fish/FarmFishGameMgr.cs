@@ -5,17 +5,11 @@ namespace NorvaBex.GameClient.Fish
     /// <summary>
     /// The fish pond (养鱼池) game's data for the Lua panels.
     /// </summary>
-    public class FarmFishGameMgr
+    public class FarmFishGameMgr : Singleton<FarmFishGameMgr>
     {
-        static FarmFishGameMgr instance;
-
         public static FarmFishGameMgr Get()
         {
-            if (instance == null)
-            {
-                instance = new FarmFishGameMgr();
-            }
-            return instance;
+            return Instance;
         }
 
         /// <summary>A pond fish's data for the catch panel ("CatchFishInfoPanel"), under the keys the server's

@@ -7,17 +7,11 @@ namespace NorvaBex.GameClient.Fish
     /// The die effects FishMgr.FishDie shows at a dead fish's world position for some fish categories: one-shot
     /// effects of the "Effect" pool (each an Effect that returns itself after 2 s).
     /// </summary>
-    public class FishDieEffectMgr
+    public class FishDieEffectMgr : Singleton<FishDieEffectMgr>
     {
-        static FishDieEffectMgr instance;
-
         public static FishDieEffectMgr Get()
         {
-            if (instance == null)
-            {
-                instance = new FishDieEffectMgr();
-            }
-            return instance;
+            return Instance;
         }
 
         /// <summary>A tinder (item_huozhong) dropped for the local player.</summary>

@@ -157,7 +157,7 @@ namespace NorvaBex.GameClient.Fish
                     continue;
                 }
                 int path = fishBehaviour.PathId;
-                float distance = fishBehaviour.fishMovement.cursor.Distance;
+                float distance = fishBehaviour.fishMovement == null ? 0 : fishBehaviour.fishMovement.cursor.Distance;
 
                 SimpleJson.JsonObject fishinfo = new SimpleJson.JsonObject();
 
@@ -204,7 +204,7 @@ namespace NorvaBex.GameClient.Fish
                 // turned on for each one.
                 if (fishBehaviour != null && frozen)
                 {
-                    fishBehaviour.fishMovement.SetSpeed(frozen);
+                    if (fishBehaviour.fishMovement != null) fishBehaviour.fishMovement.SetSpeed(frozen);
                     GlobalCSharpCallLua.Get().SetFrozenEffect(1);
                 }
             }
@@ -325,11 +325,9 @@ namespace NorvaBex.GameClient.Fish
                 FishPathMgr.Get().DespawnSingleMovement(item.Value.fishMovement);
 
                 fishMapWithId.Remove(fishCS.fishIndex);
+                fishMapWithObj.Remove(item.Value.gameObject);
             }
         }
-
-        // The whole object map is cleared, including the entries of the fish that were kept.
-        fishMapWithObj.Clear();
     }
 
     private void FarmFishDie(byte[] data)
@@ -545,7 +543,8 @@ namespace NorvaBex.GameClient.Fish
     {
         PathFormationData fishFormationData = FishPathMgr.GetPathFormationData(fishFormationId - 1);
 
-        PathFormationSub[] pathFormationSubs = fishFormationData.subs;
+        // Copies, so the shared table keeps its schedule for later formations.
+        PathFormationSub[] pathFormationSubs = System.Array.ConvertAll(fishFormationData.subs, sub => sub.Copy());
 
         for (int i = 0; i < pathFormationSubs.Length; ++i)
         {

@@ -84,6 +84,10 @@ namespace NorvaBex.GameClient.Fish
         public PointInfo[] points;
         public int pastFishCount;
 
+        public PathFormationSub Copy()
+        {
+            return (PathFormationSub)MemberwiseClone();
+        }
     }
 
     [System.Serializable]

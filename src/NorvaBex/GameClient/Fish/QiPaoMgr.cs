@@ -6,19 +6,13 @@ namespace NorvaBex.GameClient.Fish
     /// <summary>
     /// The bubbles (气泡) on the screen, the ones FishDieEffectMgr.SpawnQiPaoEffect shows; a fish tide clears them.
     /// </summary>
-    public class QiPaoMgr
+    public class QiPaoMgr : Singleton<QiPaoMgr>
     {
-        static QiPaoMgr instance;
-
         readonly HashSet<Transform> qiPaos = new HashSet<Transform>();
 
         public static QiPaoMgr Get()
         {
-            if (instance == null)
-            {
-                instance = new QiPaoMgr();
-            }
-            return instance;
+            return Instance;
         }
 
         /// <summary>A bubble spawned from the "Effect" pool.</summary>

@@ -1,0 +1,59 @@
+using System.Linq;
+using NorvaBex.GameClient;
+using NorvaBex.GameClient.Fish;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Issue 4, job 6: the fish pond's fish (养鱼池).</summary>
+public class FishFarmTests
+{
+    static bool Shown(FarmFishBehaviour fish, string child)
+    {
+        return fish.m_fishStatusTf.Find(child).gameObject.activeSelf;
+    }
+
+    [Fact]
+    public void PondFishShowTheirOwnerOrClaimLabelDieAreClearedAndTheirRewardIsClaimed()
+    {
+        using GameWorld w = new GameWorld();
+        NetObject main = w.ToFishGame();
+        FarmFishBehaviour mine = Sea.Push<FarmFishBehaviour>(w, "what=farm&mine=1&size=2&path=1");
+        Assert.True(Shown(mine, "FishOwner/MyMasterName") && !Shown(mine, "FishOwner/OtherMasterName") && !Shown(mine, "GetReward"));
+        Assert.Equal("500金币", mine.m_fishStatusTf.Find("FishOwner/FishValue").GetComponent<Text>().text);
+        Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(i => mine.transform.GetChild(i).gameObject.activeSelf));
+        Frames.Step();
+        Vector3 ui = SuperUtils.SceneToUiPos(mine.transform.position);
+        Assert.True(Vector3.Distance(new Vector3(ui.x, ui.y + 60, 0), mine.m_fishStatusTf.localPosition) < 3);
+
+        FarmFishBehaviour other = Sea.Push<FarmFishBehaviour>(w, "what=farm&mine=0&path=2");
+        Assert.True(Shown(other, "FishOwner/OtherMasterName") && !Shown(other, "FishOwner/MyMasterName"));
+        Assert.Equal("鱼塘主", other.m_fishStatusTf.Find("FishOwner/OtherMasterName").GetComponent<Text>().text);
+        FishMgr.Get().LuaCatchFarmFish(other.fishIndex);
+        Assert.Contains("[Lua] CLOpenUIAsyncOfS {\"uiName\":\"CatchFishInfoPanel\",\"parm1\":{\"id\":" + other.fishIndex, w.Log);
+
+        // the reward button claims it (110): the server takes the fish back and pays
+        FarmFishBehaviour claim = Sea.Push<FarmFishBehaviour>(w, "what=farm&mine=1&reward=1&path=3");
+        Transform label = claim.m_fishStatusTf;
+        Assert.True(Shown(claim, "GetReward") && !Shown(claim, "FishOwner"));
+        long gold = main.GetLong("Gold");
+        label.Find("GetReward/Button").GetComponent<Button>().onClick.Invoke();
+        w.Until(() => !claim.gameObject.activeSelf && main.GetLong("Gold") == gold + 500, "the claimed reward");
+        Assert.False(label.gameObject.activeSelf);
+        FishMgr.Get().LuaCatchFarmFish(claim.fishIndex);
+        Assert.Contains("[Lua] CLOpenUIAsyncOfS {\"uiName\":\"ReconnectPanel\",\"content\":\"这条鱼已经被其他人捕捞或主人回收啦\"", w.Log);
+
+        // 68 clears the other owners' fish; the player's own stay
+        label = other.m_fishStatusTf;
+        w.Push("what=farmclear");
+        w.Until(() => !other.gameObject.activeSelf, "the cleared pond");
+        Assert.False(label.gameObject.activeSelf);
+        Assert.Same(mine, FishMgr.Get().GetFishById(mine.fishIndex));
+        label = mine.m_fishStatusTf;
+        w.Push("what=farmdie&id=" + mine.fishIndex);
+        w.Until(() => !mine.gameObject.activeSelf, "the pond fish's death");
+        Assert.False(label.gameObject.activeSelf);
+        Assert.Null(FishMgr.Get().GetFishById(mine.fishIndex));
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
+}
