@@ -240,12 +240,14 @@ public class GunBehaviour : MonoBehaviour
         rageObj.SetActive(state > 0);
     }
 
-    /// <summary>Locks the fish: the barrel turns to it at once and follows it (Update).</summary>
+    /// <summary>Locks the fish: the barrel turns to it at once and follows it (Update); the gun is locking until
+    /// UnLockFish (GunMgr unlocks other seats' guns by this when their shots come unlocked).</summary>
     public void LockFish(FishBehaviour fish)
     {
         lockFish = fish;
         if (fish != null)
         {
+            bIsLocking = true;
             AimAt(fish.transform.position);
         }
     }
@@ -253,6 +255,7 @@ public class GunBehaviour : MonoBehaviour
     public void UnLockFish()
     {
         lockFish = null;
+        bIsLocking = false;
         lockObj.SetActive(false);
     }
 
@@ -419,31 +422,42 @@ public class GunBehaviour : MonoBehaviour
 
     /// <summary>Uses the equipped skill cannon: Eat fires the TongBao projectile, Missile opens, refreshes or aims
     /// the beam. The local player's calls pass angle 0: the aim is the barrel's. A seat across the table is back
-    /// row. Another seat's skill that arrives before its cannon is put on the gun at once.</summary>
+    /// row. Another seat's skill that arrives before its cannon is put on the gun at once and used a frame later,
+    /// once the cannon's parts have started (their Start resets them).</summary>
     public void UseSkillCannonSkill(int type, bool isMine, bool backRow, float angle, bool isOpenOrRefresh, bool isGunLive)
     {
         BaseFunctionCannon cannon = cannons[type];
+        backRow = backRow || posIndex >= 3;
         if (!cannon.gameObject.activeSelf)
         {
-            if (!isGunLive)
+            if (isGunLive)
             {
-                return;
+                TakeCannon(type, isMine, transform.TransformPoint(normalPos));
+                StartCoroutine(UseNextFrame(cannon, angle, backRow, isOpenOrRefresh));
             }
-            cannon = TakeCannon(type, isMine, transform.TransformPoint(normalPos));
+            return;
         }
         if (isMine)
         {
             angle = rotateAngel;
             GunMgr.Get().bIsFiringPeriod = true;
         }
-        cannon.Use(angle, backRow || posIndex >= 3, isOpenOrRefresh, isGunLive);
+        cannon.Use(angle, backRow, isOpenOrRefresh, isGunLive);
     }
 
-    /// <summary>Takes the skill cannon off the gun and brings the normal cannon back.</summary>
+    IEnumerator UseNextFrame(BaseFunctionCannon cannon, float angle, bool backRow, bool isOpenOrRefresh)
+    {
+        yield return null;
+        cannon.Use(angle, backRow, isOpenOrRefresh, true);
+    }
+
+    /// <summary>Takes the skill cannon off the gun (stopping its flight in, so it does not arrive) and brings the
+    /// normal cannon back.</summary>
     public void ResetSkillGun()
     {
         if (skillCannon != null)
         {
+            skillCannon.transform.DOKill();
             skillCannon.gameObject.SetActive(false);
             skillCannon = null;
         }

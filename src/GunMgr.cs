@@ -1097,6 +1097,7 @@ public class GunMgr : MonoBehaviour
                     if (type == RoomTypeCrystal)     // 水晶炮台的炮值不需要调整
                     {
                         OnFireFailed();
+                        return;
                     }
                     else if (type == RoomTypeHuolong)     // 火龙房间的炮值不需要调整
                     {

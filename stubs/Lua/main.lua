@@ -21,6 +21,7 @@ end
 
 function TryToChangeScene(sceneName)
     log("TryToChangeScene", sceneName)
+    CS.CommonLoadingPanel.Get():Hide()
     SceneManager.LoadScene(sceneName)
 end
 

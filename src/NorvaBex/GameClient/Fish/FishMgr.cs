@@ -1749,7 +1749,7 @@ namespace NorvaBex.GameClient.Fish
             Vector3 gunToFishVector = fishPos - gunPos;
 
             //计算枪管与发射方向的向量夹角
-            float angle = Mathf.Acos(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized)) * 57.29578f;//弧度=》角度
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * 57.29578f;//弧度=》角度
 
             //sin = 对边距离比斜边
             float xDistance1 = Mathf.Sin((Mathf.PI / 180) * angle) * distance1;
@@ -1815,7 +1815,7 @@ namespace NorvaBex.GameClient.Fish
             Vector3 gunToFishVector = fishPos - gunPos;
 
             //计算枪管与发射方向的向量夹角
-            float angle = Mathf.Acos(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized)) * 57.29578f;//弧度=》角度
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * 57.29578f;//弧度=》角度
 
             //计算鱼到枪管的距离小于扇形的半径，而且处于扇形的角度范围内
             if (distance1 < SkinIndexMgr.Get().gunMall[seatid - 1].distance && angle < SkinIndexMgr.Get().gunMall[seatid - 1].angle)
