@@ -255,9 +255,14 @@ namespace ServerStub
             }
         }
 
-        /// <summary>Skill kills (29); a skill's commit (type > 0) also gets its result with the gold (S2C_SKILL_RESULT).</summary>
+        /// <summary>Skill kills (29); a skill's commit (type > 0) that kills also gets its result with the gold
+        /// (S2C_SKILL_RESULT); a commit that hits nothing gets no answer.</summary>
         void SkillKill(Player p, List<int> ids, int type)
         {
+            if (type > 0 && ids.Count == 0)
+            {
+                return;
+            }
             SkillKillFish msg = new SkillKillFish { Seatid = p.Seat, Score = (int)Remove(p, ids) };
             msg.DeadFish.Add(ids);
             Cast(GameMsg.SKILL_KILL, msg);
