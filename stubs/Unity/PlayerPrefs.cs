@@ -11,7 +11,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -35,26 +34,11 @@ namespace UnityEngine
             File.WriteAllText(s_File, JsonSerializer.Serialize(s_Store));
         }
 
-        static void Remove(Store s, string key)
-        {
-            s.Ints.Remove(key);
-            s.Floats.Remove(key);
-            s.Strings.Remove(key);
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             lock (s_Lock)
             {
                 return Current().Ints.TryGetValue(key, out int v) ? v : defaultValue;
-            }
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            lock (s_Lock)
-            {
-                return Current().Floats.TryGetValue(key, out float v) ? v : defaultValue;
             }
         }
 
@@ -68,70 +52,23 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value)
         {
-            lock (s_Lock)
-            {
-                Store s = Current();
-                Remove(s, key);
-                s.Ints[key] = value;
-                Write();
-            }
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            lock (s_Lock)
-            {
-                Store s = Current();
-                Remove(s, key);
-                s.Floats[key] = value;
-                Write();
-            }
+            Set(key, s => s.Ints[key] = value);
         }
 
         public static void SetString(string key, string value)
         {
-            lock (s_Lock)
-            {
-                Store s = Current();
-                Remove(s, key);
-                s.Strings[key] = value;
-                Write();
-            }
+            Set(key, s => s.Strings[key] = value);
         }
 
-        public static bool HasKey(string key)
+        // A key holds one value: setting it under one type drops it under the other.
+        static void Set(string key, System.Action<Store> put)
         {
             lock (s_Lock)
             {
                 Store s = Current();
-                return s.Ints.ContainsKey(key) || s.Floats.ContainsKey(key) || s.Strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-            {
-                Remove(Current(), key);
-                Write();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Current();
-                s_Store = new Store();
-                Write();
-            }
-        }
-
-        public static void Save()
-        {
-            lock (s_Lock)
-            {
-                Current();
+                s.Ints.Remove(key);
+                s.Strings.Remove(key);
+                put(s);
                 Write();
             }
         }
