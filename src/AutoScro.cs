@@ -107,11 +107,13 @@ public class AutoScro : MonoBehaviour {
     public void InitTweenPos(int tweenP, int index, JsonObject msg, bool needCb)
     {
         Transform tf = TFList[tweenP];
+        // A row is recycled on the tick its tween ends, so that tween is completed, not cancelled:
+        // its entry goes back to the queue.
+        tf.DOKill(true);
         InitItem(TFList[tweenP], msg,m_pageType);
         // singleHigh is divided by 100 to turn it into world units; a row at index i starts (i+1)
         // row heights below Model.
         tf.position = new Vector3(modelTf.position.x, modelTf.position.y - (index + 1) * singleHigh/100f , 0);
-        tf.DOKill();
         // Travel time grows with distance, so every row moves at the same speed; on arrival the
         // entry goes back to the queue so it repeats.
         tf.DOMove(new Vector3(modelTf.position.x, modelTf.position.y, modelTf.position.z), time*(index+1)).SetEase(Ease.Linear).OnComplete(() =>

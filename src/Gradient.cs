@@ -34,9 +34,10 @@ public class Gradient : BaseMeshEffect
 		{
 			// The fade advances in 50 equal steps across the given duration.
 			yield return new WaitForSeconds(timer/50);
-			topColor = new Color(topColor.r , topColor.g , topColor.b , topOriginA - topOriginA / 50);
-			bottomColor = new Color(bottomColor.r , bottomColor.g , bottomColor.b , bottomOriginA - bottomOriginA / 50);
 			timeT += timer/50;
+			topColor.a = (byte)Mathf.Lerp(topOriginA, 0, timeT / timer);
+			bottomColor.a = (byte)Mathf.Lerp(bottomOriginA, 0, timeT / timer);
+			graphic.SetVerticesDirty();
 		}
 
 		// Whatever the loop leaves, both colours end fully transparent; the bottom colour takes

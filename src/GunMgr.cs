@@ -210,6 +210,13 @@ public class GunMgr : MonoBehaviour
         fishSkillInfo.Get<string, int>("seatId", out seatId);
         fishSkillInfo.Get<string, int>("fishIndex", out fishIndex);
 
+        // A fish that isn't here leaves the gun as it was.
+        FishBehaviour fish = FishMgr.Get().GetFishById(fishIndex);
+        if (fish == null)
+        {
+            return;
+        }
+
         bool isMine = false;
         if (NetObjMgr.Instance.GetMainRole().GetShort("SeatID", 0) == seatId)
         {
@@ -230,12 +237,6 @@ public class GunMgr : MonoBehaviour
             // While bRatateBySkill is true, SetAngleByUseSkill stops touch aiming until the cannon
             // has landed.
             bRatateBySkill = true;
-        }
-
-        FishBehaviour fish = FishMgr.Get().GetFishById(fishIndex);
-        if (fish == null)
-        {
-            return;
         }
 
         var gunBehaviour = panelGunList[seatId];

@@ -21,7 +21,8 @@ namespace DG.Tweening
 
     /// <summary>
     /// A tween: waits its delay, then moves from the value read when it starts to its end value over its duration,
-    /// fires OnComplete and is killed. Tweens start on the frame after they are made.
+    /// fires OnComplete and is killed. A tween takes its first step at the "[DOTween]" object's next Update, which runs
+    /// among the scripts' Updates.
     /// </summary>
     public abstract class Tween
     {

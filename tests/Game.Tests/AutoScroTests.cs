@@ -69,6 +69,23 @@ public class AutoScroTests
     }
 
     [Fact]
+    public void EntriesGoRoundForAsLongAsTheTickerRuns()
+    {
+        // 5 entries on 3 rows: each row is recycled on the tick its tween ends
+        scro.InitView(Entries(5), 3, 50, 1f, 1);
+        Frames.RunFor(5f);
+        var shown = new System.Collections.Generic.List<string>();
+        for (int tick = 0; tick < 5; tick++)
+        {
+            Frames.RunFor(1f);
+            string[] rows = { Name(0), Name(1), Name(2) };
+            Assert.Equal(3, rows.Distinct().Count());
+            shown.AddRange(rows);
+        }
+        Assert.Equal(new[] { "p1", "p2", "p3", "p4", "p5" }, shown.Distinct().OrderBy(n => n));
+    }
+
+    [Fact]
     public void OtherPageTypesOnlyShowTheRows()
     {
         scro.InitView(Entries(1), 3, 50, 1f, 2);

@@ -43,6 +43,17 @@ public class FishFarmTests
         FishMgr.Get().LuaCatchFarmFish(claim.fishIndex);
         Assert.Contains("[Lua] CLOpenUIAsyncOfS {\"uiName\":\"ReconnectPanel\",\"content\":\"这条鱼已经被其他人捕捞或主人回收啦\"", w.Log);
 
+        // the claimed fish's pooled label goes to a 魔晶鱼 (a fish of its own), its pooled object to the next 金币鱼:
+        // one click on the label claims the 魔晶鱼 alone
+        FarmFishBehaviour crystal = Sea.Push<FarmFishBehaviour>(w, "what=farm&type=165&mine=1&reward=1&path=1");
+        FarmFishBehaviour coin = Sea.Push<FarmFishBehaviour>(w, "what=farm&mine=1&reward=1&path=2");
+        Assert.Same(label, crystal.m_fishStatusTf);
+        Assert.Same(claim, coin);
+        label.Find("GetReward/Button").GetComponent<Button>().onClick.Invoke();
+        w.Until(() => !crystal.gameObject.activeSelf && main.GetLong("Gold") >= gold + 1000, "the 魔晶鱼's claim");
+        Assert.True(coin.gameObject.activeSelf);
+        Assert.Equal(gold + 1000, main.GetLong("Gold"));
+
         // 68 clears the other owners' fish; the player's own stay
         label = other.m_fishStatusTf;
         w.Push("what=farmclear");

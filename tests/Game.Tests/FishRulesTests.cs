@@ -15,8 +15,11 @@ public class FishRulesTests
     {
         using GameWorld w = new GameWorld();
         w.ToFishGame();
-        FishMgr.Get().RecoveryFromation(2, 1.3f);
-        Frames.RunFor(4.5f);
+        // 3.5 s in, formation 2's first two subs (ids 0-11) are done; the last two resume at their fourth fish
+        FishMgr.Get().RecoveryFromation(2, 3.5f);
+        Frames.RunFor(1.6f);
+        Assert.Equal(new[] { 15, 16, 17, 21, 22, 23 }, Enumerable.Range(0, 24).Where(i => Sea.Fish(i) != null));
+        Frames.RunFor(2.9f);
         // formation 2's last two subs start at 2 s, as in the server's record of the room
         w.Push("what=formation&fmt=2");
         w.Until(() => Sea.Fish(0) != null, "formation 2");

@@ -118,15 +118,18 @@ public class FishTests
         Assert.True(GunMgr.Get().panelGunList[0].huoZhongMask.activeSelf);
         Assert.Contains("[Lua] PlayAudio fisharraycome", w.Log);
 
-        // 1.2 s into formation 1: the first two subs resume at their fourth fish, the third waits its last 1.8 s
+        // 1.2 s into formation 1: the fish an uninterrupted run still spawns, with its ids and times. The first sub
+        // resumes at its fourth fish and the second at its third, both at 1.5 s; the third sub's fish comes at 3 s.
         FishMgr.Get().DespawnAllFish();
         FishMgr.Get().RecoveryFromation(1, 1.2f);
-        Frames.Step();
-        Assert.Equal(new[] { 3, 13 }, Enumerable.Range(0, 21).Where(i => Sea.Fish(i) != null));
-        Frames.RunFor(1.75f);
+        Frames.RunFor(0.25f);
+        Assert.DoesNotContain(Enumerable.Range(0, 21), i => Sea.Fish(i) != null);
+        Frames.RunFor(0.1f);
+        Assert.Equal(new[] { 3, 12 }, Enumerable.Range(0, 21).Where(i => Sea.Fish(i) != null));
+        Frames.RunFor(1.4f);
         Assert.Null(Sea.Fish(20));
-        Frames.RunFor(1.8f);
-        Assert.Equal(Enumerable.Range(3, 7).Concat(Enumerable.Range(13, 8)), Enumerable.Range(0, 21).Where(i => Sea.Fish(i) != null));
+        Frames.RunFor(2.3f);
+        Assert.Equal(Enumerable.Range(3, 7).Concat(Enumerable.Range(12, 9)), Enumerable.Range(0, 21).Where(i => Sea.Fish(i) != null));
         Assert.DoesNotContain("[Exception]", w.Log);
     }
 

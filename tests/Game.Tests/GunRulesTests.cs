@@ -21,6 +21,9 @@ public class GunRulesTests
         GunMgr mgr = GunMgr.Get();
         GunBehaviour gun = Table.Gun(0);
         FishBehaviour fish = Table.Still(w, 1, 5);
+        // a cannon for a fish that isn't here leaves the gun as it was
+        w.Lua("CS.GunMgr.Get():HandleS2C_TongBaoFishInfo({seatId = 0, fishIndex = 424242})");
+        Assert.False(mgr.bIsEquipFuncCannon || mgr.bRatateBySkill);
         w.Lua("CS.GunMgr.Get():HandleS2C_XuKongFishInfo({seatId = 0, fishIndex = " + fish.fishIndex + "})");
         // the barrel does not turn and neither a tap nor a hold fires
         Table.Tap(fish.transform.position);

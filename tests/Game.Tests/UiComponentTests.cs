@@ -34,9 +34,13 @@ public class UiComponentTests
         foreach (int i in new[] { 0, 1, 5, 6, 7, 11 }) Assert.Equal((Color32)Color.white, v[i].color);
         foreach (int i in new[] { 2, 3, 4, 8, 9, 10 }) Assert.Equal((Color32)Color.black, v[i].color);
 
+        // halfway through the fade, both alphas are about half and the colours keep their RGB
         gradient.SetDoFade(0.5f);
-        Frames.RunFor(3f);
-        text.Rebuild();
+        Frames.RunFor(0.25f, 0.01f);
+        Assert.InRange(text.vertices[0].color.a, 120, 135);
+        Assert.Equal(new Color32(0, 0, 0, text.vertices[0].color.a), text.vertices[2].color);
+        Assert.Equal(255, text.vertices[1].color.r);
+        Frames.RunFor(0.3f, 0.01f);
         Assert.All(text.vertices, x => Assert.Equal(0, x.color.a));
     }
 

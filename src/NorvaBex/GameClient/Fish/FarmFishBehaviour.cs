@@ -51,8 +51,8 @@ namespace NorvaBex.GameClient.Fish
             PathId = pathId;
             m_fishStatusTf = MB_Singleton<FishScoreMgr>.Get().CreatefarmFishStatus();
             Button getBtn = m_fishStatusTf.Find("GetReward/Button").GetComponent<Button>();
-            // A listener is added each time a status label is created, so the label must not be
-            // handed out again with an old listener still attached.
+            // The label is pooled, so the listener of the fish it last served is removed first.
+            getBtn.onClick.RemoveAllListeners();
             getBtn.onClick.AddListener(GetReward);
 
             // Ownership is decided by comparing the fish's master id with the main role's "Uid"

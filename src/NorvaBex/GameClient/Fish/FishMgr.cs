@@ -556,16 +556,15 @@ namespace NorvaBex.GameClient.Fish
             }
             else
             {
-                pathFormationSubs[i].delay = 0;
-                // A non-positive interval would make the division above meaningless, so 0.75 s is
+                // A non-positive interval would make the division below meaningless, so 0.75 s is
                 // used in its place.
                 if (pathFormationSubs[i].interval <= 0)
                 {
                     pathFormationSubs[i].interval = 0.75f;
                 }
-                // delay was set to 0 just above, so this is ceil(pastTime / interval). Example:
-                // pastTime 3.0 s with interval 0.75 gives 4 fish already spawned, so spawning
-                // resumes at the fifth.
+                // The fish spawned before pastTime, counted from the sub's own delay. Example:
+                // delay 1.0 s, pastTime 4.0 s and interval 0.75 give 4 fish already spawned, so
+                // spawning resumes at the fifth.
                 pathFormationSubs[i].pastFishCount = (int)Mathf.Ceil((pastTime - pathFormationSubs[i].delay) / pathFormationSubs[i].interval);
 
                 // Clamped so a long pause never claims more fish than the sub holds. Such a sub
@@ -574,20 +573,22 @@ namespace NorvaBex.GameClient.Fish
                 {
                     pathFormationSubs[i].pastFishCount = pathFormationSubs[i].fishCount;
                 }
+                // The wait until the next fish's own time in an uninterrupted run.
+                pathFormationSubs[i].delay += pathFormationSubs[i].pastFishCount * pathFormationSubs[i].interval - pastTime;
             }
         }
 
         int startIndex = 0;
         for (int i = 0; i < pathFormationSubs.Length; ++i)
         {
-            // Only subs with fish still to spawn start a coroutine and advance startIndex. Fully
-            // spawned subs add nothing to the index range.
+            // Only subs with fish still to spawn start a coroutine. Every sub advances startIndex,
+            // as in CreateFormation.
             if (pathFormationSubs[i].pastFishCount >= 0 && pathFormationSubs[i].pastFishCount < pathFormationSubs[i].fishCount)
             {
                 StartCoroutine(RecoverySub(pathFormationSubs[i], startIndex));
-
-                startIndex += pathFormationSubs[i].fishCount;
             }
+
+            startIndex += pathFormationSubs[i].fishCount;
         }
     }
 
