@@ -16,7 +16,8 @@ public class AssetsUpdater : MonoBehaviour
     static AssetsUpdater instance;
 
     public Action UpdateComplete;
-    /// <summary>(type, index, total): type 0 while checking, 1 after each downloaded file.</summary>
+    /// <summary>(type, index, total): type 0 while checking, 1 as each file starts downloading (index: the files
+    /// stored so far) and once it is stored.</summary>
     public Action<int, int, int> OnProgress;
     /// <summary>Check only, download nothing.</summary>
     public bool ignoreAssetBundle;
@@ -79,6 +80,7 @@ public class AssetsUpdater : MonoBehaviour
                 yield break;
             }
             WWW www = new WWW(baseUrl + todo[i][0]);
+            if (OnProgress != null) OnProgress(1, i, todo.Count);
             yield return www;
             if (www.error != null)
             {
@@ -100,6 +102,9 @@ public class AssetsUpdater : MonoBehaviour
         {
             return "";
         }
-        return Convert.ToHexString(MD5.HashData(File.ReadAllBytes(path))).ToLowerInvariant();
+        using (MD5 md5 = MD5.Create())
+        {
+            return BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(path))).Replace("-", "").ToLowerInvariant();
+        }
     }
 }

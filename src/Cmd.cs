@@ -21,4 +21,7 @@ public enum Cmd
     /// <summary>The local player's shot (a SyncFire: its seat, angle and bullet id), which the server passes on to the
     /// other seats as S2C_SYNC_FIRE.</summary>
     C2S_FIRE = 15,
+    /// <summary>The local player's own step-down of the bet (a JsonMessage holding the new value), which the server
+    /// sets as the player's "BulletValue".</summary>
+    C2S_CHANGE_BULLET_VALUE = 16,
 }

@@ -224,14 +224,23 @@ public class GunBehaviour : MonoBehaviour
         {
             return false;
         }
-        SetGunValue(best);
+        StepGunValue(best);
         return true;
     }
 
     /// <summary>The Huolong room: the bet goes back to the room's minimum.</summary>
     public void ChangeCurGunValueHuolong(int minBV)
     {
-        SetGunValue(minBV);
+        StepGunValue(minBV);
+    }
+
+    /// <summary>
+    /// The player's own step-down: shown at once and told to the server, whose "BulletValue" then follows it.
+    /// </summary>
+    void StepGunValue(int value)
+    {
+        SetGunValue(value);
+        NetManager.Get().SendMsg((int)Cmd.C2S_CHANGE_BULLET_VALUE, new JsonMessage { Value = value.ToString() }.ToByteArray());
     }
 
     public void SetRageState(int state)

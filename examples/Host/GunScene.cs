@@ -9,7 +9,8 @@ using UnityEngine.UI;
 /// rabbit), the empty-seat bubbles, the auto-fire button, "BanTouch", "SpiritScore", "DownUI/Gun1/Pochan"), and
 /// BulletMgr with the bullet prefab. Positions are world units (100 screen pixels a unit, the screen's centre at
 /// 0,0). The lower guns sit at the bottom corners; the upper ones (3 top-right, 4 top-left, across from 1 and 2)
-/// are turned 180 degrees, so they face down.
+/// are turned 180 degrees, so they face down. Beside them, the winners ticker that the Lua layer fills
+/// (AutoScro.InitView) at the top of the screen.
 /// </summary>
 internal static class GunScene
 {
@@ -38,6 +39,19 @@ internal static class GunScene
 
         BulletMgr bulletMgr = Node(root, "BulletMgr").AddComponent<BulletMgr>();
         bulletMgr.bulletPrefab = BulletPrefab();
+
+        // the ticker: its rows scroll up to "Model" from below; each row has its "PName" and "Gold"
+        GameObject winners = Node(root, "WinnerScroll");
+        Node(winners, "Model", 0, 2.8f);
+        GameObject grid = Node(winners, "Grid");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject row = Node(grid, "Row" + i);
+            Label(row, "PName", -0.9f, 0, "");
+            Label(row, "Gold", 0.9f, 0, "");
+            row.SetActive(false);
+        }
+        Set(winners.AddComponent<AutoScro>(), "m_grid", grid.transform);
     }
 
     /// <summary>A seat's gun (slot n), hidden until a player sits there, and its empty-seat bubble.</summary>

@@ -40,9 +40,11 @@ SceneManager.sceneLoaded('+', function(scene, mode)
     end
 end)
 
+-- Going back closes the net and clears the session's net objects, so a new login enters the game again.
 function GoBackLogin()
     log("GoBackLogin")
     NetManager.Get():CloseNet()
+    NetObjMgr.Instance:Clear()
     SceneManager.LoadScene("login")
 end
 

@@ -17,7 +17,7 @@ namespace ServerStub
             FARM_FISH = 65, FARM_DIE = 66, FARM_CLEAR = 68, SYNC_REPLY = 102, FARM_REWARD = 110;
         public const int C2S_ON_HIT_FISH = 2, S2C_SYNC_FIRE = 3, C2S_LOCK_FISH = 5, C2S_USE_BATTERY = 6, C2S_USE_TINDER = 7,
             S2C_USE_TINDER = 8, S2C_ON_USE_BOMB = 9, S2C_START_USE_TINDER = 10, S2C_ON_USE_TINDER = 11, S2C_BATTERY_Skill = 12,
-            S2C_SKILL_INIT = 13, S2C_SKILL_RESULT = 14, C2S_FIRE = 15;
+            S2C_SKILL_INIT = 13, S2C_SKILL_RESULT = 14, C2S_FIRE = 15, C2S_CHANGE_BULLET_VALUE = 16;
     }
 
     /// <summary>A fish type as the client's FishMgr table has it: FishType id, rate, speed, linked type (同类), boss.</summary>
@@ -53,6 +53,20 @@ namespace ServerStub
             K(20, 120, 0.6f), K(40, 120, 0.6f), K(82, 50, 0.8f, 1), K(104, 9999, 0.3f, 0, true), K(139, 120, 0.5f),
             K(147, 125, 0.5f), K(164, 120, 0.5f), K(165, 120, 0.5f), K(51, 9, 0.7f), K(52, 9, 0.7f), K(53, 9, 0.7f),
         }.ToDictionary(k => k.Type);
+        // the client's speeds (FishMgr's table) of the types Kinds leaves out, so the room keeps such a fish as long as the
+        // client's path and speed do
+        static readonly Dictionary<int, float> Speeds = new Dictionary<float, int[]>
+        {
+            { 0.2f, new[] { 24, 30, 138, 154, 157 } },
+            { 0.3f, new[] { 21, 22, 23, 25, 28, 29, 31, 32, 33, 34, 35, 36, 37, 38, 39, 50, 102, 103, 105, 106, 107, 108, 131, 135, 136, 137, 148, 149, 150, 151, 152, 153, 155, 156 } },
+            { 0.5f, new[] { 42, 43, 44, 47, 48, 141, 142, 143, 144, 145, 146, 166 } },
+            { 0.6f, new[] { 16, 17, 18, 19, 26, 27, 41, 45, 46, 97, 98 } },
+            { 0.7f, new[] { 54, 55, 56, 57, 58, 59, 60, 61, 62, 63, 64, 65, 66, 67, 68, 69, 70, 71, 72, 73, 74, 75, 76, 77, 78, 89, 90, 91, 92, 93, 94, 95, 96 } },
+            { 0.8f, new[] { 49, 83, 84, 85, 86, 87, 88 } },
+            { 1f, new[] { 9, 11, 12, 13, 14 } },
+            { 1.1f, new[] { 6, 7 } },
+            { 1.2f, new[] { 4, 99, 100, 110, 111, 112, 113, 114, 115, 116, 122, 123, 124, 125, 126, 127, 128 } },
+        }.SelectMany(g => g.Value.Select(type => KeyValuePair.Create(type, g.Key))).ToDictionary(p => p.Key, p => p.Value);
         // the timer's spawn order
         static readonly int[] SpawnCycle = { 1, 2, 5, 1, 8, 3, 10, 2, 15, 1, 5, 20, 8, 40, 82 };
         // the lengths of paths 1..8 in src/Data/Assets/DevHere/Datas/PathPointTable.bytes
@@ -89,6 +103,7 @@ namespace ServerStub
         {
             CustomHandlers[GameMsg.C2S_ON_HIT_FISH] = OnHit;
             CustomHandlers[GameMsg.C2S_FIRE] = (p, d) => Cast(GameMsg.S2C_SYNC_FIRE, SyncFire.Parser.ParseFrom(d), p);
+            CustomHandlers[GameMsg.C2S_CHANGE_BULLET_VALUE] = (p, d) => SetProp(p.Obj, "BulletValue", 2, int.Parse(JsonMessage.Parser.ParseFrom(d).Value));
             CustomHandlers[GameMsg.C2S_LOCK_FISH] = (p, d) => SetProp(p.Obj, "LockFish", 2, LockFish.Parser.ParseFrom(d).Fishindex);
             CustomHandlers[GameMsg.C2S_USE_BATTERY] = (p, d) =>
                 Cast(GameMsg.S2C_BATTERY_Skill, new SyncBatterySkill { Seatid = p.Seat, Angle = UseBatterySkill.Parser.ParseFrom(d).Angle }, p);
@@ -135,7 +150,8 @@ namespace ServerStub
 
         void Tick(DateTime now)
         {
-            fishes.Values.Where(f => (now - f.Born).TotalSeconds > f.Life + 1).ToList().ForEach(f => fishes.Remove(f.Id));
+            // pond fish stay until they die, are claimed or are cleared
+            fishes.Values.Where(f => f.Owner == null && (now - f.Born).TotalSeconds > f.Life + 1).ToList().ForEach(f => fishes.Remove(f.Id));
             if (ticks % FormationEvery == 0)
             {
                 StartFormation(ticks / FormationEvery % Formations.Length + 1);
@@ -168,7 +184,7 @@ namespace ServerStub
             OutFish msg = new OutFish { Count = count, Flag = flag };
             for (int i = 0; i < count; i++)
             {
-                Kind kind = Kinds.GetValueOrDefault(type) ?? K(type, 10, 1);
+                Kind kind = Kinds.GetValueOrDefault(type) ?? K(type, 10, Speeds.GetValueOrDefault(type, 1));
                 int pathId = path > 0 ? path : spawned % PathLength.Length + 1, id = nextId++;
                 spawned++;
                 if (type < 51 || type > 78)
@@ -220,6 +236,11 @@ namespace ServerStub
             Player shooter = bots.FirstOrDefault(b => b.Obj.Id == hit.Robot) ?? p;
             if (hit.Bulletid >= 0)
             {
+                // Gold never goes below 0: a shot's hit it can't charge kills nothing
+                if ((long)shooter.Obj.Find("Gold").Value < Bet(shooter))
+                {
+                    return;
+                }
                 AddGold(shooter, -Bet(shooter));
             }
             Kill(shooter, hit.Fishindex.Where(fishes.ContainsKey).Select(id => fishes[id])
@@ -256,11 +277,16 @@ namespace ServerStub
         }
 
         /// <summary>Skill kills (29); a skill's commit (type > 0) that kills also gets its result with the gold
-        /// (S2C_SKILL_RESULT); a commit that hits nothing gets no answer.</summary>
+        /// (S2C_SKILL_RESULT); a commit that hits nothing gets no answer but the rabbit's (3), whose results end it:
+        /// its result with gold 0.</summary>
         void SkillKill(Player p, List<int> ids, int type)
         {
             if (type > 0 && ids.Count == 0)
             {
+                if (type == 3)
+                {
+                    Cast(GameMsg.S2C_SKILL_RESULT, new FishSkillKillFish { SeatId = p.Seat, Type = type, Gold = 0 });
+                }
                 return;
             }
             SkillKillFish msg = new SkillKillFish { Seatid = p.Seat, Score = (int)Remove(p, ids) };

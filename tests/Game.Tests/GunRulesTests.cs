@@ -60,6 +60,8 @@ public class GunRulesTests
         Table.Tap(Sky);
         Assert.Equal("70", gun.gunValueText.text);
         Assert.Single(Table.Bullets(1));
+        // the step-down is told to the server, whose bet follows it
+        w.Until(() => main.GetInt("BulletValue") == 70, "the server's bet");
 
         // below the room's minimum (50): the relief while it is left today, else the purchase dialog
         w.Push("what=gold&value=40");

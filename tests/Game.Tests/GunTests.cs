@@ -445,6 +445,24 @@ public class GunTests
     }
 
     [Fact]
+    public void ARabbitWhoseBombsHitNothingEndsToo()
+    {
+        using GameWorld w = new GameWorld();
+        Table.Enter(w);
+        GunMgr mgr = GunMgr.Get();
+        BaseFunctionCannon rabbit = Table.Gun(0).robbitCannon;
+        FishBehaviour fish = Table.Still(w, 1, 5);
+        w.Lua("CS.GunMgr.Get():HandleS2C_RobbitFishInfo({seatId = 0, fishIndex = " + fish.fishIndex + "})");
+        Frames.RunFor(2.1f);
+        Assert.True(rabbit.gameObject.activeSelf);
+        w.Lua("CS.NorvaBex.GameClient.Fish.EffectMgr.Get():CreatRobbitBombs('[{\"x\":600,\"y\":-300}]', 0)");
+        w.Until(() => !rabbit.gameObject.activeSelf, "the rabbit's end");
+        Assert.Equal("0", rabbit.numText.text);
+        Assert.False(mgr.bIsEquipFuncCannon || mgr.bCanuseFuncFishSkill);
+        Assert.False(fish.isDying);
+    }
+
+    [Fact]
     public void OtherSeatsSkillsReplayFromTheServerAndSkillResultsOpenTheGainOnlyForTheOwner()
     {
         using GameWorld w = new GameWorld();

@@ -64,7 +64,7 @@ public class NetManagerTests
     public void DroppedConnectionOffersGoingBackToLogin()
     {
         using GameWorld world = new GameWorld("--room", "16");
-        world.ToGame();
+        NetObject first = world.ToGame();
         world.Push("what=drop");
         world.WaitDialog(Unstable);
         Assert.False(AssetsUpdater.Instance().couldContinue);
@@ -72,6 +72,11 @@ public class NetManagerTests
         world.Click("btnCancel");
         Assert.Contains("[Lua] GoBackLogin", world.Log);
         Assert.Equal(NetStatus.None, NetManager.Get().netStatus);
+
+        // a new login enters the game again
+        world.ToLogin();
+        world.Lua("StartLogin()");
+        world.Until(() => NetObjMgr.Instance.GetMainRole() != null && NetObjMgr.Instance.GetMainRole() != first, "the new session's role");
     }
 
     [Fact]

@@ -28,6 +28,7 @@ public class StartTests
         }, "the login scene");
 
         Assert.Contains("检查更新", shown);
+        Assert.Contains(shown, m => m.StartsWith("下载资源中"));
         Assert.Contains("OnProgress> type = 1, index = 1, total = 1", world.Log);
         Assert.True(File.Exists(Path.Combine(Context.Game.Config.UpdatePath, "main.lua")));
         Assert.Contains("[Lua] main.lua loaded", world.Log);
@@ -77,14 +78,14 @@ public class StartTests
         string original = File.ReadAllText(file);
         int Update()
         {
-            int downloads = 0;
+            int stored = 0;
             bool done = false;
             AssetsUpdater updater = new GameObject("Updater").AddComponent<AssetsUpdater>();
-            updater.OnProgress = (type, index, total) => downloads += type;
+            updater.OnProgress = (type, index, total) => stored = index;
             updater.UpdateComplete = () => done = true;
             updater.StartUpdate(Context.Game.Config);
             world.Until(() => done, "the update");
-            return downloads;
+            return stored;
         }
 
         Assert.Equal(0, Update());
