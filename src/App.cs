@@ -17,7 +17,9 @@ public class App : MB_Singleton<App>
     public string NotifyServerUrl;
     string platform;
 
-    /// <summary>The parsed settings file, read on first use.</summary>
+    /// <summary>
+    /// The parsed settings file, read on first use.
+    /// </summary>
     public static JsonObject Settings
     {
         get

@@ -16,12 +16,18 @@ public class AssetsUpdater : MonoBehaviour
     static AssetsUpdater instance;
 
     public Action UpdateComplete;
-    /// <summary>(type, index, total): type 0 while checking, 1 as each file starts downloading (index: the files
-    /// stored so far) and once it is stored.</summary>
+    /// <summary>
+    /// (type, index, total): type 0 while checking, 1 as each file starts downloading (index: the files
+    /// stored so far) and once it is stored.
+    /// </summary>
     public Action<int, int, int> OnProgress;
-    /// <summary>Check only, download nothing.</summary>
+    /// <summary>
+    /// Check only, download nothing.
+    /// </summary>
     public bool ignoreAssetBundle;
-    /// <summary>Set false to stop downloading after the current file (the update then does not complete).</summary>
+    /// <summary>
+    /// Set false to stop downloading after the current file (the update then does not complete).
+    /// </summary>
     public bool couldContinue = true;
     public long sumLoadedBytes;
     public long sumUpdateBytes;

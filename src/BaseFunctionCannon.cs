@@ -11,18 +11,26 @@ using UnityEngine.UI;
 /// </summary>
 public class BaseFunctionCannon : MonoBehaviour
 {
-    /// <summary>The number the cannon shows: the XuKong meter, the rabbit's gold.</summary>
+    /// <summary>
+    /// The number the cannon shows: the XuKong meter, the rabbit's gold.
+    /// </summary>
     public Text numText;
-    /// <summary>The skill (FishSkillType) and the owning seat, 0-based (GunMgr.panelGunList's index).</summary>
+    /// <summary>
+    /// The skill (FishSkillType) and the owning seat, 0-based (GunMgr.panelGunList's index).
+    /// </summary>
     [HideInInspector]
     public int skillType;
     [HideInInspector]
     public int seatId;
-    /// <summary>True on the local player's own cannon.</summary>
+    /// <summary>
+    /// True on the local player's own cannon.
+    /// </summary>
     [HideInInspector]
     public bool isPlayer;
 
-    /// <summary>The cannon is put on the gun: it gets ready.</summary>
+    /// <summary>
+    /// The cannon is put on the gun: it gets ready.
+    /// </summary>
     public virtual void Equip()
     {
         if (numText != null)
@@ -31,12 +39,16 @@ public class BaseFunctionCannon : MonoBehaviour
         }
     }
 
-    /// <summary>The skill is used (GunBehaviour.UseSkillCannonSkill).</summary>
+    /// <summary>
+    /// The skill is used (GunBehaviour.UseSkillCannonSkill).
+    /// </summary>
     public virtual void Use(float angle, bool backRow, bool isOpenOrRefresh, bool isGunLive)
     {
     }
 
-    /// <summary>Tells the other seats (through the server, S2C_SKILL_INIT) the skill's use.</summary>
+    /// <summary>
+    /// Tells the other seats (through the server, S2C_SKILL_INIT) the skill's use.
+    /// </summary>
     public void SendToServeinit(float angle, bool backRow, bool isOpenOrRefresh, bool isGunLive)
     {
         JsonObject jo = new JsonObject();
@@ -48,21 +60,21 @@ public class BaseFunctionCannon : MonoBehaviour
         MB_Singleton<NetManager>.Get().FishSkillInitToS(skillType, jo);
     }
 
-    /// <summary>Reports the fish the skill hit (the list may be empty).</summary>
+    /// <summary>
+    /// Reports the fish the skill hit (the list may be empty).
+    /// </summary>
     public void SendToServeKillFish(List<int> fishIds)
     {
         MB_Singleton<NetManager>.Get().FishSkillCommitToS(skillType, fishIds);
     }
 
-    /// <summary>The skill is over: the local player's gun can fire normally again, and the seat's gun takes the
-    /// cannon off.</summary>
+    /// <summary>
+    /// The skill is over: the local player's gun can fire normally again, and the seat's gun takes the
+    /// cannon off.
+    /// </summary>
     public virtual void OnSkillEnd()
     {
         GunMgr gunMgr = GunMgr.Get();
-        if (gunMgr == null)
-        {
-            return;
-        }
         if (isPlayer)
         {
             gunMgr.bIsEquipFuncCannon = false;

@@ -9,9 +9,13 @@ using UnityEngine;
 /// </summary>
 public class BulletBehaviour : MonoBehaviour
 {
-    /// <summary>World units per second.</summary>
+    /// <summary>
+    /// World units per second.
+    /// </summary>
     public float speed = 10f;
-    /// <summary>The firing gun's 1-based id.</summary>
+    /// <summary>
+    /// The firing gun's 1-based id.
+    /// </summary>
     [HideInInspector]
     public int gunId;
     [HideInInspector]
@@ -24,7 +28,9 @@ public class BulletBehaviour : MonoBehaviour
     FishBehaviour target;
     int targetIndex;
 
-    /// <summary>angle: the world z angle (0 = up the screen).</summary>
+    /// <summary>
+    /// angle: the world z angle (0 = up the screen).
+    /// </summary>
     public void Fire(GunBehaviour gun, int gunId, float angle, bool isMine, int bulletId)
     {
         this.gun = gun;
@@ -39,18 +45,12 @@ public class BulletBehaviour : MonoBehaviour
 
     void OnEnable()
     {
-        if (BulletMgr.Get() != null)
-        {
-            BulletMgr.Get().Add(this);
-        }
+        BulletMgr.Get().Add(this);
     }
 
     void OnDisable()
     {
-        if (BulletMgr.Get() != null)
-        {
-            BulletMgr.Get().Remove(this);
-        }
+        BulletMgr.Get().Remove(this);
     }
 
     void Update()
@@ -79,11 +79,13 @@ public class BulletBehaviour : MonoBehaviour
         transform.position = p;
     }
 
-    /// <summary>A fish (layer "Layer8") is hit: the local player's bullet reports it (a robot or hosted seat's is
-    /// reported for its owner), and the bullet ends.</summary>
+    /// <summary>
+    /// A fish (layer "Layer8") is hit: the local player's bullet reports it (a robot or hosted seat's is
+    /// reported for its owner), and the bullet ends.
+    /// </summary>
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (((1 << other.gameObject.layer) & LayerMask.GetMask("Layer8")) == 0 || FishMgr.Get() == null)
+        if (((1 << other.gameObject.layer) & LayerMask.GetMask("Layer8")) == 0)
         {
             return;
         }

@@ -8,7 +8,9 @@ using UnityEngine;
 /// </summary>
 public class BulletMgr : MB_Singleton<BulletMgr>
 {
-    /// <summary>Live bullets allowed per gun.</summary>
+    /// <summary>
+    /// Live bullets allowed per gun.
+    /// </summary>
     public int maxBulletsPerGun = 20;
     public GameObject bulletPrefab;
 
@@ -21,7 +23,9 @@ public class BulletMgr : MB_Singleton<BulletMgr>
         SetInstance(this);
     }
 
-    /// <summary>False when the gun (1-based gun id) already has its cap of live bullets.</summary>
+    /// <summary>
+    /// False when the gun (1-based gun id) already has its cap of live bullets.
+    /// </summary>
     public bool CheckFireEnable(int gunId)
     {
         int count = 0;
@@ -35,8 +39,10 @@ public class BulletMgr : MB_Singleton<BulletMgr>
         return count < maxBulletsPerGun;
     }
 
-    /// <summary>Fires a bullet from the gun's muzzle along its barrel; the local player's bullets get their id here,
-    /// other seats' keep the server's (0 = none). Returns the bullet's id.</summary>
+    /// <summary>
+    /// Fires a bullet from the gun's muzzle along its barrel; the local player's bullets get their id here,
+    /// other seats' keep the server's (0 = none). Returns the bullet's id.
+    /// </summary>
     public int Fire(GunBehaviour gun, int gunId, bool isMine, int bulletId)
     {
         BulletBehaviour bullet = pool.Find(b => !b.gameObject.activeSelf);

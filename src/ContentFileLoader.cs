@@ -22,14 +22,18 @@ public class ContentFileLoader<T> : MB_Singleton<T> where T : ContentFileLoader<
         return loaded;
     }
 
-    /// <summary>Loads the file; onText gets its text, or is not called when the load failed.</summary>
+    /// <summary>
+    /// Loads the file; onText gets its text, or is not called when the load failed.
+    /// </summary>
     protected void Load(string fileName, Action<string> onText)
     {
         loaded = false;
         StartCoroutine(IE_Load(App.Get().resUrl + fileName, onText));
     }
 
-    /// <summary>Loads a JSON object file.</summary>
+    /// <summary>
+    /// Loads a JSON object file.
+    /// </summary>
     protected void LoadJson(string fileName, Action<JsonObject> onJson)
     {
         Load(fileName, text => onJson((JsonObject)SimpleJson.SimpleJson.DeserializeObject(text)));

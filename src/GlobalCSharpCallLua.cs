@@ -30,7 +30,9 @@ public class GlobalCSharpCallLua : MB_Singleton<GlobalCSharpCallLua>
     public void TryToChangeScene(string sceneName) { Call("TryToChangeScene", sceneName); }
 
     // the fish, gun and drop code's calls
-    /// <summary>Set from Lua when the game runs an automatic test (auto fire needs no VIP level or trial card then).</summary>
+    /// <summary>
+    /// Set from Lua when the game runs an automatic test (auto fire needs no VIP level or trial card then).
+    /// </summary>
     public bool IsAutoTest;
 
     public void PlayAudio(string name) { Call("PlayAudio", name); }
@@ -53,14 +55,18 @@ public class GlobalCSharpCallLua : MB_Singleton<GlobalCSharpCallLua>
         Call("ShowDialog", text, arg1, okText, cancelText, onOk, onCancel, arg2, arg3, tag);
     }
 
-    /// <summary>Opens the boss die animation; its length in seconds (0 when Lua gives none).</summary>
+    /// <summary>
+    /// Opens the boss die animation; its length in seconds (0 when Lua gives none).
+    /// </summary>
     public float openAndPlayFishDieAnim(int animType, long money, int seatId)
     {
         object[] results = Call("openAndPlayFishDieAnim", animType, money, seatId);
         return results != null && results.Length > 0 && results[0] != null ? Convert.ToSingle(results[0]) : 0f;
     }
 
-    /// <summary>A field of an item's config, e.g. ("item_diamond_1", "itemName"); "" when Lua gives none.</summary>
+    /// <summary>
+    /// A field of an item's config, e.g. ("item_diamond_1", "itemName"); "" when Lua gives none.
+    /// </summary>
     public string getItemConfig(string itemId, string field)
     {
         object[] results = Call("getItemConfig", itemId, field);

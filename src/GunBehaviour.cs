@@ -21,25 +21,41 @@ public class GunBehaviour : MonoBehaviour
     const float LuckyDiskTime = 3f;
     const float NormalCannonMove = 0.3f;
 
-    /// <summary>The display slot 1..4 (the GunN object); 3 and 4 are the upper guns, which face down.</summary>
+    /// <summary>
+    /// The display slot 1..4 (the GunN object); 3 and 4 are the upper guns, which face down.
+    /// </summary>
     public int posIndex;
-    /// <summary>The rotating barrel (the normal cannon); its local z angle is the gun's angle.</summary>
+    /// <summary>
+    /// The rotating barrel (the normal cannon); its local z angle is the gun's angle.
+    /// </summary>
     public GameObject gunObj;
-    /// <summary>The muzzle point.</summary>
+    /// <summary>
+    /// The muzzle point.
+    /// </summary>
     public Transform firePosition;
-    /// <summary>The lucky disk shown for a big kill, and its score.</summary>
+    /// <summary>
+    /// The lucky disk shown for a big kill, and its score.
+    /// </summary>
     public GameObject luckyDisk;
     public Text luckyDiskText;
-    /// <summary>The tinder (火种) button, its count and the mask over it.</summary>
+    /// <summary>
+    /// The tinder (火种) button, its count and the mask over it.
+    /// </summary>
     public GameObject huoZhongObj;
     public Text huoZhongText;
     public GameObject huoZhongMask;
-    /// <summary>The battery skill's button.</summary>
+    /// <summary>
+    /// The battery skill's button.
+    /// </summary>
     public GameObject skillAnNiu;
-    /// <summary>The bet per shot shown on the gun.</summary>
+    /// <summary>
+    /// The bet per shot shown on the gun.
+    /// </summary>
     public Text gunValueText;
-    /// <summary>The looks: auto fire, the lock marker (on the locked fish), the battery skill, the dice, the rage
-    /// form, a skill from Lua (its id) and the trial auto fire (its time left).</summary>
+    /// <summary>
+    /// The looks: auto fire, the lock marker (on the locked fish), the battery skill, the dice, the rage
+    /// form, a skill from Lua (its id) and the trial auto fire (its time left).
+    /// </summary>
     public GameObject autoEffect;
     public GameObject lockObj;
     public GameObject skillVfx;
@@ -47,16 +63,22 @@ public class GunBehaviour : MonoBehaviour
     public GameObject rageObj;
     public Text skillText;
     public Text trialAutoText;
-    /// <summary>The skill fish's cannons the seat can take (hidden on the gun until then; the rabbit's is a plain
-    /// BaseFunctionCannon).</summary>
+    /// <summary>
+    /// The skill fish's cannons the seat can take (hidden on the gun until then; the rabbit's is a plain
+    /// BaseFunctionCannon).
+    /// </summary>
     public TBSkillCannon tbCannon;
     public XKSkillCannon xkCannon;
     public BaseFunctionCannon robbitCannon;
 
-    /// <summary>The skill cannon the gun holds while a skill fish's skill is equipped.</summary>
+    /// <summary>
+    /// The skill cannon the gun holds while a skill fish's skill is equipped.
+    /// </summary>
     [HideInInspector]
     public BaseFunctionCannon skillCannon;
-    /// <summary>The 1-based gun number (SeatID + 1).</summary>
+    /// <summary>
+    /// The 1-based gun number (SeatID + 1).
+    /// </summary>
     [HideInInspector]
     public int index;
     [HideInInspector]
@@ -65,17 +87,23 @@ public class GunBehaviour : MonoBehaviour
     public bool isSelf;
     [HideInInspector]
     public GunUserBehaviour gunUserInfo;
-    /// <summary>The bet per shot.</summary>
+    /// <summary>
+    /// The bet per shot.
+    /// </summary>
     [HideInInspector]
     public int curGunValue;
-    /// <summary>The barrel's current angle (local z, degrees).</summary>
+    /// <summary>
+    /// The barrel's current angle (local z, degrees).
+    /// </summary>
     [HideInInspector]
     public float rotateAngel;
     [HideInInspector]
     public bool bIsLocking;
     [HideInInspector]
     public FishBehaviour lockFish;
-    /// <summary>The fish a hosted seat follows ("FolowTarget").</summary>
+    /// <summary>
+    /// The fish a hosted seat follows ("FolowTarget").
+    /// </summary>
     [HideInInspector]
     public FishBehaviour followFish;
     [HideInInspector]
@@ -91,13 +119,17 @@ public class GunBehaviour : MonoBehaviour
     int robbitGold;
     int robbitResults;
 
-    /// <summary>The seat's player (null when the seat is empty).</summary>
+    /// <summary>
+    /// The seat's player (null when the seat is empty).
+    /// </summary>
     public NetObject uidObj
     {
         get { return player; }
     }
 
-    /// <summary>The rage (变身) multiplier, 0 when none.</summary>
+    /// <summary>
+    /// The rage (变身) multiplier, 0 when none.
+    /// </summary>
     public int RageState
     {
         get { return rageState; }
@@ -109,7 +141,9 @@ public class GunBehaviour : MonoBehaviour
         cannons = new BaseFunctionCannon[] { null, tbCannon, xkCannon, robbitCannon };
     }
 
-    /// <summary>Follows the seat player's bet ("BulletValue").</summary>
+    /// <summary>
+    /// Follows the seat player's bet ("BulletValue").
+    /// </summary>
     public void InitHandle()
     {
         NetObjMgr.Instance.UnReg("BulletValue", OnBulletValue);
@@ -129,7 +163,9 @@ public class GunBehaviour : MonoBehaviour
         NetObjMgr.Instance.UnReg("BulletValue", OnBulletValue);
     }
 
-    /// <summary>Seats the player (null empties the seat): the gun shows only while it has a player.</summary>
+    /// <summary>
+    /// Seats the player (null empties the seat): the gun shows only while it has a player.
+    /// </summary>
     public void Set(int uid, NetObject player)
     {
         this.uid = uid;
@@ -160,7 +196,9 @@ public class GunBehaviour : MonoBehaviour
         CloseLuckyDisk();
     }
 
-    /// <summary>While a fish is locked the barrel keeps turning to it and the lock marker sits on it.</summary>
+    /// <summary>
+    /// While a fish is locked the barrel keeps turning to it and the lock marker sits on it.
+    /// </summary>
     void Update()
     {
         bool locked = lockFish != null && lockFish.gameObject.activeInHierarchy && !lockFish.isDead && !lockFish.isDying;
@@ -172,7 +210,9 @@ public class GunBehaviour : MonoBehaviour
         lockObj.SetActive(locked);
     }
 
-    /// <summary>Aims the barrel at the touched screen point; the new angle.</summary>
+    /// <summary>
+    /// Aims the barrel at the touched screen point; the new angle.
+    /// </summary>
     public float CaculateGunDirection(PointerEventData eventData)
     {
         Vector3 target = Camera.main.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, 0));
@@ -180,8 +220,10 @@ public class GunBehaviour : MonoBehaviour
         return rotateAngel;
     }
 
-    /// <summary>Turns the barrel towards a world point (0 degrees = up the screen, counter-clockwise positive, in
-    /// the barrel's parent's frame) from the seat's place (the barrel's pivot when it is not moved away).</summary>
+    /// <summary>
+    /// Turns the barrel towards a world point (0 degrees = up the screen, counter-clockwise positive, in
+    /// the barrel's parent's frame) from the seat's place (the barrel's pivot when it is not moved away).
+    /// </summary>
     void AimAt(Vector3 target)
     {
         Vector3 from = transform.TransformPoint(normalPos);
@@ -192,9 +234,11 @@ public class GunBehaviour : MonoBehaviour
         gunObj.transform.localEulerAngles = new Vector3(0, 0, rotateAngel);
     }
 
-    /// <summary>Fires one shot: gunId is 1-based, angle the barrel's angle (isBackRow: the seat is across the table,
+    /// <summary>
+    /// Fires one shot: gunId is 1-based, angle the barrel's angle (isBackRow: the seat is across the table,
     /// which the upper guns' turn already gives); isMine false for other seats' shots replayed from the server, with
-    /// their bulletId (0 = none). The local player's shot is told to the server (C2S_FIRE) with its bullet id.</summary>
+    /// their bulletId (0 = none). The local player's shot is told to the server (C2S_FIRE) with its bullet id.
+    /// </summary>
     public void DoFire(int gunId, float angle, bool isBackRow, bool isMine = true, int bulletId = 0)
     {
         rotateAngel = angle;
@@ -207,8 +251,10 @@ public class GunBehaviour : MonoBehaviour
         }
     }
 
-    /// <summary>Steps the bet down to the largest of steps ('_'-separated, ascending) the coins cover; false
-    /// when none fits.</summary>
+    /// <summary>
+    /// Steps the bet down to the largest of steps ('_'-separated, ascending) the coins cover; false
+    /// when none fits.
+    /// </summary>
     public bool ChangeCurGunValue(int coin, string steps)
     {
         int best = -1;
@@ -228,7 +274,9 @@ public class GunBehaviour : MonoBehaviour
         return true;
     }
 
-    /// <summary>The Huolong room: the bet goes back to the room's minimum.</summary>
+    /// <summary>
+    /// The Huolong room: the bet goes back to the room's minimum.
+    /// </summary>
     public void ChangeCurGunValueHuolong(int minBV)
     {
         StepGunValue(minBV);
@@ -249,8 +297,10 @@ public class GunBehaviour : MonoBehaviour
         rageObj.SetActive(state > 0);
     }
 
-    /// <summary>Locks the fish: the barrel turns to it at once and follows it (Update); the gun is locking until
-    /// UnLockFish (GunMgr unlocks other seats' guns by this when their shots come unlocked).</summary>
+    /// <summary>
+    /// Locks the fish: the barrel turns to it at once and follows it (Update); the gun is locking until
+    /// UnLockFish (GunMgr unlocks other seats' guns by this when their shots come unlocked).
+    /// </summary>
     public void LockFish(FishBehaviour fish)
     {
         lockFish = fish;
@@ -268,7 +318,9 @@ public class GunBehaviour : MonoBehaviour
         lockObj.SetActive(false);
     }
 
-    /// <summary>A hosted seat's aim follows the fish: the barrel turns to it at once.</summary>
+    /// <summary>
+    /// A hosted seat's aim follows the fish: the barrel turns to it at once.
+    /// </summary>
     public void FollowFish(FishBehaviour fish)
     {
         followFish = fish;
@@ -283,7 +335,9 @@ public class GunBehaviour : MonoBehaviour
         autoEffect.SetActive(show);
     }
 
-    /// <summary>The battery (skin) skill's effect, shown while the skill plays.</summary>
+    /// <summary>
+    /// The battery (skin) skill's effect, shown while the skill plays.
+    /// </summary>
     public void PlaySkillVFX()
     {
         skillVfx.SetActive(true);
@@ -296,13 +350,17 @@ public class GunBehaviour : MonoBehaviour
         skillVfx.SetActive(false);
     }
 
-    /// <summary>Shakes (or stops) the dice.</summary>
+    /// <summary>
+    /// Shakes (or stops) the dice.
+    /// </summary>
     public void setShakeTouzi(bool shake)
     {
         touziObj.SetActive(shake);
     }
 
-    /// <summary>A skill of the seat's player (from Lua) shows on the gun until it stops.</summary>
+    /// <summary>
+    /// A skill of the seat's player (from Lua) shows on the gun until it stops.
+    /// </summary>
     public void OnUseSkill(string skillId)
     {
         skillText.text = skillId;
@@ -322,7 +380,9 @@ public class GunBehaviour : MonoBehaviour
         trialAutoText.gameObject.SetActive(trial);
     }
 
-    /// <summary>The trial auto fire's time left.</summary>
+    /// <summary>
+    /// The trial auto fire's time left.
+    /// </summary>
     public void OnTrialAutoFireTimer(string time)
     {
         trialAutoText.text = time;
@@ -330,14 +390,18 @@ public class GunBehaviour : MonoBehaviour
 
     // the lucky disk
 
-    /// <summary>Queues a lucky disk (the second argument is always 0).</summary>
+    /// <summary>
+    /// Queues a lucky disk (the second argument is always 0).
+    /// </summary>
     public void AddLuckyDisk(LuckyDiskInfo info, int arg)
     {
         luckyDisks.Enqueue(info);
     }
 
-    /// <summary>Shows the next queued lucky disk for LuckyDiskTime, then the next one; the disk closes when the
-    /// queue is empty.</summary>
+    /// <summary>
+    /// Shows the next queued lucky disk for LuckyDiskTime, then the next one; the disk closes when the
+    /// queue is empty.
+    /// </summary>
     public void ShowLuckyDisk()
     {
         if (luckyDisks.Count == 0)
@@ -363,14 +427,18 @@ public class GunBehaviour : MonoBehaviour
 
     // the tinder button
 
-    /// <summary>Shows the tinder button with the tinder count.</summary>
+    /// <summary>
+    /// Shows the tinder button with the tinder count.
+    /// </summary>
     public void ShowHuoZhong(int count)
     {
         huoZhongObj.SetActive(count > 0);
         huoZhongText.text = count.ToString();
     }
 
-    /// <summary>Masks the tinder button (during a fish tide) or unmasks it.</summary>
+    /// <summary>
+    /// Masks the tinder button (during a fish tide) or unmasks it.
+    /// </summary>
     public void HuoZHongMask(bool mask)
     {
         huoZhongMask.SetActive(mask);
@@ -378,9 +446,11 @@ public class GunBehaviour : MonoBehaviour
 
     // the skill cannons
 
-    /// <summary>Flies the skill cannon of type (FishSkillType) from `from` (the fish) to `to` (the gun) in n seconds
+    /// <summary>
+    /// Flies the skill cannon of type (FishSkillType) from `from` (the fish) to `to` (the gun) in n seconds
     /// and calls onArrived when it is there; the rabbit comes through EffectMgr's smoke, which puts it in place
-    /// (InstantiateRobbitCannon).</summary>
+    /// (InstantiateRobbitCannon).
+    /// </summary>
     public void CreateSkillCannonMove(int type, int n, Vector3 from, Vector3 to, Action onArrived, bool isMine)
     {
         if (type == (int)FishSkillType.Rabbit)
@@ -399,7 +469,9 @@ public class GunBehaviour : MonoBehaviour
         });
     }
 
-    /// <summary>The seat's cannon of type put at pos, shown and made ready.</summary>
+    /// <summary>
+    /// The seat's cannon of type put at pos, shown and made ready.
+    /// </summary>
     BaseFunctionCannon TakeCannon(int type, bool isMine, Vector3 pos)
     {
         skillCannon = cannons[type];
@@ -414,8 +486,10 @@ public class GunBehaviour : MonoBehaviour
         return skillCannon;
     }
 
-    /// <summary>Without skillCannon, the normal cannon moves down out of the skill cannon's way; at the skill's end
-    /// (the skill cannon given) it comes back up. onDone runs when the move is over. Both callers pass b true.</summary>
+    /// <summary>
+    /// Without skillCannon, the normal cannon moves down out of the skill cannon's way; at the skill's end
+    /// (the skill cannon given) it comes back up. onDone runs when the move is over. Both callers pass b true.
+    /// </summary>
     public void MoveUpDownNormalCannon(bool b, Action onDone = null, Transform skillCannon = null)
     {
         Vector3 to = skillCannon == null ? normalPos + Vector3.down * 1.5f : normalPos;
@@ -429,10 +503,12 @@ public class GunBehaviour : MonoBehaviour
         });
     }
 
-    /// <summary>Uses the equipped skill cannon: Eat fires the TongBao projectile, Missile opens, refreshes or aims
+    /// <summary>
+    /// Uses the equipped skill cannon: Eat fires the TongBao projectile, Missile opens, refreshes or aims
     /// the beam. The local player's calls pass angle 0: the aim is the barrel's. A seat across the table is back
     /// row. Another seat's skill that arrives before its cannon is put on the gun at once and used a frame later,
-    /// once the cannon's parts have started (their Start resets them).</summary>
+    /// once the cannon's parts have started (their Start resets them).
+    /// </summary>
     public void UseSkillCannonSkill(int type, bool isMine, bool backRow, float angle, bool isOpenOrRefresh, bool isGunLive)
     {
         BaseFunctionCannon cannon = cannons[type];
@@ -460,8 +536,10 @@ public class GunBehaviour : MonoBehaviour
         cannon.Use(angle, backRow, isOpenOrRefresh, true);
     }
 
-    /// <summary>Takes the skill cannon off the gun (stopping its flight in, so it does not arrive) and brings the
-    /// normal cannon back.</summary>
+    /// <summary>
+    /// Takes the skill cannon off the gun (stopping its flight in, so it does not arrive) and brings the
+    /// normal cannon back.
+    /// </summary>
     public void ResetSkillGun()
     {
         if (skillCannon != null)
@@ -474,8 +552,10 @@ public class GunBehaviour : MonoBehaviour
         gunObj.transform.localPosition = normalPos;
     }
 
-    /// <summary>A rabbit skill's result (any seat): the cannon shows the gold won so far; 2 s after the last
-    /// result the skill ends.</summary>
+    /// <summary>
+    /// A rabbit skill's result (any seat): the cannon shows the gold won so far; 2 s after the last
+    /// result the skill ends.
+    /// </summary>
     public IEnumerator RobbitNumUpdate(int gold)
     {
         if (!robbitCannon.gameObject.activeSelf)
@@ -492,7 +572,9 @@ public class GunBehaviour : MonoBehaviour
         }
     }
 
-    /// <summary>The rabbit cannon's firing: it swells for a moment.</summary>
+    /// <summary>
+    /// The rabbit cannon's firing: it swells for a moment.
+    /// </summary>
     public IEnumerator RobbitFashe()
     {
         robbitCannon.transform.localScale = Vector3.one * 1.2f;
@@ -500,7 +582,9 @@ public class GunBehaviour : MonoBehaviour
         robbitCannon.transform.localScale = Vector3.one;
     }
 
-    /// <summary>Puts the rabbit cannon (type 3) at pos when its smoke clears: the skill is there.</summary>
+    /// <summary>
+    /// Puts the rabbit cannon (type 3) at pos when its smoke clears: the skill is there.
+    /// </summary>
     public void InstantiateRobbitCannon(int type, Vector3 pos)
     {
         TakeCannon(type, robbitMine, pos);

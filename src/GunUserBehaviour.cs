@@ -9,18 +9,24 @@ public class GunUserBehaviour : MonoBehaviour
 {
     public Text nameText;
     public Text goldText;
-    /// <summary>The 1-based gun number (SeatID + 1).</summary>
+    /// <summary>
+    /// The 1-based gun number (SeatID + 1).
+    /// </summary>
     [HideInInspector]
     public int index;
     [HideInInspector]
     public int uid;
-    /// <summary>The coins shown for the player.</summary>
+    /// <summary>
+    /// The coins shown for the player.
+    /// </summary>
     [HideInInspector]
     public long curGoldNum;
 
     NetObject player;
 
-    /// <summary>Follows the player's "Gold".</summary>
+    /// <summary>
+    /// Follows the player's "Gold".
+    /// </summary>
     public void InitHandle()
     {
         NetObjMgr.Instance.UnReg("Gold", OnGoldChanged);

@@ -14,7 +14,9 @@ public class LandPanel : MB_Singleton<LandPanel>
         SetInstance(this);
     }
 
-    /// <summary>cancelled: the SDK sign-in was given up (codes 2000/2001); expired: it must be signed in anew (1004/1005).</summary>
+    /// <summary>
+    /// cancelled: the SDK sign-in was given up (codes 2000/2001); expired: it must be signed in anew (1004/1005).
+    /// </summary>
     public void CheckNextLogin(bool cancelled, bool expired)
     {
         Debug.Log("LandPanel.CheckNextLogin " + cancelled + " " + expired);

@@ -10,23 +10,19 @@ public class PropMgr : Singleton<PropMgr>
         return Instance;
     }
 
-    /// <summary>A bomb's result (S2C_ON_USE_BOMB): its fish die.</summary>
+    /// <summary>
+    /// A bomb's result (S2C_ON_USE_BOMB): its fish die.
+    /// </summary>
     public void UseBombHandler2(OnUseBomb msg)
     {
-        FishMgr fishMgr = FishMgr.Get();
-        if (fishMgr != null)
-        {
-            fishMgr.FishDieByBomb(msg);
-        }
+        FishMgr.Get().FishDieByBomb(msg);
     }
 
-    /// <summary>A tinder's result (S2C_ON_USE_TINDER): its fish die with the tinder effect (bomb type 11).</summary>
+    /// <summary>
+    /// A tinder's result (S2C_ON_USE_TINDER): its fish die with the tinder effect (bomb type 11).
+    /// </summary>
     public void UseHuoZHongHandler(OnUseBomb msg)
     {
-        FishMgr fishMgr = FishMgr.Get();
-        if (fishMgr != null)
-        {
-            fishMgr.FishDieByBomb(msg, 11);
-        }
+        FishMgr.Get().FishDieByBomb(msg, 11);
     }
 }

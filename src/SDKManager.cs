@@ -10,7 +10,9 @@ public class SDKManager
     static SDKManager instance;
 
     public bool IsChannel;
-    /// <summary>The SDK has logged in (a channel build).</summary>
+    /// <summary>
+    /// The SDK has logged in (a channel build).
+    /// </summary>
     public bool GAME_HAS_LOGIN;
     public string GAME_SDK_TYPE;
     public string GAME_CDN_URL;
@@ -24,7 +26,9 @@ public class SDKManager
     public string Model;
     public int PayModule;
     public string ChannelUserId;
-    /// <summary>True while the SDK's sign-in is up (the heartbeat forgives its delays).</summary>
+    /// <summary>
+    /// True while the SDK's sign-in is up (the heartbeat forgives its delays).
+    /// </summary>
     public bool isInSDKActivity;
 
     public static SDKManager Instance()

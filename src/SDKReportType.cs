@@ -1,4 +1,6 @@
-/// <summary>What SDKManager.Report tells the channel SDK: a new role or a login.</summary>
+/// <summary>
+/// What SDKManager.Report tells the channel SDK: a new role or a login.
+/// </summary>
 public enum SDKReportType
 {
     CREATE,

@@ -20,20 +20,32 @@ public class SkinIndexMgr : Singleton<SkinIndexMgr>
         return Instance;
     }
 
-    /// <summary>The battery skill's hit area per entry (FishMgr indexes it with the 1-based seat - 1).</summary>
+    /// <summary>
+    /// The battery skill's hit area per entry (FishMgr indexes it with the 1-based seat - 1).
+    /// </summary>
     public List<GunMallInfo> gunMall = new List<GunMallInfo>();
 
-    /// <summary>Skin id ("BatteryInUse") → 0-based skin index.</summary>
+    /// <summary>
+    /// Skin id ("BatteryInUse") → 0-based skin index.
+    /// </summary>
     public Dictionary<int, int> GunIndexBySkinId = new Dictionary<int, int>();
 }
 
-/// <summary>One entry of SkinIndexMgr.gunMall: the battery skill's hit area.</summary>
+/// <summary>
+/// One entry of SkinIndexMgr.gunMall: the battery skill's hit area.
+/// </summary>
 public class GunMallInfo
 {
-    /// <summary>The rectangle's half-width (skins 1 and 5), world units.</summary>
+    /// <summary>
+    /// The rectangle's half-width (skins 1 and 5), world units.
+    /// </summary>
     public float posX;
-    /// <summary>The sector's radius, world units.</summary>
+    /// <summary>
+    /// The sector's radius, world units.
+    /// </summary>
     public float distance;
-    /// <summary>The sector's half-angle, degrees.</summary>
+    /// <summary>
+    /// The sector's half-angle, degrees.
+    /// </summary>
     public float angle;
 }

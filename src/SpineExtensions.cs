@@ -9,7 +9,9 @@ public static class SpineExtensions
     static readonly ConditionalWeakTable<AnimationState, AnimationState.TrackEntryDelegate> completeEvents =
         new ConditionalWeakTable<AnimationState, AnimationState.TrackEntryDelegate>();
 
-    /// <summary>Sets the state's complete handler: it replaces the one set before through this method.</summary>
+    /// <summary>
+    /// Sets the state's complete handler: it replaces the one set before through this method.
+    /// </summary>
     public static void SetCompleteEvent(this AnimationState state, AnimationState.TrackEntryDelegate handler)
     {
         AnimationState.TrackEntryDelegate old;

@@ -11,8 +11,10 @@ public static class SuperUtils
         return Encoding.UTF8.GetBytes(s);
     }
 
-    /// <summary>A world point in canvas units from the screen's bottom-left (the screen point scaled to the canvas
-    /// size, as FishMgr places the score pop-ups).</summary>
+    /// <summary>
+    /// A world point in canvas units from the screen's bottom-left (the screen point scaled to the canvas
+    /// size, as FishMgr places the score pop-ups).
+    /// </summary>
     public static Vector3 SceneToUiPos(Vector3 world)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(world);

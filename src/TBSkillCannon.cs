@@ -12,7 +12,9 @@ public class TBSkillCannon : BaseFunctionCannon
     public TBBullentBehaviour bullet;
     bool used;
 
-    /// <summary>The projectile sits in the cannon, idling.</summary>
+    /// <summary>
+    /// The projectile sits in the cannon, idling.
+    /// </summary>
     public override void Equip()
     {
         used = false;
@@ -21,8 +23,10 @@ public class TBSkillCannon : BaseFunctionCannon
         bullet.Init();
     }
 
-    /// <summary>The one shot: the local player's is told to the other seats; it is prepared for a second, then
-    /// fired at angle.</summary>
+    /// <summary>
+    /// The one shot: the local player's is told to the other seats; it is prepared for a second, then
+    /// fired at angle.
+    /// </summary>
     public override void Use(float angle, bool backRow, bool isOpenOrRefresh, bool isGunLive)
     {
         if (used)
@@ -46,7 +50,9 @@ public class TBSkillCannon : BaseFunctionCannon
         bullet.Fire(angle, backRow);
     }
 
-    /// <summary>The local player's projectile hit a fish: report it as a skill kill.</summary>
+    /// <summary>
+    /// The local player's projectile hit a fish: report it as a skill kill.
+    /// </summary>
     public void BulletHitFish(Vector3 bulletPos, GameObject fishObj)
     {
         FishBehaviour fish = FishMgr.Get() != null ? FishMgr.Get().GetFishByObj(fishObj) : null;

@@ -11,7 +11,9 @@ public class UGUIClickListener : MonoBehaviour, IPointerClickHandler, IPointerDo
     public Action<PointerEventData> onClick;
     public Action<bool, PointerEventData> onPointerDown;
 
-    /// <summary>The object's listener, added when it has none.</summary>
+    /// <summary>
+    /// The object's listener, added when it has none.
+    /// </summary>
     public static UGUIClickListener Get(GameObject go)
     {
         UGUIClickListener listener = go.GetComponent<UGUIClickListener>();

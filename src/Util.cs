@@ -12,14 +12,18 @@ public static class Util
         return DateTimeOffset.FromUnixTimeMilliseconds(serverTime).LocalDateTime;
     }
 
-    /// <summary>server - local, in milliseconds.</summary>
+    /// <summary>
+    /// server - local, in milliseconds.
+    /// </summary>
     public static long DateDiff(DateTime server, DateTime local)
     {
         return (long)(server - local).TotalMilliseconds;
     }
 
-    /// <summary>Shows (or closes) the Lua tip panel "ReconnectPanel" with content; it hides itself after seconds
-    /// when seconds > 0 (the panel request NetManager.ShowTip sends, with a time).</summary>
+    /// <summary>
+    /// Shows (or closes) the Lua tip panel "ReconnectPanel" with content; it hides itself after seconds
+    /// when seconds > 0 (the panel request NetManager.ShowTip sends, with a time).
+    /// </summary>
     public static void ShowReconnectPanel(bool show, string content, float seconds)
     {
         if (show)

@@ -6,7 +6,9 @@ public class XKSkillCannon : BaseFunctionCannon
 {
     public XKBullentBehaviour beam;
 
-    /// <summary>The beam comes out ready, its meter full.</summary>
+    /// <summary>
+    /// The beam comes out ready, its meter full.
+    /// </summary>
     public override void Equip()
     {
         beam.transform.localEulerAngles = UnityEngine.Vector3.zero;
@@ -17,21 +19,27 @@ public class XKSkillCannon : BaseFunctionCannon
         SetPowerShow(100);
     }
 
-    /// <summary>A press opens or refreshes the beam at angle, a release tells the aim; a report that the owner's
-    /// cannon is gone takes it off.</summary>
+    /// <summary>
+    /// A press opens or refreshes the beam at angle, a release tells the aim; a report that the owner's
+    /// cannon is gone takes it off.
+    /// </summary>
     public override void Use(float angle, bool backRow, bool isOpenOrRefresh, bool isGunLive)
     {
         beam.StartFire(angle, backRow, isOpenOrRefresh, isGunLive);
     }
 
-    /// <summary>The owner's end takes the beam off before its own close (8 s after another seat's beam opened).</summary>
+    /// <summary>
+    /// The owner's end takes the beam off before its own close (8 s after another seat's beam opened).
+    /// </summary>
     public override void OnSkillEnd()
     {
         beam.CancelInvoke("ClosePart");
         base.OnSkillEnd();
     }
 
-    /// <summary>The power meter, 0..100 percent.</summary>
+    /// <summary>
+    /// The power meter, 0..100 percent.
+    /// </summary>
     public void SetPowerShow(int percent)
     {
         numText.text = percent + "%";

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 
 namespace NorvaBex.GameClient
 {
-    /// <summary>Object types of LOAD_OBJECT (the servers' stand-in sends 1 for players).</summary>
+    /// <summary>
+    /// Object types of LOAD_OBJECT (the servers' stand-in sends 1 for players).
+    /// </summary>
     public enum ObjectType
     {
         TYPE_DESK = 2,
@@ -26,7 +28,9 @@ namespace NorvaBex.GameClient
         long? mainRoleId;
         long? deskId;
 
-        /// <summary>Forgets every object and viewport (back to login); listeners stay.</summary>
+        /// <summary>
+        /// Forgets every object and viewport (back to login); listeners stay.
+        /// </summary>
         public void Clear()
         {
             objects.Clear();
@@ -35,7 +39,9 @@ namespace NorvaBex.GameClient
             deskId = null;
         }
 
-        /// <summary>Decodes the LOAD_OBJECT blob; an object with the same id is replaced.</summary>
+        /// <summary>
+        /// Decodes the LOAD_OBJECT blob; an object with the same id is replaced.
+        /// </summary>
         public NetObject AddNetObj(long id, byte[] data)
         {
             NetObject obj = new NetObject(id, data);
@@ -76,7 +82,9 @@ namespace NorvaBex.GameClient
             return deskId.HasValue ? GetNetObj(deskId.Value) : null;
         }
 
-        /// <summary>The player (an object with a Uid) sitting at the 0-based seat, or null.</summary>
+        /// <summary>
+        /// The player (an object with a Uid) sitting at the 0-based seat, or null.
+        /// </summary>
         public NetObject GetPlayerBySeatId(short seatId)
         {
             foreach (NetObject obj in objects.Values)
@@ -89,7 +97,9 @@ namespace NorvaBex.GameClient
             return null;
         }
 
-        /// <summary>The viewport item whose "ID" is itemId (the player's items), or null.</summary>
+        /// <summary>
+        /// The viewport item whose "ID" is itemId (the player's items), or null.
+        /// </summary>
         public ViewPortItem GetItem(string itemId)
         {
             foreach (ViewPort vp in viewPorts.Values)
@@ -133,7 +143,9 @@ namespace NorvaBex.GameClient
             delListeners.Add(cb);
         }
 
-        /// <summary>Removes the callback from both the add and the delete listeners.</summary>
+        /// <summary>
+        /// Removes the callback from both the add and the delete listeners.
+        /// </summary>
         public void UnReg(Action<NetObject> cb)
         {
             addListeners.Remove(cb);

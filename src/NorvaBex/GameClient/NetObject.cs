@@ -55,7 +55,9 @@ namespace NorvaBex.GameClient
             }
         }
 
-        /// <summary>Applies count property updates (PropertySync's layout), then tells the listeners.</summary>
+        /// <summary>
+        /// Applies count property updates (PropertySync's layout), then tells the listeners.
+        /// </summary>
         public void Sync(int count, byte[] data)
         {
             ReadProperties(new BinaryReader(new MemoryStream(data)), count);
@@ -115,7 +117,9 @@ namespace NorvaBex.GameClient
         }
     }
 
-    /// <summary>The property values of a NetObject; remembers which changed until CallChangedCallBack.</summary>
+    /// <summary>
+    /// The property values of a NetObject; remembers which changed until CallChangedCallBack.
+    /// </summary>
     public class PropertyTable
     {
         readonly NetObject owner;
@@ -142,7 +146,9 @@ namespace NorvaBex.GameClient
             return values.TryGetValue(name, out v) ? v : null;
         }
 
-        /// <summary>Calls NetObjMgr's listeners of each property changed since the last call.</summary>
+        /// <summary>
+        /// Calls NetObjMgr's listeners of each property changed since the last call.
+        /// </summary>
         public void CallChangedCallBack()
         {
             string[] names = changed.ToArray();

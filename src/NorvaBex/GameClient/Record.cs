@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -22,7 +21,9 @@ namespace NorvaBex.GameClient
             this.types = types;
         }
 
-        /// <summary>Reads one row and inserts it at row (appended if row is past the end).</summary>
+        /// <summary>
+        /// Reads one row and inserts it at row.
+        /// </summary>
         internal void ReadRow(BinaryReader reader, int row)
         {
             object[] values = new object[types.Length];
@@ -30,7 +31,7 @@ namespace NorvaBex.GameClient
             {
                 values[k] = NetObjectUtil.ReadValue(reader, types[k]);
             }
-            rows.Insert(Math.Max(0, Math.Min(row, rows.Count)), values);
+            rows.Insert(row, values);
         }
 
         public void AddRow(int row, byte[] data)
@@ -40,18 +41,12 @@ namespace NorvaBex.GameClient
 
         public void DelRow(int row)
         {
-            if (row >= 0 && row < rows.Count)
-            {
-                rows.RemoveAt(row);
-            }
+            rows.RemoveAt(row);
         }
 
         public void SetVal(int row, int col, byte[] data)
         {
-            if (row >= 0 && row < rows.Count && col >= 0 && col < types.Length)
-            {
-                rows[row][col] = NetObjectUtil.BuildRecordCellValue(types[col], data);
-            }
+            rows[row][col] = NetObjectUtil.BuildRecordCellValue(types[col], data);
         }
 
         public void ClearRecord()
@@ -59,7 +54,9 @@ namespace NorvaBex.GameClient
             rows.Clear();
         }
 
-        /// <summary>Calls NetObjMgr's listeners registered under the record's name.</summary>
+        /// <summary>
+        /// Calls NetObjMgr's listeners registered under the record's name.
+        /// </summary>
         public void CallChangedCallBack()
         {
             NetObjMgr.Instance.CallProChanged(owner, name);

@@ -38,7 +38,9 @@ namespace NorvaBex.GameClient
         }
     }
 
-    /// <summary>An item of a ViewPort; its id is its position.</summary>
+    /// <summary>
+    /// An item of a ViewPort; its id is its position.
+    /// </summary>
     public class ViewPortItem : NetObject
     {
         public ViewPortItem(int pos, byte[] data) : base(pos, data)

@@ -7,7 +7,9 @@ namespace NorvaBex.GameClient.Context
     /// </summary>
     public class Loader
     {
-        /// <summary>The asset, or null when nothing is registered under the path. `cache` is accepted as callers pass it; assets are always shared.</summary>
+        /// <summary>
+        /// The asset, or null when nothing is registered under the path. `cache` is accepted as callers pass it; assets are always shared.
+        /// </summary>
         public T LoadAsset<T>(string assetPath, bool cache = true) where T : Object
         {
             T asset = Assets.Load<T>(assetPath);

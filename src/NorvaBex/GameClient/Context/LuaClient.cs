@@ -42,7 +42,9 @@ namespace NorvaBex.GameClient.Context
             return File.ReadAllBytes(path);
         }
 
-        /// <summary>Calls the global Lua function `name`; its results, or null when there is no Lua state or function.</summary>
+        /// <summary>
+        /// Calls the global Lua function `name`; its results, or null when there is no Lua state or function.
+        /// </summary>
         public object[] Call(string name, params object[] args)
         {
             LuaFunction func = Env == null ? null : Env.Global.Get<LuaFunction>(name);

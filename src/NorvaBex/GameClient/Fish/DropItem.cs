@@ -10,24 +10,32 @@ namespace NorvaBex.GameClient.Fish
     /// </summary>
     public class DropItem : MonoBehaviour
     {
-        /// <summary>Seconds an item stays where it dropped before it flies, and the flight's length.</summary>
+        /// <summary>
+        /// Seconds an item stays where it dropped before it flies, and the flight's length.
+        /// </summary>
         const float ShowTime = 1f;
         const float FlyTime = 0.8f;
 
         [HideInInspector]
         public int seatId;
-        /// <summary>1 = coin, 39 = bomb coin, otherwise a DropItemType.</summary>
+        /// <summary>
+        /// 1 = coin, 39 = bomb coin, otherwise a DropItemType.
+        /// </summary>
         [HideInInspector]
         public int type;
         [HideInInspector]
         public int count;
-        /// <summary>The item's count label ("x3"; empty for the coins, which have no count).</summary>
+        /// <summary>
+        /// The item's count label ("x3"; empty for the coins, which have no count).
+        /// </summary>
         public Text countText;
 
         Tween tween;
 
-        /// <summary>seatId is the 0-based seat (GunMgr.panelGunList's index); delay holds the item back before it
-        /// starts (coins are staggered by 0.05 s).</summary>
+        /// <summary>
+        /// seatId is the 0-based seat (GunMgr.panelGunList's index); delay holds the item back before it
+        /// starts (coins are staggered by 0.05 s).
+        /// </summary>
         public void SetInfo(int seatId, Vector3 pos, int type, int count, float delay)
         {
             this.seatId = seatId;
@@ -40,9 +48,7 @@ namespace NorvaBex.GameClient.Fish
                 tween.Kill();
             }
 
-            GunMgr gunMgr = GunMgr.Get();
-            GunBehaviour gun = gunMgr != null && seatId >= 0 && seatId < gunMgr.panelGunList.Length ? gunMgr.panelGunList[seatId] : null;
-            Vector3 target = gun != null && gun.gunObj != null ? gun.gunObj.transform.position : transform.position;
+            Vector3 target = GunMgr.Get().panelGunList[seatId].gunObj.transform.position;
             tween = transform.DOMove(target, FlyTime).SetDelay(delay + ShowTime).OnComplete(() =>
             {
                 tween = null;
@@ -50,7 +56,9 @@ namespace NorvaBex.GameClient.Fish
             });
         }
 
-        /// <summary>The pool took the item back (also when a FIFO limit recycles it early).</summary>
+        /// <summary>
+        /// The pool took the item back (also when a FIFO limit recycles it early).
+        /// </summary>
         void OnDespawned()
         {
             if (tween != null)

@@ -12,8 +12,10 @@ namespace NorvaBex.GameClient.Fish
             return Instance;
         }
 
-        /// <summary>A pond fish's data for the catch panel ("CatchFishInfoPanel"), under the keys the server's
-        /// farm-fish JSON uses.</summary>
+        /// <summary>
+        /// A pond fish's data for the catch panel ("CatchFishInfoPanel"), under the keys the server's
+        /// farm-fish JSON uses.
+        /// </summary>
         public object GetFarmFishData(FarmFishInfo info)
         {
             JsonObject data = new JsonObject();

@@ -11,28 +11,40 @@ namespace NorvaBex.GameClient.Fish
     /// </summary>
     public class FishBehaviour : MonoBehaviour
     {
-        /// <summary>The server's fish type id (a FishType value).</summary>
+        /// <summary>
+        /// The server's fish type id (a FishType value).
+        /// </summary>
         [HideInInspector]
         public int fishType;
-        /// <summary>The server's fish id, the key of FishMgr's fish map.</summary>
+        /// <summary>
+        /// The server's fish id, the key of FishMgr's fish map.
+        /// </summary>
         [HideInInspector]
         public int fishIndex;
-        /// <summary>The path id given to SetInfo; -1 for formation fish.</summary>
+        /// <summary>
+        /// The path id given to SetInfo; -1 for formation fish.
+        /// </summary>
         public int PathId { get; set; }
         [HideInInspector]
         public FishMovement fishMovement;
         [HideInInspector]
         public FishInfo fishInfo;
-        /// <summary>Category: 1-3 normal sizes, 4 boss, 6 gold, 7 大三元, 8 同类, 9 大四喜, 10 group, 11 energy,
-        /// 12 dragon ball, 13 dice, 14 tinder, 15 torpedo and pond fish, 16 function fish.</summary>
+        /// <summary>
+        /// Category: 1-3 normal sizes, 4 boss, 6 gold, 7 大三元, 8 同类, 9 大四喜, 10 group, 11 energy,
+        /// 12 dragon ball, 13 dice, 14 tinder, 15 torpedo and pond fish, 16 function fish.
+        /// </summary>
         [HideInInspector]
         public int belongType;
-        /// <summary>The linked fish type of a same-type bomb fish (FishType.Unknown for the others).</summary>
+        /// <summary>
+        /// The linked fish type of a same-type bomb fish (FishType.Unknown for the others).
+        /// </summary>
         [HideInInspector]
         public int contactFishType;
         [HideInInspector]
         public int rate;
-        /// <summary>Half-extents in world units beyond which the fish counts as out of the screen.</summary>
+        /// <summary>
+        /// Half-extents in world units beyond which the fish counts as out of the screen.
+        /// </summary>
         [HideInInspector]
         public Vector2 limit;
         [HideInInspector]
@@ -48,28 +60,42 @@ namespace NorvaBex.GameClient.Fish
         public bool isDying;
         [HideInInspector]
         public bool isDead;
-        /// <summary>Whether the fish has been on the screen since it was spawned.</summary>
+        /// <summary>
+        /// Whether the fish has been on the screen since it was spawned.
+        /// </summary>
         [HideInInspector]
         public bool hasShowed;
 
-        /// <summary>The lock-on marker (optional child).</summary>
+        /// <summary>
+        /// The lock-on marker (optional child).
+        /// </summary>
         public GameObject suodingObj;
 
-        /// <summary>Seconds the die animation is given before the fish is removed.</summary>
+        /// <summary>
+        /// Seconds the die animation is given before the fish is removed.
+        /// </summary>
         [HideInInspector]
         public float dieDelay;
-        /// <summary>Hit tint state: set by TakeDamage, cleared by ResetFishColor.</summary>
+        /// <summary>
+        /// Hit tint state: set by TakeDamage, cleared by ResetFishColor.
+        /// </summary>
         [HideInInspector]
         public bool damageStart;
-        /// <summary>Time of the last hit.</summary>
+        /// <summary>
+        /// Time of the last hit.
+        /// </summary>
         [HideInInspector]
         public DateTime last;
 
-        /// <summary>Seconds the hit tint lasts after the last hit.</summary>
+        /// <summary>
+        /// Seconds the hit tint lasts after the last hit.
+        /// </summary>
         const float HitTintTime = 0.2f;
         static readonly Color FrozenColor = new Color(0.5f, 0.8f, 1f);
 
-        /// <summary>The transporter effect (optional child), shown for the fish types FishMgr names.</summary>
+        /// <summary>
+        /// The transporter effect (optional child), shown for the fish types FishMgr names.
+        /// </summary>
         public GameObject transporterObj;
 
         void Awake()
@@ -77,8 +103,10 @@ namespace NorvaBex.GameClient.Fish
             AniInit();
         }
 
-        /// <summary>Per frame: the out-of-screen state, the hit tint's end and the end of the path. (FarmFishBehaviour
-        /// declares its own Update, which hides this one, as in Unity.)</summary>
+        /// <summary>
+        /// Per frame: the out-of-screen state, the hit tint's end and the end of the path. (FarmFishBehaviour
+        /// declares its own Update, which hides this one, as in Unity.)
+        /// </summary>
         void Update()
         {
             // Out of the screen while the centre is beyond limit (world units from the screen centre) less
@@ -102,7 +130,9 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>(Re)initialises a pooled fish; does not change whether the object is active.</summary>
+        /// <summary>
+        /// (Re)initialises a pooled fish; does not change whether the object is active.
+        /// </summary>
         public void SetInfo(int fishType, int fishIndex, FishInfo fishInfo, int pathId)
         {
             if (suodingObj != null)
@@ -142,8 +172,10 @@ namespace NorvaBex.GameClient.Fish
             fishMovement = movement;
         }
 
-        /// <summary>Normal death: the die animation plays with isDying set, dieDelay seconds later the fish is
-        /// despawned. A dying or dead fish ignores it.</summary>
+        /// <summary>
+        /// Normal death: the die animation plays with isDying set, dieDelay seconds later the fish is
+        /// despawned. A dying or dead fish ignores it.
+        /// </summary>
         public virtual void Die()
         {
             if (isDying || isDead)
@@ -164,14 +196,18 @@ namespace NorvaBex.GameClient.Fish
             FishMgr.Get().DespawnSingleFish(this);
         }
 
-        /// <summary>Death by a same-type bomb (SameBombMgr draws the link): a normal death; a second call does
-        /// nothing.</summary>
+        /// <summary>
+        /// Death by a same-type bomb (SameBombMgr draws the link): a normal death; a second call does
+        /// nothing.
+        /// </summary>
         public void DieBySameBomb()
         {
             Die();
         }
 
-        /// <summary>The fish's frozen look, an icy tint (its movement is stopped by FishMovement.SetSpeed(bool)).</summary>
+        /// <summary>
+        /// The fish's frozen look, an icy tint (its movement is stopped by FishMovement.SetSpeed(bool)).
+        /// </summary>
         public void SetFrozen(bool frozen)
         {
             Renderer[] renderers = GetComponentsInChildren<Renderer>();
@@ -181,13 +217,17 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>A fish summoned by a player (OutFish.Flag 6) has just been spawned; its look is the SummonBuff
-        /// effect FishMgr places over it, so the fish itself has nothing more to do.</summary>
+        /// <summary>
+        /// A fish summoned by a player (OutFish.Flag 6) has just been spawned; its look is the SummonBuff
+        /// effect FishMgr places over it, so the fish itself has nothing more to do.
+        /// </summary>
         public void OnSummon()
         {
         }
 
-        /// <summary>Shows (true) or hides (false) the fish's transporter effect.</summary>
+        /// <summary>
+        /// Shows (true) or hides (false) the fish's transporter effect.
+        /// </summary>
         public void showTransporter(bool show)
         {
             if (transporterObj != null)
@@ -196,8 +236,10 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>A hit; isMine is true for the local player's hits (the tint and hit sound are theirs only).
-        /// Without an argument (FishMgr.CircleCollider, the local player's skill) it is the local player's hit.</summary>
+        /// <summary>
+        /// A hit; isMine is true for the local player's hits (the tint and hit sound are theirs only).
+        /// Without an argument (FishMgr.CircleCollider, the local player's skill) it is the local player's hit.
+        /// </summary>
         public virtual void TakeDamage(bool isMine = true)
         {
             damageStart = true;
@@ -208,7 +250,9 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>Turns the fish's hit colliders on or off.</summary>
+        /// <summary>
+        /// Turns the fish's hit colliders on or off.
+        /// </summary>
         protected void SetCollide(bool enable)
         {
             Collider2D[] colliders = GetComponentsInChildren<Collider2D>(true);
@@ -218,8 +262,10 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>The lock marker's state on spawn: no gun has locked a new fish, so it starts hidden
-        /// (FishMgr.SetSuoDing shows it once a gun locks the fish).</summary>
+        /// <summary>
+        /// The lock marker's state on spawn: no gun has locked a new fish, so it starts hidden
+        /// (FishMgr.SetSuoDing shows it once a gun locks the fish).
+        /// </summary>
         protected void SetSuoDing()
         {
             if (suodingObj != null)
@@ -228,7 +274,9 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>The hit sound: the fish's own voice (FishInfo.attackAudio), which only some fish have.</summary>
+        /// <summary>
+        /// The hit sound: the fish's own voice (FishInfo.attackAudio), which only some fish have.
+        /// </summary>
         protected void PlayHitMusic()
         {
             if (fishInfo != null && !string.IsNullOrEmpty(fishInfo.attackAudio))
@@ -237,23 +285,31 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        /// <summary>Caches the animation component; called once.</summary>
+        /// <summary>
+        /// Caches the animation component; called once.
+        /// </summary>
         public virtual void AniInit()
         {
         }
 
-        /// <summary>Sets the default animation, sorting order and colour; called on each spawn after fishOrder.</summary>
+        /// <summary>
+        /// Sets the default animation, sorting order and colour; called on each spawn after fishOrder.
+        /// </summary>
         public virtual void AniDefaultSet()
         {
         }
 
-        /// <summary>Plays the die animation; run as a coroutine from Die.</summary>
+        /// <summary>
+        /// Plays the die animation; run as a coroutine from Die.
+        /// </summary>
         public virtual IEnumerator PlayFishDieAni()
         {
             yield break;
         }
 
-        /// <summary>Ends the hit tint.</summary>
+        /// <summary>
+        /// Ends the hit tint.
+        /// </summary>
         public virtual void ResetFishColor()
         {
             damageStart = false;

@@ -14,20 +14,26 @@ namespace NorvaBex.GameClient.Fish
             return Instance;
         }
 
-        /// <summary>A tinder (item_huozhong) dropped for the local player.</summary>
+        /// <summary>
+        /// A tinder (item_huozhong) dropped for the local player.
+        /// </summary>
         public void SpawnHuoZHongEffect(Vector3 pos)
         {
             Spawn("HuoZhongDrop", pos);
         }
 
-        /// <summary>The local player's energy fish (belongType 11) died.</summary>
+        /// <summary>
+        /// The local player's energy fish (belongType 11) died.
+        /// </summary>
         public void SpawnFishDieEffect(Vector3 pos)
         {
             Spawn("EnergyFishDie", pos);
         }
 
-        /// <summary>A dragon ball, dice (belongType 12, 13) or tinder fish (14) died: the bubble effect, cleared
-        /// early by QiPaoMgr.DespawnAll.</summary>
+        /// <summary>
+        /// A dragon ball, dice (belongType 12, 13) or tinder fish (14) died: the bubble effect, cleared
+        /// early by QiPaoMgr.DespawnAll.
+        /// </summary>
         public void SpawnQiPaoEffect(Vector3 pos)
         {
             QiPaoMgr.Get().Add(Spawn("QiPao", pos));

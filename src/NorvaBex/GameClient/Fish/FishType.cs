@@ -9,7 +9,9 @@ namespace NorvaBex.GameClient.Fish
     /// </summary>
     public enum FishType
     {
-        /// <summary>No linked type (FishInfo.contactFishType of every fish but the 同类 ones).</summary>
+        /// <summary>
+        /// No linked type (FishInfo.contactFishType of every fish but the 同类 ones).
+        /// </summary>
         Unknown = 0,
         // 普通鱼 (belongType 1-3)
         小刺豚 = 1,

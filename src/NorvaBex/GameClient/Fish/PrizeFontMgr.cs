@@ -10,7 +10,9 @@ namespace NorvaBex.GameClient.Fish
     {
         const float ShowTime = 2f;
 
-        /// <summary>The prize font's label (hidden until a prize).</summary>
+        /// <summary>
+        /// The prize font's label (hidden until a prize).
+        /// </summary>
         public Text prizeText;
 
         void Awake()
@@ -18,7 +20,9 @@ namespace NorvaBex.GameClient.Fish
             SetInstance(this);
         }
 
-        /// <summary>bet and hasBoss would pick among looks; there is one look, the score.</summary>
+        /// <summary>
+        /// bet and hasBoss would pick among looks; there is one look, the score.
+        /// </summary>
         public void CreatePrizeFont(int bet, bool hasBoss, int score)
         {
             prizeText.text = score.ToString();

@@ -15,13 +15,17 @@ namespace NorvaBex.GameClient.Fish
             return Instance;
         }
 
-        /// <summary>A bubble spawned from the "Effect" pool.</summary>
+        /// <summary>
+        /// A bubble spawned from the "Effect" pool.
+        /// </summary>
         public void Add(Transform qiPao)
         {
             qiPaos.Add(qiPao);
         }
 
-        /// <summary>Clears the bubble UI: the bubbles still shown go back to the pool.</summary>
+        /// <summary>
+        /// Clears the bubble UI: the bubbles still shown go back to the pool.
+        /// </summary>
         public void DespawnAll()
         {
             foreach (Transform qiPao in qiPaos)

@@ -21,17 +21,21 @@ namespace NorvaBex.GameClient.Fish
             redPagePool = PoolManager.Pools["RedPagePool"];
         }
 
-        /// <summary>Shows "count × itemId" flying to the gun of seatId (0-based); the panel despawns itself to the
-        /// pool.</summary>
+        /// <summary>
+        /// Shows "count × itemId" flying to the gun of seatId (0-based); the panel despawns itself to the
+        /// pool.
+        /// </summary>
         public void SpawnDropAwardPanel(int count, string itemId, int seatId)
         {
             Transform panel = redPagePool.Spawn(redPagePool.prefabs["DropAwardPanel"], redPagePool.transform);
             panel.GetComponent<DropAwardPanel>().InitView(count, itemId, seatId);
         }
 
-        /// <summary>The gold rain for the local player's big prize: the award panel's icons (iconName, e.g.
+        /// <summary>
+        /// The gold rain for the local player's big prize: the award panel's icons (iconName, e.g.
         /// "ico_gold_1") fly to the player's gun with the tip "金币*gold". What a and b mean is not known from the
-        /// callers, which pass 1, 1; they are not used.</summary>
+        /// callers, which pass 1, 1; they are not used.
+        /// </summary>
         public void SpawnRedPage(long gold, string iconName, int a, int b)
         {
             SpawnDropAwardPanel((int)System.Math.Min(gold, int.MaxValue), iconName, NetObjMgr.Instance.GetMainRole().GetShort("SeatID"));

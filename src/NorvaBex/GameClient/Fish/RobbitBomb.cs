@@ -12,11 +12,15 @@ namespace NorvaBex.GameClient.Fish
     {
         const float BoomTime = 0.5f;
         const float LifeTime = 1.5f;
-        /// <summary>The blast radius in world units.</summary>
+        /// <summary>
+        /// The blast radius in world units.
+        /// </summary>
         const float Radius = 2f;
 
-        /// <summary>mine: the local player's bomb; nodeJson: its position {"x","y"[,"z"]} in pixels from the screen
-        /// centre (EffectMgr has already placed it there).</summary>
+        /// <summary>
+        /// mine: the local player's bomb; nodeJson: its position {"x","y"[,"z"]} in pixels from the screen
+        /// centre (EffectMgr has already placed it there).
+        /// </summary>
         public void StartAni(bool mine, string nodeJson)
         {
             StartCoroutine(Play(mine, nodeJson));

@@ -17,7 +17,9 @@ namespace NorvaBex.GameClient.Fish
             SetInstance(this);
         }
 
-        /// <summary>fromPos is the bomb fish's world position; target is a fish killed with it.</summary>
+        /// <summary>
+        /// fromPos is the bomb fish's world position; target is a fish killed with it.
+        /// </summary>
         public void CreateSameBomb(Vector3 fromPos, FishBehaviour target)
         {
             SpawnPool pool = PoolManager.Pools["Effect"];

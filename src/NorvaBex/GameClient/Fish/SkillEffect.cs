@@ -10,7 +10,9 @@ namespace NorvaBex.GameClient.Fish
     {
         const float ShowTime = 2f;
 
-        /// <summary>Places the effect over a screen point (pixels).</summary>
+        /// <summary>
+        /// Places the effect over a screen point (pixels).
+        /// </summary>
         public void SetUIPos(Vector3 screenPos)
         {
             Vector3 pos = Camera.main.ScreenToWorldPoint(screenPos);

@@ -90,7 +90,9 @@ namespace NorvaBex.GameClient.Network
             }
         }
 
-        /// <summary>Thread-safe; data may be null. Nothing is sent before the link is up.</summary>
+        /// <summary>
+        /// Thread-safe; data may be null. Nothing is sent before the link is up.
+        /// </summary>
         public void Send(int msgid, byte[] data)
         {
             lock (sendLock)
@@ -130,7 +132,9 @@ namespace NorvaBex.GameClient.Network
         }
     }
 
-    /// <summary>Handed to each ClientSocket by NetManager; nothing in the game reads it.</summary>
+    /// <summary>
+    /// Handed to each ClientSocket by NetManager; nothing in the game reads it.
+    /// </summary>
     public class LogControl
     {
     }

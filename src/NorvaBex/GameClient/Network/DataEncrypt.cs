@@ -16,7 +16,9 @@ namespace NorvaBex.GameClient.Network
             key = null;
         }
 
-        /// <summary>Installs the key from the S2C_TELL_KEY payload; false if it is not a key.</summary>
+        /// <summary>
+        /// Installs the key from the S2C_TELL_KEY payload; false if it is not a key.
+        /// </summary>
         public bool DecryptKey(byte[] data)
         {
             if (data == null || data.Length != KeySize)
@@ -27,7 +29,9 @@ namespace NorvaBex.GameClient.Network
             return true;
         }
 
-        /// <summary>XORs data in place with the installed key; false (and untouched) if there is none.</summary>
+        /// <summary>
+        /// XORs data in place with the installed key; false (and untouched) if there is none.
+        /// </summary>
         public static bool Apply(byte[] data)
         {
             byte[] k = key;
@@ -43,7 +47,9 @@ namespace NorvaBex.GameClient.Network
         }
     }
 
-    /// <summary>Off until the gate has sent its key (NetManager sets it).</summary>
+    /// <summary>
+    /// Off until the gate has sent its key (NetManager sets it).
+    /// </summary>
     public static class NetVerify
     {
         public static bool NeedVerify;
