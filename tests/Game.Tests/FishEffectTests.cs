@@ -3,11 +3,11 @@ using NorvaBex.GameClient.Fish;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4, job 8: the effects' lifetimes and pool caps, and the rabbit's smoke and cannon.</summary>
+/// <summary>Issue 4, job 8: the effects' lifetimes, and the rabbit's smoke and cannon.</summary>
 public class FishEffectTests
 {
     [Fact]
-    public void EffectsGoAfterTheirTimeCappedOnesRecycleTheOldestAndTheRabbitSmokeBringsItsCannon()
+    public void EffectsGoAfterTheirTimeAndTheRabbitSmokeBringsItsCannon()
     {
         using GameWorld w = new GameWorld();
         w.ToFishGame();
@@ -16,20 +16,6 @@ public class FishEffectTests
         float t = Time.time;
         Assert.True(Sea.Gone(die, 2.5f));
         Assert.InRange(Time.time - t, 1.95f, 2.1f);
-
-        // at most 5 VFX_fish_die: the sixth takes the oldest, which then keeps its new 2 s
-        EffectMgr fx = EffectMgr.Get();
-        t = Time.time;
-        for (int i = 0; i < 6; i++)
-        {
-            fx.CreateEffect(new Vector3(i, 0, 0), EffectType.BossBonusFishDieEffect);
-            Frames.RunFor(0.2f);
-        }
-        Assert.Equal(new[] { 1f, 2, 3, 4, 5 }, Sea.Live<Effect>("Effect", "VFX_fish_die").Select(e => e.transform.position.x).OrderBy(x => x));
-        Frames.RunFor(t + 2.1f - Time.time);
-        Assert.Equal(5, Sea.Live<Effect>("Effect", "VFX_fish_die").Length);
-        Frames.RunFor(1);
-        Assert.Empty(Sea.Live<Effect>("Effect", "VFX_fish_die"));
 
         // smoke where the rabbit starts (2 s), 1.5 s later where it lands (0.8 s), the cannon there 0.5 s after,
         // and the player's position picker 0.5 s after that

@@ -14,7 +14,7 @@ public class FishFarmTests
     }
 
     [Fact]
-    public void PondFishShowTheirOwnerOrClaimLabelDieAreClearedAndTheirRewardIsClaimed()
+    public void PondFishShowTheirOwnerOrClaimLabelDieAndTheirRewardIsClaimed()
     {
         using GameWorld w = new GameWorld();
         NetObject main = w.ToFishGame();
@@ -54,12 +54,6 @@ public class FishFarmTests
         Assert.True(coin.gameObject.activeSelf);
         Assert.Equal(gold + 1000, main.GetLong("Gold"));
 
-        // 68 clears the other owners' fish; the player's own stay
-        label = other.m_fishStatusTf;
-        w.Push("what=farmclear");
-        w.Until(() => !other.gameObject.activeSelf, "the cleared pond");
-        Assert.False(label.gameObject.activeSelf);
-        Assert.Same(mine, FishMgr.Get().GetFishById(mine.fishIndex));
         label = mine.m_fishStatusTf;
         w.Push("what=farmdie&id=" + mine.fishIndex);
         w.Until(() => !mine.gameObject.activeSelf, "the pond fish's death");

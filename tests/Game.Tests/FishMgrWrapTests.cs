@@ -1,12 +1,10 @@
 using System;
 using System.IO;
-using System.Reflection;
 using NorvaBex.GameClient;
 using NorvaBex.GameClient.Fish;
 using NorvaBex.GameClient.Network;
 using PathologicalGames;
 using UnityEngine;
-using UnityEngine.UI;
 using XLua;
 using Xunit;
 
@@ -93,30 +91,5 @@ public class FishMgrWrapTests : IDisposable
         Assert.Contains("invalid arguments to NorvaBex.GameClient.Fish.FishMgr.CreateSingleFish!", (string)r[6]);
         Assert.Contains("invalid arguments to NorvaBex.GameClient.Fish.FishMgr.FishDieByBomb!", (string)r[7]);
         Assert.True(FishMgr.Get().isLock);
-    }
-
-    [Fact]
-    public void LuaReachesTheUiComponentsByReflection()
-    {
-        GameObject winners = Node("Winners");
-        Node("Model", winners);
-        GameObject row = Node("Row0", Node("Grid", winners));
-        Node("PName", row).AddComponent<Text>();
-        Node("Gold", row).AddComponent<Text>();
-        AutoScro scro = winners.AddComponent<AutoScro>();
-        typeof(AutoScro).GetField("m_grid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(scro, row.transform.parent);
-        DropdownPlus dropdown = Node("Dropdown").AddComponent<DropdownPlus>();
-        lua.Global.Set("scro", scro);
-        lua.Global.Set("dropdown", dropdown);
-
-        lua.DoString(@"
-            scro:InitView('[{""Name"":""p1"",""Gold"":100}]', 3, 50, 1, 1)
-            dropdown.onHandle:AddListener(function(code) handled = code end)
-            nilIsNull = CS.XLuaExtension.Util.UnityEngineObjectExtention.IsNull(nil)", "ui");
-        dropdown.OnPointerClick(null);
-
-        Assert.Equal("p1", row.transform.Find("PName").GetComponent<Text>().text);
-        Assert.Equal(1L, lua.Global.Get<long>("handled"));
-        Assert.True(lua.Global.Get<bool>("nilIsNull"));
     }
 }

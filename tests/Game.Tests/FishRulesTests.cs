@@ -10,6 +10,13 @@ using Xunit;
 /// <summary>Issue 4: the rules, branches and error paths under the fish jobs.</summary>
 public class FishRulesTests
 {
+    /// <summary>The server's sync message (62) with this JSON.</summary>
+    static void Sync(GameWorld w, string json)
+    {
+        string data = Convert.ToBase64String(new JsonMessage { Value = json }.ToByteArray());
+        w.Push("what=custom&msgid=62&b64=" + Uri.EscapeDataString(data));
+    }
+
     [Fact]
     public void AFormationRebuiltPartWayLeavesTheFormationsScheduleAsItWas()
     {
@@ -32,12 +39,12 @@ public class FishRulesTests
     }
 
     [Fact]
-    public void ASyncSkipsKnownAndPathlessFishPlacesTheRestAndTheReportSurvivesAFishWithoutMovement()
+    public void ASyncSkipsKnownAndPathlessFishPlacesTheRestHoldsThemWhenFrozenAndTheReportSurvivesAFishWithoutMovement()
     {
         using GameWorld w = new GameWorld();
         w.ToFishGame();
         FishBehaviour known = Sea.Spawn(w, 1);
-        FishSyncTests.Sync(w, "{\"type\":2,\"froze\":false,\"fishs\":[{\"id\":" + known.fishIndex + ",\"type\":1,\"path\":1,\"distance\":9}," +
+        Sync(w, "{\"type\":2,\"froze\":false,\"fishs\":[{\"id\":" + known.fishIndex + ",\"type\":1,\"path\":1,\"distance\":9}," +
             "{\"id\":7001,\"type\":2,\"path\":-1,\"distance\":1},{\"id\":7002,\"type\":3,\"path\":4,\"distance\":5.5}]}");
         w.Until(() => Sea.Fish(7002) != null, "the synced fish");
         Assert.True(Sea.Distance(known) < 1);
@@ -47,9 +54,17 @@ public class FishRulesTests
         Frames.RunFor(0.5f);
         Assert.InRange(Sea.Distance(placed), 6.05f, 6.2f);
 
-        // 雷龙 swims no path (FishPathMgr gives it no movement); the report (102) still goes
-        Sea.Spawn(w, (int)FishType.雷龙);
-        FishSyncTests.Sync(w, "{\"type\":1,\"uid\":100001}");
+        // frozen: the rebuilt fish are held still, 雷龙 among them, which swims no path (FishPathMgr gives it no movement)
+        Sync(w, "{\"type\":2,\"froze\":true,\"fishs\":[{\"id\":7003,\"type\":50,\"path\":1,\"distance\":1},{\"id\":7004,\"type\":3,\"path\":2,\"distance\":2}]}");
+        w.Until(() => Sea.Fish(7004) != null, "the frozen rebuild");
+        float d = Sea.Distance(Sea.Fish(7004));
+        Frames.RunFor(0.5f);
+        Assert.Equal(d, Sea.Distance(Sea.Fish(7004)));
+        Assert.NotNull(Sea.Fish(7003));
+        Assert.Contains("[Lua] SetFrozenEffect 1", w.Log);
+
+        // the report (102) for a joiner still goes with the 雷龙 in the sea
+        Sync(w, "{\"type\":1,\"uid\":100001}");
         w.Until(() => w.Log.Contains("EnterInSyncFish ==>> {\"type\":2,\"fishs\":[{\"id\":" + known.fishIndex), "the report", 3);
         Assert.DoesNotContain("[Exception]", w.Log);
     }

@@ -177,7 +177,7 @@ public class FishTests
     }
 
     [Fact]
-    public void SkillBombAndTinderKillsPrizeFontLuckyDiskHeDanSameTypeBombAndFreezing()
+    public void ASkillsKillsShowThePrizeFontAndThenTheLuckyDisk()
     {
         using GameWorld w = new GameWorld();
         w.ToFishGame();
@@ -192,17 +192,38 @@ public class FishTests
         Assert.False(gun.luckyDisk.activeSelf);
         Frames.RunFor(0.85f);
         Assert.Equal("90", gun.luckyDiskText.text);
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
 
-        fish = new[] { Sea.Spawn(w, 1), Sea.Spawn(w, 2, 2) };
+    [Fact]
+    public void ABombKillsItsFish()
+    {
+        using GameWorld w = new GameWorld();
+        w.ToFishGame();
+        FishBehaviour[] fish = { Sea.Spawn(w, 1), Sea.Spawn(w, 2, 2) };
         w.Push("what=bomb&n=2");
         w.Until(() => fish.All(f => f.isDying), "the bomb's kills");
-        fish = new[] { Sea.Spawn(w, 1), Sea.Spawn(w, 2, 2) };
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
+
+    [Fact]
+    public void TinderStrikesItsFishWithItsEffects()
+    {
+        using GameWorld w = new GameWorld();
+        w.ToFishGame();
+        FishBehaviour[] fish = { Sea.Spawn(w, 1), Sea.Spawn(w, 2, 2) };
         w.Push("what=tinder&level=2");
         w.Until(() => fish.All(f => f.isDying), "the tinder's kills");
         Assert.Equal(new[] { 1f, -1f }, Sea.Live<Effect>("Effect", "VFX_HuoZhong_Boom_1").Select(e => e.transform.position.y));
         Assert.Equal(2, Sea.Live<Transform>("Effect", "HuoZhongDieFish").Length);
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
 
-        // the HeDan flies to its target, explodes there and kills the bomb's fish
+    [Fact]
+    public void TheHeDanFliesToItsTargetExplodesThereAndKillsTheBombsFish()
+    {
+        using GameWorld w = new GameWorld();
+        w.ToFishGame();
         FishBehaviour target = Sea.Spawn(w, 8);
         SpawnPool effects = PoolManager.Pools["Effect"];
         HeDanEffect heDan = effects.Spawn(effects.prefabs["HeDan"], effects.transform).GetComponent<HeDanEffect>();
@@ -213,8 +234,15 @@ public class FishTests
         Assert.True(target.isDying);
         Assert.Contains("[Lua] ShakeScene big", w.Log);
         Assert.Equal(new Vector3(2, 1, 0), Sea.Live<Effect>("Effect", "VFX_hedan_boom").Single().transform.position);
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
 
-        // 同类小刺豚 takes the 小刺豚 on the screen with it: a link and a pop-up each
+    [Fact]
+    public void ASameTypeBombTakesTheLinkedFishOnTheScreenWithALinkAndAPopUpEach()
+    {
+        using GameWorld w = new GameWorld();
+        w.ToFishGame();
+        // 同类小刺豚 takes the 小刺豚 on the screen with it
         FishBehaviour[] linked = { Sea.Spawn(w, 1), Sea.Spawn(w, 1, 2) };
         FishBehaviour same = Sea.Spawn(w, 82, 3);
         Assert.True(Frames.RunUntil(() => !same.isOutScreen && linked.All(f => !f.isOutScreen), 10));
@@ -222,7 +250,14 @@ public class FishTests
         Assert.True(linked.All(f => f.isDying));
         Assert.Equal(2, Sea.Live<Effect>("Effect", "SameBomb").Length);
         Assert.Equal(3, Sea.Live<FishScore>("FishScore").Count(s => s.scoreText.text == "540"));
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
 
+    [Fact]
+    public void FreezingHoldsTheFishTintedUntilTheUnfreeze()
+    {
+        using GameWorld w = new GameWorld();
+        w.ToFishGame();
         FishBehaviour frozen = Sea.Spawn(w, 5);
         FishMgr.Get().SetFrozen(true);
         float d = Sea.Distance(frozen);

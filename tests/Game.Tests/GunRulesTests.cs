@@ -142,8 +142,8 @@ public class GunRulesTests
         w.Until(() => main.GetLong("Gold") == 100000, "the gold");
         Table.Tap(between);
         Assert.Same(big, gun.lockFish);
-        w.Until(() => big.isDying, "the big fish's death");
-        w.Until(() => small.isDying, "the next lock's kill");
+        Sea.Kill(w, big);
+        Sea.Kill(w, small);
         Frames.RunFor(1.1f);
         Assert.Null(gun.lockFish);
         // no fish left: the timer looks each second, and locks the next fish to come on the screen

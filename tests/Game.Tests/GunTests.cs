@@ -239,9 +239,10 @@ public class GunTests
         w.Until(() => shark.isDying, "the shark's death");
         w.Until(() => mgr.isLock == 0, "the unlock");
         Assert.Null(gun.lockFish);
+        // no fish is left for the live bullets to end on: the lock fires no more
         int shots = Table.Bullets(1).Length;
-        Frames.RunFor(1);
-        Assert.True(Table.Bullets(1).Length <= shots);
+        Frames.RunFor(1.5f);
+        Assert.Equal(shots, Table.Bullets(1).Length);
     }
 
     [Fact]

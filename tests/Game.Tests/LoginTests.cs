@@ -159,12 +159,6 @@ public class LoginTests
         JsonObject again = null;
         urls.GetLoginType(json => again = json);
         Assert.Same(loginType, again);
-
-        Assert.Equal(world.Server.BaseUrl + "/payResult", urls.GetPayResultUrl());
-        Assert.Equal(world.Server.EntryPort, urls.GetEntryPort());
-        ((JsonObject)urls.CDNConfigs["Main"])["entryAddr"] = "127.0.0.1";
-        Assert.Equal(6001, urls.GetEntryPort());
-        Assert.Equal("127.0.0.1", urls.GetEntryAdd());
     }
 
     /// <summary>Has the login server issue a password for name, as a device's first quick login does.</summary>

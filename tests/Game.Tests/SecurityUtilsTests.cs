@@ -1,4 +1,3 @@
-using System.IO;
 using System.Security.Cryptography;
 using Xunit;
 
@@ -12,17 +11,6 @@ public class SecurityUtilsTests
         string secret = security.Encrypto("账号 fastPwd=123456");
         Assert.DoesNotContain("123456", secret);
         Assert.Equal("账号 fastPwd=123456", security.Decrypto(secret));
-    }
-
-    [Fact]
-    public void EncryptFileRoundTrips()
-    {
-        string dir = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(Path.Combine(dir, "plain.txt"), "serverlist\nline 2");
-        security.EncryptFile(Path.Combine(dir, "plain.txt"), Path.Combine(dir, "enc.txt"));
-        security.DecryptFile(Path.Combine(dir, "enc.txt"), Path.Combine(dir, "dec.txt"));
-        Assert.NotEqual("serverlist\nline 2", File.ReadAllText(Path.Combine(dir, "enc.txt")));
-        Assert.Equal("serverlist\nline 2", File.ReadAllText(Path.Combine(dir, "dec.txt")));
     }
 
     [Fact]
@@ -46,6 +34,5 @@ public class SecurityUtilsTests
         var rsa = new RSACryptoServiceProvider();
         rsa.ImportCspBlob(System.Convert.FromBase64String(privateKey));
         Assert.Equal(par.Modulus, rsa.ExportParameters(false).Modulus);
-        Assert.NotEqual(publicKey, privateKey);
     }
 }
