@@ -14,10 +14,7 @@ namespace BansheeGz.BGSpline.Curve
     {
         public enum Mode2DEnum
         {
-            Off,
-            XY,
-            XZ,
-            YZ
+            XY
         }
 
         static int nextVersion;
@@ -26,7 +23,7 @@ namespace BansheeGz.BGSpline.Curve
         BGCurvePoint[] points = new BGCurvePoint[0];
         internal int version;
 
-        /// <summary>XY flattens the z of points added afterwards; the other modes are recorded only.</summary>
+        /// <summary>Recorded only: XY, the one mode, is always on (AddPoint flattens z).</summary>
         public Mode2DEnum Mode2D { get; set; }
 
         public BGCurvePoint[] Points
@@ -47,12 +44,9 @@ namespace BansheeGz.BGSpline.Curve
 
         public BGCurvePoint AddPoint(BGCurvePoint point)
         {
-            if (Mode2D == Mode2DEnum.XY)
-            {
-                point.PositionLocal.z = 0;
-                point.ControlFirstLocal.z = 0;
-                point.ControlSecondLocal.z = 0;
-            }
+            point.PositionLocal.z = 0;
+            point.ControlFirstLocal.z = 0;
+            point.ControlSecondLocal.z = 0;
             BGCurvePoint[] more = new BGCurvePoint[points.Length + 1];
             Array.Copy(points, more, points.Length);
             more[points.Length] = point;
@@ -72,7 +66,6 @@ namespace BansheeGz.BGSpline.Curve
             BezierIndependant
         }
 
-        public BGCurve Curve;
         public ControlTypeEnum ControlType;
         public Vector3 PositionLocal;
         /// <summary>Handles relative to the point: the first towards the previous point, the second towards the next.</summary>
@@ -86,7 +79,6 @@ namespace BansheeGz.BGSpline.Curve
             {
                 throw new NotSupportedException("BGCurvePoint: world coordinates are not supported by this stand-in");
             }
-            Curve = curve;
             PositionLocal = position;
             ControlType = controlType;
             ControlFirstLocal = controlFirst;
@@ -104,7 +96,6 @@ namespace BansheeGz.BGSpline.Curve
         [Flags]
         public enum Fields
         {
-            Position = 1,
             PositionAndTangent = 3
         }
     }
@@ -138,7 +129,7 @@ namespace BansheeGz.BGSpline.Components
         float[] lengths = new float[] { 0 };        // cumulative length at each sample
 
         /// <summary>Recorded only: position and tangent are always available.</summary>
-        public BGCurveBaseMath.Fields Fields { get; set; } = BGCurveBaseMath.Fields.Position;
+        public BGCurveBaseMath.Fields Fields { get; set; }
 
         public float GetDistance()
         {
@@ -320,7 +311,6 @@ namespace BansheeGz.BGSpline.Components
         public enum OverflowControlEnum
         {
             Cycle,
-            PingPong,
             Stop
         }
 
@@ -383,12 +373,6 @@ namespace BansheeGz.BGSpline.Components
                     to = length > 0 ? (forward ? to - length : to + length) % length : 0;
                     Passed(math, curve.PointsCount, forward ? -1 : length + 1, to, reached);
                 }
-                else
-                {
-                    Speed = -Speed;
-                    to = forward ? 2 * length - to : -to;
-                    Passed(math, curve.PointsCount, forward ? length : 0, to, reached);
-                }
             }
             cursor.Distance = to;
             if (pointReached != null)
@@ -430,14 +414,13 @@ namespace BansheeGz.BGSpline.Components
     }
 
     /// <summary>
-    /// Turns ObjectToManipulate, whenever the cursor changes, to LookRotation(tangent, up) * Euler(OffsetAngle),
-    /// where up is Vector3.up (WorldUp) or UpCustom (WorldCustom).
+    /// Turns ObjectToManipulate, whenever the cursor changes, to LookRotation(tangent, UpCustom) * Euler(OffsetAngle)
+    /// (UpMode WorldCustom, the only mode, is recorded only).
     /// </summary>
     public class BGCcCursorObjectRotate : BGCc
     {
         public enum RotationUpEnum
         {
-            WorldUp,
             WorldCustom
         }
 
@@ -457,8 +440,7 @@ namespace BansheeGz.BGSpline.Components
             {
                 return;
             }
-            Vector3 up = UpMode == RotationUpEnum.WorldCustom ? UpCustom : Vector3.up;
-            ObjectToManipulate.rotation = Quaternion.LookRotation(tangent, up) * Quaternion.Euler(OffsetAngle);
+            ObjectToManipulate.rotation = Quaternion.LookRotation(tangent, UpCustom) * Quaternion.Euler(OffsetAngle);
         }
     }
 }

@@ -12,11 +12,8 @@ namespace DG.Tweening
     /// <summary>Ease curves (the default, as in DOTween, is OutQuad).</summary>
     public enum Ease
     {
-        Unset,
         Linear,
-        InQuad,
-        OutQuad,
-        InOutQuad
+        OutQuad
     }
 
     /// <summary>
@@ -339,10 +336,6 @@ namespace DG.Tweening.Core.Easing
             {
                 case Ease.Linear:
                     return t;
-                case Ease.InQuad:
-                    return t * t;
-                case Ease.InOutQuad:
-                    return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
                 default:
                     return t * (2 - t);
             }

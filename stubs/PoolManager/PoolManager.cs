@@ -7,8 +7,8 @@ namespace PathologicalGames
 {
     /// <summary>
     /// The registry of pools. A SpawnPool registers itself on Awake under its poolName, or under its GameObject's
-    /// name when poolName is empty, and leaves on OnDestroy. The host makes a pool either with Pools.Create(name)
-    /// or by adding a SpawnPool component to a scene object named as the pool.
+    /// name when poolName is empty, and leaves on OnDestroy. The host makes a pool by adding a SpawnPool component to
+    /// a scene object named as the pool.
     /// </summary>
     public static class PoolManager
     {
@@ -23,19 +23,6 @@ namespace PathologicalGames
         public SpawnPool this[string poolName]
         {
             get { return pools[poolName]; }
-        }
-
-        public bool ContainsKey(string poolName)
-        {
-            return pools.ContainsKey(poolName);
-        }
-
-        /// <summary>Makes a GameObject named poolName with a SpawnPool on it (registered under poolName).</summary>
-        public SpawnPool Create(string poolName)
-        {
-            GameObject go = new GameObject(poolName);
-            SpawnPool pool = go.AddComponent<SpawnPool>();
-            return pool;
         }
 
         internal void Add(SpawnPool pool)
@@ -57,7 +44,6 @@ namespace PathologicalGames
     public class PrefabPool
     {
         public Transform prefab;
-        public int preloadAmount;
         /// <summary>When set, at most limitAmount instances (spawned + despawned) exist.</summary>
         public bool limitInstances;
         public int limitAmount = 100;
@@ -108,8 +94,8 @@ namespace PathologicalGames
             PoolManager.Pools.Remove(this);
         }
 
-        /// <summary>Adds a prefab to the pool (or returns its existing PrefabPool) and preloads that many despawned instances.</summary>
-        public PrefabPool AddPrefab(Transform prefab, int preloadAmount = 0)
+        /// <summary>Adds a prefab to the pool (or returns its existing PrefabPool).</summary>
+        public PrefabPool AddPrefab(Transform prefab)
         {
             PrefabPool pp = GetPrefabPool(prefab);
             if (pp == null)
@@ -117,14 +103,6 @@ namespace PathologicalGames
                 pp = new PrefabPool(prefab);
                 prefabPools.Add(pp);
                 prefabsByName[prefab.name] = prefab;
-            }
-            pp.preloadAmount = preloadAmount;
-            while (pp.spawned.Count + pp.despawned.Count < preloadAmount)
-            {
-                Transform inst = MakeInstance(pp);
-                inst.gameObject.SetActive(false);
-                inst.SetParent(transform, false);
-                pp.despawned.Add(inst);
             }
             return pp;
         }

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the content server, the login server and the admin paths.
+// Stand-in for the game's servers: the content server, the login server and the admin path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -103,7 +103,7 @@ namespace ServerStub
         }
     }
 
-    /// <summary>The content server, the login server and the admin paths, on one HTTP port.</summary>
+    /// <summary>The content server, the login server and the admin path, on one HTTP port.</summary>
     public sealed partial class StubServer
     {
         const string MaintenanceInfo = "服务器维护中，请稍后再试";
@@ -208,19 +208,10 @@ namespace ServerStub
                         bool ok = int.TryParse(form.GetValueOrDefault("proxyId"), out uid) && Accounts.HasUid(uid);
                         return Json(new Dictionary<string, object> { { "code", ok ? 0 : 1 }, { "msg", ok ? uid.ToString() : "非法的编号" } });
                     }
-                case "admin/maintenance":
-                    Maintenance = query.GetValueOrDefault("on", "1") != "0";
-                    return Encoding.UTF8.GetBytes("ok");
                 case "admin/push":
                     return Encoding.UTF8.GetBytes(Room.Push(query));
             }
             return Content(path);
-        }
-
-        /// <summary>Runs an admin push (the query of /admin/push, e.g. "what=prop&amp;name=Gold&amp;value=5").</summary>
-        public string Push(string query)
-        {
-            return Room.Push(ParseQuery(query));
         }
 
         /// <summary>

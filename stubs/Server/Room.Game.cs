@@ -433,11 +433,11 @@ namespace ServerStub
         }
 
         /// <summary>
-        /// The game verbs of /admin/push: spawn (type, path, count, flag; flag=6 summons), formation (fmt), fishdead (id,
-        /// default the oldest fish; drop=id:count,...), skillkill (n), sync (froze=1; type=1 asks another player),
+        /// The game verbs of /admin/push: spawn (type, path, flag; flag=6 summons), formation (fmt), fishdead (id,
+        /// default the oldest fish; drop=id:count,...), skillkill (n), sync (froze=1),
         /// unfreeze, farm (type, mine=0|1, reward=0|1, size, path), farmdie (id), farmclear, bot, botprop (name, value,
         /// type: a robot's property), botleave, syncfire (angle, bullet), bomb (n), tinder (level), skillinit (type
-        /// 1|2|3, angle), skillresult (type, gold), gold (value or add). seat= picks the seat (a player's or robot's); it
+        /// 1|2|3, angle), skillresult (type, gold), gold (value). seat= picks the seat (a player's or robot's); it
         /// defaults to the player's, for syncfire, skillinit and the robot verbs to the first robot's.
         /// </summary>
         partial void PushGame(Player p, string what, Dictionary<string, string> q, ref bool done)
@@ -449,7 +449,7 @@ namespace ServerStub
             switch (what)
             {
                 case "spawn":
-                    Spawn(arg("type", SpawnCycle[spawned % SpawnCycle.Length]), arg("path", 0), arg("count", 1), arg("flag", 0));
+                    Spawn(arg("type", SpawnCycle[spawned % SpawnCycle.Length]), arg("path", 0), 1, arg("flag", 0));
                     break;
                 case "formation":
                     StartFormation(arg("fmt", 1));
@@ -461,7 +461,7 @@ namespace ServerStub
                     SkillKill(seat, Oldest(arg("n", 3)), 0);
                     break;
                 case "sync":
-                    SyncFish(p, Arg(q, "type", "2") == "1" ? Online.First(o => o != p) : null, Arg(q, "froze", "0") == "1");
+                    SyncFish(p, null, Arg(q, "froze", "0") == "1");
                     break;
                 case "unfreeze":
                     Cast(GameMsg.UNFREEZE, new JsonMessage());
@@ -507,7 +507,7 @@ namespace ServerStub
                     Cast(GameMsg.S2C_SKILL_RESULT, new FishSkillKillFish { SeatId = seat.Seat, Type = arg("type", 1), Gold = arg("gold", 1000) });
                     break;
                 case "gold":
-                    AddGold(seat, q.ContainsKey("add") ? long.Parse(q["add"]) : long.Parse(Arg(q, "value", "100000")) - (long)seat.Obj.Find("Gold").Value);
+                    AddGold(seat, long.Parse(Arg(q, "value", "100000")) - (long)seat.Obj.Find("Gold").Value);
                     break;
                 default:
                     done = false;

@@ -266,9 +266,9 @@ namespace ServerStub
 
         /// <summary>
         /// The admin path: changes the state and pushes the change to the clients. q["what"] is one of
-        /// prop, addrow, delrow, setval, clear, delobj (object: obj=main|desk|id, default the
+        /// prop, addrow, delrow, setval, clear, delobj (object: obj=desk, default the
         /// player's own), addvp, delvp, additem, delitem, itemprop (the player's viewports), custom,
-        /// drop, heartbeat (on=0|1), and the game verbs of Room.Game.cs. The player is uid=..., default the last one logged in.
+        /// drop, heartbeat (on=0|1), and the game verbs of Room.Game.cs. The player is the last one logged in.
         /// </summary>
         public string Push(Dictionary<string, string> q)
         {
@@ -280,14 +280,12 @@ namespace ServerStub
             }
             lock (Sync)
             {
-                Player p = q.ContainsKey("uid") ? Players.GetValueOrDefault(int.Parse(q["uid"])) : Last;
+                Player p = Last;
                 if (p == null || p.Conn == null)
                 {
                     throw new ArgumentException("no player online");
                 }
-                string objArg = Arg(q, "obj", "main");
-                Obj o = objArg == "main" ? p.Obj : objArg == "desk" ? Desk
-                    : Players.Values.Select(x => x.Obj).First(x => x.Id == long.Parse(objArg));
+                Obj o = Arg(q, "obj", "main") == "desk" ? Desk : p.Obj;
                 int viewid = int.Parse(Arg(q, "viewid", BagView.ToString()));
                 int pos = int.Parse(Arg(q, "pos", "0"));
                 switch (what)

@@ -1,4 +1,4 @@
-// Stand-in for Spine's runtime (spine-csharp "Spine", spine-unity "Spine.Unity"): draws nothing; records the animations and colour it is given and times each animation (default 1 s) to raise Complete.
+// Stand-in for Spine's runtime (spine-csharp "Spine", spine-unity "Spine.Unity"): draws nothing; records the animations and colour it is given and times each animation (1 s) to raise Complete.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,16 +12,14 @@ namespace Spine
         internal readonly float duration;
         internal float nextComplete;
 
-        internal TrackEntry(int trackIndex, string name, bool loop, float duration)
+        internal TrackEntry(string name, bool loop, float duration)
         {
-            TrackIndex = trackIndex;
             this.name = name;
             Loop = loop;
             this.duration = duration;
             nextComplete = duration;
         }
 
-        public int TrackIndex { get; private set; }
         public bool Loop { get; private set; }
         /// <summary>Seconds since the animation was set.</summary>
         public float TrackTime { get; internal set; }
@@ -42,26 +40,17 @@ namespace Spine
 
         public event TrackEntryDelegate Complete;
 
-        readonly Func<string, float> durationOf;
         readonly Dictionary<int, TrackEntry> tracks = new Dictionary<int, TrackEntry>();
 
-        internal AnimationState(Func<string, float> durationOf)
+        internal AnimationState()
         {
-            this.durationOf = durationOf;
         }
 
+        /// <summary>Every animation lasts 1 s.</summary>
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry entry = new TrackEntry(trackIndex, animationName, loop, durationOf(animationName));
+            TrackEntry entry = new TrackEntry(animationName, loop, 1f);
             tracks[trackIndex] = entry;
-            return entry;
-        }
-
-        /// <summary>The entry playing on the track, or null.</summary>
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            tracks.TryGetValue(trackIndex, out entry);
             return entry;
         }
 
@@ -109,38 +98,15 @@ namespace Spine.Unity
         AnimationState state;
         [NonSerialized]
         Skeleton skel;
-        List<string> durationNames = new List<string>();
-        List<float> durationSeconds = new List<float>();
 
         public AnimationState AnimationState
         {
-            get { return state ?? (state = new AnimationState(DurationOf)); }
+            get { return state ?? (state = new AnimationState()); }
         }
 
         public Skeleton skeleton
         {
             get { return skel ?? (skel = new Skeleton()); }
-        }
-
-        /// <summary>Sets how long an animation lasts (the default is 1 s), e.g. on a prefab; applies to animations set afterwards.</summary>
-        public void SetAnimationDuration(string animationName, float seconds)
-        {
-            int i = durationNames.IndexOf(animationName);
-            if (i < 0)
-            {
-                durationNames.Add(animationName);
-                durationSeconds.Add(seconds);
-            }
-            else
-            {
-                durationSeconds[i] = seconds;
-            }
-        }
-
-        float DurationOf(string animationName)
-        {
-            int i = durationNames.IndexOf(animationName);
-            return i < 0 ? 1f : durationSeconds[i];
         }
 
         void Update()

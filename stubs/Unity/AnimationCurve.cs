@@ -35,8 +35,6 @@ namespace UnityEngine
             Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
         }
 
-        public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;

@@ -7,15 +7,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         public TextAsset(byte[] bytes)
         {
             m_Bytes = bytes ?? new byte[0];

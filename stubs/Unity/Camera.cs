@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Screen (a fixed-size screen, 1280x720 unless SetResolution changes it) and Camera
+// Stand-in for the Unity engine: Screen (a fixed-size screen, 1280x720) and Camera
 // (orthographic, looking along +z without rotation).
 //
 // Camera.main is the first enabled Camera (in creation order) on an active object tagged "MainCamera", else null.
@@ -11,21 +11,14 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public class Camera : Behaviour
     {
         static readonly List<Camera> s_All = new List<Camera>();
 
-        public bool orthographic = true;
         public float orthographicSize = Screen.height / 200f;
 
         protected Camera()

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: Color (floats 0..1) and Color32 (bytes), with Unity's implicit conversions.
+// Stand-in for the Unity engine: Color (floats 0..1) and Color32 (bytes), with Unity's implicit conversion from Color
+// to Color32.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -25,10 +25,6 @@ namespace UnityEngine
 
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static implicit operator Color32(Color c)
         {
@@ -38,11 +34,6 @@ namespace UnityEngine
         static byte ToByte(float f)
         {
             return (byte)MathF.Round(Mathf.Clamp01(f) * 255f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
     }
 
@@ -59,16 +50,6 @@ namespace UnityEngine
             this.g = g;
             this.b = b;
             this.a = a;
-        }
-
-        public static implicit operator Color(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        public override string ToString()
-        {
-            return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
         }
     }
 }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (life-cycle messages found by name,
 // coroutines, Invoke/InvokeRepeating).
 //
-// Messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause,
-// SendMessage targets, Invoke targets) are instance methods of any visibility declared on the script's class or
+// Messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit, SendMessage targets,
+// Invoke targets) are instance methods of any visibility declared on the script's class or
 // its bases below MonoBehaviour. What they throw is printed as "[Exception] ..." and the caller goes on, as Unity
 // logs it. Coroutines end when the object is deactivated or the behaviour destroyed (not when it is disabled);
 // invokes run whatever the active state and end on CancelInvoke or destroy.
@@ -33,25 +33,9 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -69,31 +53,6 @@ namespace UnityEngine
             return m_GameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return m_GameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.SendMessage(methodName, value, options);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            m_GameObject.BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
-        }
-
         internal override void DestroyNow()
         {
             if (m_Destroyed)
@@ -102,7 +61,7 @@ namespace UnityEngine
             }
             if (this is Transform)
             {
-                Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead.");
+                Debug.LogError("Destroy: a Transform goes only with its GameObject");
                 return;
             }
             MonoBehaviour mb = this as MonoBehaviour;
@@ -143,11 +102,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && m_GameObject.activeInHierarchy; }
         }
     }
 
@@ -217,36 +171,17 @@ namespace UnityEngine
         {
             if (routine == null)
             {
-                throw new NullReferenceException("routine is null");
+                throw new NullReferenceException("StartCoroutine: no routine given");
             }
             if (m_Destroyed || !m_GameObject.m_Live)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + name + " is inactive, so the coroutine does not start");
                 return null;
             }
             Coroutine c = new Coroutine(this, routine);
             Frames.s_Coroutines.Add(c);
             c.Resume(false);
             return c;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Frames.s_Coroutines)
-            {
-                if (c.m_Owner == this && c.m_Routine == routine)
-                {
-                    c.m_Done = true;
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this)
-            {
-                routine.m_Done = true;
-            }
         }
 
         public void StopAllCoroutines()
@@ -269,9 +204,9 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            if (repeatRate <= 0.00001f)
+            if (repeatRate <= 0f)
             {
-                throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
+                throw new UnityException("InvokeRepeating needs a positive repeat rate");
             }
             Frames.s_Invokes.Add(new Frames.PendingInvoke(this, methodName, Time.time + time, repeatRate));
         }

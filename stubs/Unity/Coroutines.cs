@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: coroutines and what they yield (null = next frame, WaitForSeconds in game time,
-// WaitForEndOfFrame, WaitUntil/WaitWhile and any CustomYieldInstruction such as WWW, a nested IEnumerator or
+// WaitForEndOfFrame, WaitUntil and any CustomYieldInstruction such as WWW, a nested IEnumerator or
 // Coroutine = wait until it has finished, AsyncOperation = wait until isDone).
 using System;
 using System.Collections;
@@ -60,25 +60,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         object m_Wait;
@@ -89,7 +73,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
 

@@ -25,6 +25,5 @@ namespace UnityEngine
         public static void Log(object message) { s_Logger.Write("[Log] ", message); }
         public static void LogWarning(object message) { s_Logger.Write("[Warning] ", message); }
         public static void LogError(object message) { s_Logger.Write("[Error] ", message); }
-        public static void LogException(Exception exception) { s_Logger.Write("[Error] ", exception); }
     }
 }

@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -131,22 +130,6 @@ namespace UnityEngine
             DestroyAll();
         }
 
-        // Sends OnApplicationPause(paused) to the active behaviours (the app going to or coming back from background).
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-            {
-                if (!mb.m_Destroyed && mb.m_GameObject.m_Live)
-                {
-                    System.Reflection.MethodInfo m = Messages.Find(mb.GetType(), "OnApplicationPause", 1);
-                    if (m != null)
-                    {
-                        Messages.Call(mb, m, new object[] { paused });
-                    }
-                }
-            }
-        }
-
         // Destroys every object (prefabs included) and clears events, queues, time and the active scene (between tests);
         // file assets and scene builders stay registered.
         public static void Reset()
@@ -250,7 +233,7 @@ namespace UnityEngine
                     System.Reflection.MethodInfo m = Messages.Find(p.owner.GetType(), p.method, 0);
                     if (m == null)
                     {
-                        Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called.");
+                        Debug.LogError("Invoke: no method " + p.method + " on " + p.owner.GetType().Name);
                         p.cancelled = true;
                         break;
                     }
@@ -285,26 +268,16 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly Stopwatch s_Clock = Stopwatch.StartNew();
-
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_Clock.Elapsed.TotalSeconds; }
-        }
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
             smoothDeltaTime = frameCount == 0 ? deltaTime : smoothDeltaTime + (deltaTime - smoothDeltaTime) * 0.2f;
             frameCount++;
@@ -312,9 +285,8 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            deltaTime = smoothDeltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = smoothDeltaTime = time = unscaledTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -27,10 +27,6 @@ namespace UnityEngine
         internal bool m_Dying;
         internal bool m_KeepOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, typeof(Transform), true)
         {
         }
@@ -262,22 +258,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.m_Parent)
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    T c = t.gameObject.GetComponent<T>();
-                    if (c != null)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return default(T);
-        }
-
         // ---- find ----
 
         // Active objects only; "a/b" matches an object b whose parent is a; a leading '/' anchors the path at a root.
@@ -310,22 +290,12 @@ namespace UnityEngine
 
         // ---- messages ----
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
             {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("SendMessage: nothing on " + name + " takes " + methodName);
             }
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
         }
 
         // This object and its active children.
@@ -333,7 +303,7 @@ namespace UnityEngine
         {
             if (!Broadcast(this, methodName, parameter) && options == SendMessageOptions.RequireReceiver)
             {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+                Debug.LogError("BroadcastMessage: nothing under " + name + " takes " + methodName);
             }
         }
 

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static readonly string[] s_Names = NewNames();
 
-        int m_Mask;
-
         static string[] NewNames()
         {
             string[] names = new string[32];
@@ -18,30 +16,10 @@ namespace UnityEngine
             return names;
         }
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-        public static implicit operator LayerMask(int mask)
-        {
-            LayerMask m = new LayerMask();
-            m.m_Mask = mask;
-            return m;
-        }
-
         /// <summary>Names layer 0..31, as the project settings do in Unity.</summary>
         public static void SetLayerName(int layer, string name)
         {
             s_Names[layer] = name;
-        }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < 32 ? (s_Names[layer] ?? "") : "";
         }
 
         public static int NameToLayer(string layerName)

@@ -27,11 +27,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -110,44 +105,19 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
+            return (T)Clone(original, null);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
+            return (T)Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Clone(original, null, false, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
-        static Object Clone(Object original, Transform parent, bool worldStays, bool placed, Vector3 position, Quaternion rotation)
+        static Object Clone(Object original, Transform parent)
         {
             if (IsNull(original))
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate: no original given");
             }
             GameObject source = original as GameObject;
             if (original is Component)
@@ -177,13 +147,7 @@ namespace UnityEngine
 
             Transform t = clone.transform;
             Transform s = source.transform;
-            if (placed)
-            {
-                t.Attach(parent, false);
-                t.position = position;
-                t.rotation = rotation;
-            }
-            else if (parent == null || worldStays)
+            if (parent == null)
             {
                 // Keep the original's place in the world.
                 t.localPosition = s.position;

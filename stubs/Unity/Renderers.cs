@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Renderer, MeshRenderer and ParticleSystem as plain components recording what they
-// are given (nothing is drawn).
+// Stand-in for the Unity engine: Renderer and MeshRenderer as plain components recording what they are given, and
+// ParticleSystem, whose Play does nothing (nothing is drawn).
 using System;
 
 namespace UnityEngine
@@ -31,18 +31,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play(bool withChildren)
         {
-            isPlaying = true;
-            if (withChildren)
-            {
-                foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>(true))
-                {
-                    ps.isPlaying = true;
-                }
-            }
         }
     }
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }
 
@@ -22,27 +17,23 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
     {
-        internal Scene(string name, int buildIndex)
+        internal Scene(string name)
         {
             this.name = name;
-            this.buildIndex = buildIndex;
         }
 
         public string name { get; }
-
-        public int buildIndex { get; }
     }
 
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> s_Scenes = new List<KeyValuePair<string, Action>>();
-        static Scene s_Active = new Scene("", -1);
+        static Scene s_Active = new Scene("");
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -62,11 +53,6 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, mode);
         }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            LoadSceneAsync(NameOf(sceneBuildIndex), mode);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             AsyncOperation op = new AsyncOperation();
@@ -78,17 +64,12 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        static string NameOf(int buildIndex)
-        {
-            return buildIndex >= 0 && buildIndex < s_Scenes.Count ? s_Scenes[buildIndex].Key : "#" + buildIndex;
-        }
-
         static void Load(string name, LoadSceneMode mode)
         {
             int index = s_Scenes.FindIndex(s => s.Key == name);
             if (index < 0)
             {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("LoadScene: no scene registered as '" + name + "'");
                 return;
             }
             if (mode == LoadSceneMode.Single)
@@ -100,7 +81,7 @@ namespace UnityEngine.SceneManagement
                         go.DestroyNow();
                     }
                 }
-                s_Active = new Scene(name, index);
+                s_Active = new Scene(name);
             }
             s_Scenes[index].Value();
             if (sceneLoaded != null)
@@ -109,7 +90,7 @@ namespace UnityEngine.SceneManagement
                 {
                     try
                     {
-                        ((UnityAction<Scene, LoadSceneMode>)d)(new Scene(name, index), mode);
+                        ((UnityAction<Scene, LoadSceneMode>)d)(new Scene(name), mode);
                     }
                     catch (Exception e)
                     {
@@ -122,7 +103,7 @@ namespace UnityEngine.SceneManagement
         // After Frames.Reset: no scene is loaded and nobody listens; the registered builders stay.
         internal static void Clear()
         {
-            s_Active = new Scene("", -1);
+            s_Active = new Scene("");
             sceneLoaded = null;
         }
     }

@@ -96,11 +96,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? GameObject.s_All.FindAll(g => g.transform.m_Parent == null).IndexOf(gameObject) : m_Parent.m_Children.IndexOf(this);
-        }
-
         // Looks down a "a/b/c" path of children, inactive ones included.
         public Transform Find(string n)
         {
@@ -216,11 +211,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle)
         {
             m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
         }
     }
 

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: WWW and WWWForm, doing real HTTP with HttpClient on a background task
-// (GET, form POST, raw POST with headers); `yield return www` waits in a coroutine until isDone.
+// (GET, form POST, raw POST with headers); `yield return www` waits in a coroutine until the answer is in.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -17,31 +16,23 @@ namespace UnityEngine
         {
             fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Client = new HttpClient();
 
-        readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         volatile bool m_IsDone;
         string m_Error;
         byte[] m_Bytes;
 
         public WWW(string url)
         {
-            this.url = url;
             Start(new HttpRequestMessage(HttpMethod.Get, url));
         }
 
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
             request.Content = new FormUrlEncodedContent(form.fields);
             Start(request);
@@ -49,7 +40,6 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
             HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (postData != null)
             {
@@ -70,9 +60,6 @@ namespace UnityEngine
             Start(request);
         }
 
-        public string url { get; private set; }
-        public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_IsDone ? 1f : 0f; } }
         public override bool keepWaiting { get { return !m_IsDone; } }
 
         /// <summary>null on success; the failure message, or "code reason" for a non-2xx answer.</summary>
@@ -96,9 +83,9 @@ namespace UnityEngine
             {
                 try
                 {
-                    using (HttpResponseMessage response = await s_Client.SendAsync(request, m_Cancel.Token))
+                    using (HttpResponseMessage response = await s_Client.SendAsync(request))
                     {
-                        m_Bytes = await response.Content.ReadAsByteArrayAsync(m_Cancel.Token);
+                        m_Bytes = await response.Content.ReadAsByteArrayAsync();
                         if (!response.IsSuccessStatusCode)
                         {
                             m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
@@ -115,11 +102,6 @@ namespace UnityEngine
                     m_IsDone = true;
                 }
             });
-        }
-
-        public void Dispose()
-        {
-            m_Cancel.Cancel();
         }
     }
 }

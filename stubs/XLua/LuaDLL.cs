@@ -10,16 +10,8 @@ namespace XLua
 {
     public enum LuaTypes
     {
-        LUA_TNONE = -1,
-        LUA_TNIL = 0,
         LUA_TBOOLEAN = 1,
-        LUA_TLIGHTUSERDATA = 2,
         LUA_TNUMBER = 3,
-        LUA_TSTRING = 4,
-        LUA_TTABLE = 5,
-        LUA_TFUNCTION = 6,
-        LUA_TUSERDATA = 7,
-        LUA_TTHREAD = 8,
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -32,11 +24,6 @@ namespace XLua
 
     // Marks delegates/interfaces that C# uses to call Lua; here any delegate type can be made from a Lua function.
     public class CSharpCallLuaAttribute : Attribute
-    {
-    }
-
-    // Marks types Lua calls; here every public type is reachable through the CS table by reflection.
-    public class LuaCallCSharpAttribute : Attribute
     {
     }
 

@@ -14,7 +14,7 @@ namespace XLua
         }
     }
 
-    public class LuaEnv : IDisposable
+    public class LuaEnv
     {
         public delegate byte[] CustomLoader(ref string filepath);
 
@@ -40,7 +40,7 @@ namespace XLua
             Global = new LuaTable(translator.MakeRef(state), this);
         }
 
-        public object[] DoString(string chunk, string chunkName = "chunk", LuaTable env = null)
+        public object[] DoString(string chunk, string chunkName = "chunk")
         {
             KeraLua.Lua l = state;
             int top = l.GetTop();
@@ -49,11 +49,6 @@ namespace XLua
                 if (l.LoadBuffer(Encoding.UTF8.GetBytes(chunk), chunkName) != LuaStatus.OK)
                 {
                     throw new LuaException(translator.ErrorText(l));
-                }
-                if (env != null)
-                {
-                    env.Push(l);
-                    l.SetUpValue(-2, 1);
                 }
                 translator.PCall(l, 0, -1);
                 return translator.Results(l, top);
@@ -94,41 +89,13 @@ namespace XLua
                 }
                 if (l.LoadBuffer(bytes, "@" + path) != LuaStatus.OK)
                 {
-                    return LuaDLL.Lua.luaL_error(L, "error loading module " + name + " from CustomLoader, " + LuaDLL.Lua.ToString(l, -1));
+                    return LuaDLL.Lua.luaL_error(L, "module " + name + " from a custom loader does not compile: " + LuaDLL.Lua.ToString(l, -1));
                 }
                 LuaDLL.Lua.PushString(l, path);
                 return 2;
             }
-            LuaDLL.Lua.PushString(l, "\n\tno such file '" + name + "' in CustomLoaders!");
+            LuaDLL.Lua.PushString(l, "\n\tno custom loader has " + name);
             return 1;
-        }
-
-        public void Tick()
-        {
-            translator.ReleasePending(state);
-        }
-
-        public void GC()
-        {
-            Tick();
-            state.GarbageCollector(LuaGC.Step, 0);
-        }
-
-        public void FullGc()
-        {
-            Tick();
-            state.GarbageCollector(LuaGC.Collect, 0);
-        }
-
-        public void Dispose()
-        {
-            if (state == null)
-            {
-                return;
-            }
-            state.Close();
-            ObjectTranslatorPool.Instance.Remove(translator);
-            state = null;
         }
     }
 }

@@ -1,16 +1,14 @@
 // Stand-in for xLua's LuaTable and LuaFunction: C# handles on Lua values held in the registry (KeraLua state).
 // Gets and sets go through t[k] (metatables honoured) under pcall; conversions are ObjectTranslator's.
 using System;
-using System.Collections.Generic;
 using KeraLua;
 
 namespace XLua
 {
-    public abstract class LuaBase : IDisposable
+    public abstract class LuaBase
     {
         internal readonly int luaReference;
         internal readonly LuaEnv luaEnv;
-        bool disposed;
 
         internal LuaBase(int reference, LuaEnv env)
         {
@@ -20,20 +18,7 @@ namespace XLua
 
         ~LuaBase()
         {
-            if (!disposed)
-            {
-                luaEnv.translator.pendingUnrefs.Enqueue(luaReference);
-            }
-        }
-
-        public virtual void Dispose()
-        {
-            if (!disposed && luaEnv.state != null)
-            {
-                luaEnv.state.Unref(LuaRegistry.Index, luaReference);
-            }
-            disposed = true;
-            GC.SuppressFinalize(this);
+            luaEnv.translator.pendingUnrefs.Enqueue(luaReference);
         }
 
         internal void Push(KeraLua.Lua l)
@@ -51,13 +36,6 @@ namespace XLua
         public T Get<T>(string key)
         {
             T value;
-            Get(key, out value);
-            return value;
-        }
-
-        public TValue Get<TKey, TValue>(TKey key)
-        {
-            TValue value;
             Get(key, out value);
             return value;
         }
@@ -100,61 +78,7 @@ namespace XLua
             }
         }
 
-        // #t without metamethods
-        public int Length
-        {
-            get
-            {
-                KeraLua.Lua l = luaEnv.state;
-                Push(l);
-                int n = (int)l.RawLen(-1);
-                l.Pop(1);
-                return n;
-            }
-        }
 
-        public IEnumerable<object> GetKeys()
-        {
-            List<object> keys = new List<object>();
-            ForEach<object, object>((k, v) => keys.Add(k));
-            return keys;
-        }
-
-        // Calls action for every pair whose key and value convert to TKey/TValue.
-        public void ForEach<TKey, TValue>(Action<TKey, TValue> action)
-        {
-            KeraLua.Lua l = luaEnv.state;
-            ObjectTranslator tr = luaEnv.translator;
-            List<KeyValuePair<TKey, TValue>> pairs = new List<KeyValuePair<TKey, TValue>>();
-            int top = l.GetTop();
-            try
-            {
-                Push(l);
-                l.PushNil();
-                while (l.Next(top + 1))
-                {
-                    if (tr.Score(l, -2, typeof(TKey)) > 0 && tr.Score(l, -1, typeof(TValue)) > 0)
-                    {
-                        pairs.Add(new KeyValuePair<TKey, TValue>((TKey)tr.GetObject(l, -2, typeof(TKey)),
-                            (TValue)tr.GetObject(l, -1, typeof(TValue))));
-                    }
-                    l.Pop(1);
-                }
-            }
-            finally
-            {
-                l.SetTop(top);
-            }
-            foreach (KeyValuePair<TKey, TValue> p in pairs)
-            {
-                action(p.Key, p.Value);
-            }
-        }
-
-        public override string ToString()
-        {
-            return "table :" + luaReference;
-        }
     }
 
     public class LuaFunction : LuaBase
@@ -186,12 +110,6 @@ namespace XLua
             }
         }
 
-        // A delegate of type T that calls this function.
-        public T Cast<T>()
-        {
-            return (T)(object)luaEnv.translator.CreateDelegate(typeof(T), this);
-        }
-
         // Body of every delegate made from a Lua function: one result converted to the delegate's return type.
         internal object InvokeForDelegate(object[] args, Type returnType)
         {
@@ -214,11 +132,6 @@ namespace XLua
             {
                 l.SetTop(top);
             }
-        }
-
-        public override string ToString()
-        {
-            return "function :" + luaReference;
         }
     }
 }

@@ -13,7 +13,7 @@
 // -> the object if it is of the target type.
 // Overloads (reflection path): methods/constructors with the right argument count (optional parameters may be left out)
 // whose parameters all accept the arguments; the best exact-type score wins. Generic methods and ref/out parameters are
-// not reachable. A C# exception inside becomes a Lua error ("c# exception:...") that pcall can catch.
+// not reachable. A C# exception inside becomes a Lua error ("C# error: ...") that pcall can catch.
 // Wrapped types (Utils.Begin/EndObjectRegister, Begin/EndClassRegister): the wrap's functions are looked up first; any
 // other member still goes through reflection.
 using System;
@@ -38,14 +38,6 @@ namespace XLua
         internal void Add(IntPtr mainState, ObjectTranslator translator)
         {
             translators[mainState] = translator;
-        }
-
-        internal void Remove(ObjectTranslator translator)
-        {
-            foreach (IntPtr key in translators.Where(p => p.Value == translator).Select(p => p.Key).ToList())
-            {
-                translators.Remove(key);
-            }
         }
 
         // L may be the main state or one of its coroutines.
@@ -391,7 +383,7 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
                     {
                         e = e.InnerException;
                     }
-                    return LuaDLL.Lua.luaL_error(L, e is LuaException ? e.Message : "c# exception:" + e);
+                    return LuaDLL.Lua.luaL_error(L, e is LuaException ? e.Message : "C# error: " + e);
                 }
             };
         }
@@ -646,7 +638,7 @@ return guard, objmeta, clsmeta, nsmeta, function(t, k) return t[k] end, function
 
         internal string ErrorText(KeraLua.Lua l)
         {
-            return l.Type(-1) == LuaType.String ? LuaDLL.Lua.ToString(l, -1) : "(error object is a " + l.TypeName(-1) + " value)";
+            return l.Type(-1) == LuaType.String ? LuaDLL.Lua.ToString(l, -1) : "(the Lua error is a " + l.TypeName(-1) + ", not a string)";
         }
 
         internal object[] Results(KeraLua.Lua l, int oldTop)

@@ -29,7 +29,6 @@ public class FishMgrWrapTests : IDisposable
 
     public void Dispose()
     {
-        lua.Dispose();
         Application.SetPersistentDataPath(savedDataPath);
         Frames.Reset();
         NetObjMgr.Instance.Clear();
@@ -58,7 +57,7 @@ public class FishMgrWrapTests : IDisposable
 
         GameObject fish = Node("雷龙", Assets.Holder.gameObject);
         fish.AddComponent<FishBehaviour>();
-        PoolManager.Pools.Create("FishXuLie").AddPrefab(fish.transform);
+        Node("FishXuLie").AddComponent<SpawnPool>().AddPrefab(fish.transform);
         // 雷龙 gets no path, so FishPathMgr only has to be there (disabled: its Start would load the path tables)
         Node("FishPathMgr").AddComponent<FishPathMgr>().enabled = false;
         Node("FishMgr").AddComponent<FishMgr>();

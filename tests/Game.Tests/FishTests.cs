@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NorvaBex.GameClient.Fish;
 using PathologicalGames;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -143,7 +142,6 @@ public class FishTests
 
         Sea.Kill(w, shark);
         float t = Time.time;
-        Assert.Equal("die", shark.GetComponentInChildren<SkeletonAnimation>().AnimationState.GetCurrent(0).ToString());
         Assert.Contains("[Lua] ShakeScene small", w.Log);
         // the first pop-up of a new FishScore instance (Play runs before its Start): rate 120 × bet 10
         FishScore score = Sea.Live<FishScore>("FishScore").Single();

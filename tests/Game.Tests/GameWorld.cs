@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
@@ -26,6 +27,7 @@ public sealed class GameWorld : IDisposable
     public const string DialogPath = "App/CanvasTopRoot/TopUIRoot/AlertRoot/AlertDialog";
 
     public StubServer Server;
+    static readonly HttpClient Http = new HttpClient();
     readonly string dataDir = Path.Combine(Path.GetTempPath(), "norvabex-tests", Guid.NewGuid().ToString("N"));
     readonly string savedDataPath = Application.persistentDataPath;
     readonly object savedResUrl = App.Settings["resUrl"];
@@ -111,7 +113,8 @@ public sealed class GameWorld : IDisposable
 
     public void Push(string query)
     {
-        Server.Push(query);
+        HttpResponseMessage reply = Http.GetAsync(Server.BaseUrl + "/admin/push?" + query).Result;
+        Assert.True(reply.IsSuccessStatusCode, reply.Content.ReadAsStringAsync().Result);
     }
 
     /// <summary>The shown dialog's text, or null.</summary>

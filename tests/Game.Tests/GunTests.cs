@@ -65,6 +65,9 @@ static class Table
 
     public static bool AimsAt(GunBehaviour gun, Vector3 at) => Near(Quaternion.Euler(0, 0, gun.gunObj.transform.eulerAngles.z) * Vector3.up, at - gun.transform.position);
 
+    /// <summary>The distance of two points in the XY plane.</summary>
+    public static float Apart(Vector3 a, Vector3 b) => Vector3.Distance(new Vector3(a.x, a.y), new Vector3(b.x, b.y));
+
     /// <summary>Whether v goes the way given, in the XY plane.</summary>
     public static bool Near(Vector3 way, Vector3 v) => Vector3.Distance(way.normalized, new Vector3(v.x, v.y, 0).normalized) < 0.02f;
 
@@ -431,7 +434,7 @@ public class GunTests
         string points = "[{\"x\":" + Table.F(fish.transform.position.x * 100) + ",\"y\":" + Table.F(fish.transform.position.y * 100) + "},{\"x\":300,\"y\":100}]";
         w.Lua("CS.NorvaBex.GameClient.Fish.EffectMgr.Get():CreatRobbitBombs('" + points + "', 0)");
         Frames.RunFor(3.05f);
-        Assert.True(Vector2.Distance(fish.transform.position, Sea.Live<RobbitBomb>("Effect").Single().transform.position) < 0.1f);
+        Assert.True(Table.Apart(fish.transform.position, Sea.Live<RobbitBomb>("Effect").Single().transform.position) < 0.1f);
         w.Until(() => wire.Count(Skill) == 1, "the bombs told");
         FishSkillInitData bombs = wire.Got(Skill, FishSkillInitData.Parser).Single();
         Assert.Equal(3, bombs.Type);
@@ -488,7 +491,7 @@ public class GunTests
         w.Push("what=skillinit&type=3");
         Frames.RunFor(3.1f);
         w.Until(() => Sea.Live<RobbitBomb>("Effect").Length == 1, "the robot's first bomb");
-        Assert.True(Vector2.Distance(new Vector3(-2, 1, 0), Sea.Live<RobbitBomb>("Effect")[0].transform.position) < 0.1f);
+        Assert.True(Table.Apart(new Vector3(-2, 1, 0), Sea.Live<RobbitBomb>("Effect")[0].transform.position) < 0.1f);
 
         // the TongBao's projectile, from a seat across the table, flies down its barrel's line
         w.Push("what=skillinit&type=1&angle=30");

@@ -35,7 +35,6 @@ obj = {records = {}, gold = 7}
     {
         NetObjectUtil.RecordCreator = null;
         NetObjectUtil.TableCreator = null;
-        env.Dispose();
     }
 
     // Writes the wire layout: integers and lengths big-endian; float/double little-endian, as ReadValue reads them.
@@ -86,12 +85,17 @@ obj = {records = {}, gold = 7}
 
         LuaTable record = obj.Get<LuaTable>("records").Get<LuaTable>("items");
         LuaTable row = NetObjectUtil.BuildRecordRow(record, NetObjectUtil.TableCreator(), new Blob().I(30).Str("c").Bytes());
-        Assert.Equal(30L, row.Get<int, object>(1));
-        Assert.Equal("c", row.Get<int, object>(2));
+        object first, second;
+        row.Get(1, out first);
+        row.Get(2, out second);
+        Assert.Equal(30L, first);
+        Assert.Equal("c", second);
 
         row = NetObjectUtil.BuildRecordRow(new short[] { 1, 6 }, NetObjectUtil.TableCreator(), 2, new Blob().S(-4).D(2.5).Bytes());
-        Assert.Equal(-4L, row.Get<int, object>(1));
-        Assert.Equal(2.5, row.Get<int, object>(2));
+        row.Get(1, out first);
+        row.Get(2, out second);
+        Assert.Equal(-4L, first);
+        Assert.Equal(2.5, second);
 
         Assert.Equal("x", NetObjectUtil.BuildRecordCellValue(7, new Blob().Str("x").Bytes()));
     }

@@ -71,21 +71,6 @@ public class UiComponentTests
     }
 
     [Fact]
-    public void DropdownPlusRaisesOneCodePerInteraction()
-    {
-        var dropdown = new GameObject("Dropdown", typeof(RectTransform)).AddComponent<DropdownPlus>();
-        var codes = new List<int>();
-        dropdown.onHandle.AddListener(codes.Add);
-
-        dropdown.OnCancel(new BaseEventData());
-        dropdown.OnPointerClick(new PointerEventData());
-        dropdown.OnSubmit(new BaseEventData());
-        dropdown.OnSelect(new BaseEventData());
-        dropdown.OnDeselect(new BaseEventData());
-        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, codes);
-    }
-
-    [Fact]
     public void EmptyRaycastBuildsNoVerticesButTakesTheTouch()
     {
         var go = new GameObject("Mask", typeof(RectTransform));

@@ -92,7 +92,7 @@ namespace UnityEngine.UI
     }
 
     // Nothing is drawn, so the base handlers have no list to open or close.
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class Dropdown : Selectable, IPointerClickHandler
     {
         public class DropdownEvent : UnityEvent<int>
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI: UnityEngine.EventSystems (event data, handler interfaces) and PointerInput,
-// which plays the touch input module: the host and the tests call Down/Up/Click/Drag with screen points.
+// which plays the touch input module: the host and the tests call Down/Up/Click with screen points.
 //
 // UI coordinates: a UI object's RectTransform has a world position like any Transform; its screen point follows the
 // camera convention (screen = world * 100 + screen centre, pixels from the bottom-left). Its hit rect is sizeDelta
@@ -11,9 +11,7 @@
 // Unity's ExecuteEvents does. Down: selection (ISelectHandler/IDeselectHandler) moves to the hit's first
 // ISelectHandler, then IPointerDownHandler; the pressed object is the one that took the down event, else the
 // first IPointerClickHandler up the parents. Up: IPointerUpHandler on the pressed object, then
-// IPointerClickHandler on it when the point's click handler is the same object and no drag happened;
-// IEndDragHandler ends a drag. clickCount is 2 (3...) when the same object is pressed again within 0.3 s of
-// game time (Time.time) and 20 pixels of the previous press.
+// IPointerClickHandler on it when the point's click handler is the same object.
 using System;
 using UnityEngine.UI;
 
@@ -26,41 +24,24 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
-        public int clickCount;
-        public float clickTime;
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
     public static class PointerInput
     {
-        const float DoubleClickTime = 0.3f;
-        const float DoubleClickDistance = 20f;
-
         static PointerEventData current;
-        static GameObject pressed, dragTarget, selected, lastPressed;
-        static bool dragging;
-        static float lastPressTime;
-        static Vector2 lastPressPosition;
-        static int clickCount;
+        static GameObject pressed, selected;
 
         public static void Down(Vector2 screenPos)
         {
             GameObject hit = Raycast(screenPos);
-            current = new PointerEventData { position = screenPos, pressPosition = screenPos };
-            dragging = false;
+            current = new PointerEventData { position = screenPos };
 
             Select(hit != null ? HandlerOf<ISelectHandler>(hit) : null);
             GameObject press = hit != null ? ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(current)) : null;
@@ -68,41 +49,7 @@ namespace UnityEngine.EventSystems
             {
                 press = HandlerOf<IPointerClickHandler>(hit);
             }
-
-            float now = Time.time;
-            if (press != null && press == lastPressed && now - lastPressTime < DoubleClickTime
-                && Vector2.Distance(screenPos, lastPressPosition) <= DoubleClickDistance)
-            {
-                clickCount++;
-            }
-            else
-            {
-                clickCount = 1;
-            }
-            lastPressed = press;
-            lastPressTime = now;
-            lastPressPosition = screenPos;
-            current.clickCount = clickCount;
-            current.clickTime = now;
-
             pressed = press;
-            dragTarget = hit != null ? HandlerOf<IDragHandler>(hit) : null;
-        }
-
-        public static void Drag(Vector2 screenPos)
-        {
-            if (current == null || dragTarget == null)
-            {
-                return;
-            }
-            current.delta = screenPos - current.position;
-            current.position = screenPos;
-            if (!dragging)
-            {
-                dragging = true;
-                Execute<IBeginDragHandler>(dragTarget, h => h.OnBeginDrag(current));
-            }
-            Execute<IDragHandler>(dragTarget, h => h.OnDrag(current));
         }
 
         public static void Up(Vector2 screenPos)
@@ -116,19 +63,13 @@ namespace UnityEngine.EventSystems
             if (pressed != null)
             {
                 Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(current));
-                if (!dragging && hit != null && HandlerOf<IPointerClickHandler>(hit) == pressed)
+                if (hit != null && HandlerOf<IPointerClickHandler>(hit) == pressed)
                 {
                     Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(current));
                 }
             }
-            if (dragging && dragTarget != null)
-            {
-                Execute<IEndDragHandler>(dragTarget, h => h.OnEndDrag(current));
-            }
             current = null;
             pressed = null;
-            dragTarget = null;
-            dragging = false;
         }
 
         public static void Click(Vector2 screenPos)
