@@ -108,8 +108,8 @@ public class AutoScro : MonoBehaviour {
     {
         Transform tf = TFList[tweenP];
         // A row is recycled on the tick its tween ends, so that tween is completed, not cancelled:
-        // its entry goes back to the queue.
-        tf.DOKill(true);
+        // its entry goes back to the queue. InitView (needCb) drops the old list's tweens instead.
+        tf.DOKill(!needCb);
         InitItem(TFList[tweenP], msg,m_pageType);
         // singleHigh is divided by 100 to turn it into world units; a row at index i starts (i+1)
         // row heights below Model.

@@ -40,13 +40,13 @@ internal static class GunScene
         BulletMgr bulletMgr = Node(root, "BulletMgr").AddComponent<BulletMgr>();
         bulletMgr.bulletPrefab = BulletPrefab();
 
-        // the ticker: its rows scroll up to "Model" from below; each row has its "PName" and "Gold"
+        // the ticker: its rows, one under another below "Model", scroll up to it; each row has its "PName" and "Gold"
         GameObject winners = Node(root, "WinnerScroll");
         Node(winners, "Model", 0, 2.8f);
         GameObject grid = Node(winners, "Grid");
         for (int i = 0; i < 3; i++)
         {
-            GameObject row = Node(grid, "Row" + i);
+            GameObject row = Node(grid, "Row" + i, 0, 2.3f - 0.5f * i);
             Label(row, "PName", -0.9f, 0, "");
             Label(row, "Gold", 0.9f, 0, "");
             row.SetActive(false);

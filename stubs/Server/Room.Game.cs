@@ -28,14 +28,15 @@ namespace ServerStub
         public bool Boss;
     }
 
-    /// <summary>A live fish (Path -1: group or formation fish; Born may lie ahead; Owner: a pond fish's owner uid).</summary>
+    /// <summary>A live fish (Path -1: group or formation fish; Born may lie ahead; Owner: a pond fish's owner uid, Pond:
+    /// its entry of 65).</summary>
     sealed class Fish
     {
         public int Id, Path, Hits;
         public Kind Kind;
         public DateTime Born;
         public double Life;
-        public string Owner;
+        public string Owner, Pond;
     }
 
     public sealed partial class StubServer
@@ -127,7 +128,8 @@ namespace ServerStub
             timer = new Timer(_ => Tick(), null, 1000, 1000);
         }
 
-        /// <summary>After enter game: the robots at the table are loaded; the live fish follow once the game scene is up.</summary>
+        /// <summary>After enter game: the robots at the table are loaded; the pond fish and the live fish follow once the
+        /// game scene is up.</summary>
         partial void Entered(Player p)
         {
             bots.ForEach(bot => p.Conn.Send(Msg.LOAD_OBJECT, Load(bot.Obj)));
@@ -173,6 +175,12 @@ namespace ServerStub
                 syncDue.Remove(p);
                 if (p.Conn != null)
                 {
+                    // the room's pond fish first, as they were sent to the players already there
+                    string[] pond = fishes.Values.Where(f => f.Owner != null).Select(f => f.Pond).ToArray();
+                    if (pond.Length > 0)
+                    {
+                        Custom(p, GameMsg.FARM_FISH, "[" + string.Join(",", pond) + "]");
+                    }
                     SyncFish(p, Online.FirstOrDefault(o => o != p), false);
                 }
             }
@@ -376,12 +384,13 @@ namespace ServerStub
             Kind kind = Kinds.GetValueOrDefault(type) ?? K(type, 120, 0.5f);
             Fish f = Add(nextId++, kind, path, 0, PathLength[path - 1] / kind.Speed);
             f.Owner = mine ? p.Uid.ToString() : "8888";
-            Cast(GameMsg.FARM_FISH, new JsonMessage { Value = Json(new[] { new
+            f.Pond = Json(new
             {
                 id = f.Id, fishId = type, curValue = PondValue, fishName = "养鱼池" + f.Id, catchCost = 100, costType = 1, pusherUid = f.Owner,
                 pusherName = mine ? (string)p.Obj.Find("Name").Value : "鱼塘主", maxCatchTimes = 10, catchFailTimes = 0, size,
                 canGetReward = reward ? 1 : 0, path,
-            } }) });
+            });
+            Cast(GameMsg.FARM_FISH, new JsonMessage { Value = "[" + f.Pond + "]" });
         }
 
         void FarmDie(Fish f)

@@ -92,4 +92,19 @@ public class AutoScroTests
         Assert.True(grid.GetChild(0).gameObject.activeSelf);
         Assert.Equal("", Name(0));
     }
+
+    [Fact]
+    public void ANewListReplacesTheOldOneInTheRows()
+    {
+        scro.InitView(Entries(5), 3, 50, 1f, 1);
+        Frames.RunFor(2.5f);
+        scro.InitView("[{\"Name\":\"q1\",\"Gold\":1},{\"Name\":\"q2\",\"Gold\":2},{\"Name\":\"q3\",\"Gold\":3},{\"Name\":\"q4\",\"Gold\":4}]", 3, 50, 1f, 1);
+        var shown = new System.Collections.Generic.List<string>();
+        for (int tick = 0; tick < 8; tick++)
+        {
+            Frames.RunFor(1f);
+            shown.AddRange(new[] { Name(0), Name(1), Name(2) });
+        }
+        Assert.Equal(new[] { "q1", "q2", "q3", "q4" }, shown.Distinct().OrderBy(n => n));
+    }
 }

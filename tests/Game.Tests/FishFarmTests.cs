@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using NorvaBex.GameClient;
 using NorvaBex.GameClient.Fish;
@@ -59,6 +60,33 @@ public class FishFarmTests
         w.Until(() => !mine.gameObject.activeSelf, "the pond fish's death");
         Assert.False(label.gameObject.activeSelf);
         Assert.Null(FishMgr.Get().GetFishById(mine.fishIndex));
+        Assert.DoesNotContain("[Exception]", w.Log);
+    }
+
+    [Fact]
+    public void APlayerWhoJoinsGetsTheRoomsPondFishAsPondFish()
+    {
+        using GameWorld w = new GameWorld();
+        NetObject first = w.ToFishGame();
+        FarmFishBehaviour pond = Sea.Push<FarmFishBehaviour>(w, "what=farm&mine=1&path=2");
+        int id = pond.fishIndex;
+
+        // another device's player joins the room, with the room's timer on (the joiner's fish follow its game scene)
+        w.Lua("GoBackLogin()");
+        PlayerPrefs.SetString("DeviceId", "J" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.SetString("fastAccount", "");
+        w.Server.RoomTimer = true;
+        NetObject joiner = w.ToGame();
+        Assert.NotEqual(first.GetString("Uid"), joiner.GetString("Uid"));
+        FarmFishBehaviour seen = null;
+        w.Until(() => (seen = Sea.Fish(id) as FarmFishBehaviour) != null, "the pond fish on the joiner's screen");
+        Assert.True(Shown(seen, "FishOwner/OtherMasterName"));
+        Assert.Equal(first.GetString("Name"), seen.m_fishStatusTf.Find("FishOwner/OtherMasterName").GetComponent<Text>().text);
+        FishMgr.Get().LuaCatchFarmFish(id);
+        Assert.Contains("[Lua] CLOpenUIAsyncOfS {\"uiName\":\"CatchFishInfoPanel\",\"parm1\":{\"id\":" + id, w.Log);
+
+        w.Push("what=farmclear");
+        w.Until(() => Sea.Fish(id) == null, "the pond's clear");
         Assert.DoesNotContain("[Exception]", w.Log);
     }
 }

@@ -71,6 +71,20 @@ public class UiComponentTests
     }
 
     [Fact]
+    public void DropdownPlusRaisesItsCodesToItsListeners()
+    {
+        var go = new GameObject("Dropdown", typeof(RectTransform));
+        ((RectTransform)go.transform).sizeDelta = new Vector2(200, 60);
+        go.AddComponent<Image>();
+        var codes = new List<int>();
+        go.AddComponent<DropdownPlus>().onHandle.AddListener(codes.Add);
+
+        PointerInput.Click(new Vector2(640, 360));
+        PointerInput.Click(new Vector2(100, 100));
+        Assert.Equal(new[] { 3, 1, 4 }, codes);
+    }
+
+    [Fact]
     public void EmptyRaycastBuildsNoVerticesButTakesTheTouch()
     {
         var go = new GameObject("Mask", typeof(RectTransform));
