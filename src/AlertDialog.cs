@@ -102,6 +102,7 @@ public static class AlertDialog
     /// <param name="timeOut">默认值0，等待玩家确定时间</param>
     public static void ShowQuestionTimeOut(string content, string sureText, string cancleText, Action<bool> onQuestion, int timeOut = 0)
     {
+        if (inst == null) Init();
         Transform goParent = CanvasTopRoot.Get().TopUIRoot.rectTransform.Find("AlertRoot");
         if (goParent != null) inst.parent = goParent.transform;
         Show();
@@ -158,6 +159,11 @@ public static class AlertDialog
         }
         inst.gameObject.SetActive(true);
         CanvasGSRoot.Get().gaussianBlur.enabled = true;
+
+        // A dialog shown over another answers only for itself.
+        ui.btnSure.onClick.RemoveAllListeners();
+        ui.btnCancel.onClick.RemoveAllListeners();
+        ui.btnConfirm.onClick.RemoveAllListeners();
     }
 
     public static void Hide()

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 
-[AddComponentMenu("UI/Effects/Gradient")]
+[AddComponentMenu("UI/Effects/GradientPlus")]
 public class GradientPlus : BaseMeshEffect
 {
 	public GradientPlus () { }

@@ -100,6 +100,7 @@ public class GunMgr : MonoBehaviour
     public long serverTime;//练习自动发炮剩余时间
     [HideInInspector]
     public FishBehaviour lastLockFish;
+    int robotLockSeat;//RobotLock 等鱼的座位
 
 
     [HideInInspector]
@@ -873,7 +874,7 @@ public class GunMgr : MonoBehaviour
         // The same pick is repeated with a 3D sphere cast for fish that use 3D colliders. Its
         // parent walk climbs until it finds a FishBehaviour.
         RaycastHit hit;
-        Physics.SphereCast(rayPos, 0.2f, Vector3.forward, out hit, LayerMask.GetMask("Layer8"));
+        Physics.SphereCast(rayPos, 0.2f, Vector3.forward, out hit, Mathf.Infinity, LayerMask.GetMask("Layer8"));
 
         if (hit.transform != null)
         {
@@ -884,9 +885,8 @@ public class GunMgr : MonoBehaviour
             {
                 if (tempObj.transform.GetComponent<FishBehaviour>() == null)
                 {
-                    // The walk relies on the fish root carrying FishBehaviour. A collider with no
-                    // such ancestor would reach a null parent here.
-                    if (tempObj.transform.parent.transform.gameObject != null)
+                    // The walk stops at the root when no ancestor carries FishBehaviour.
+                    if (tempObj.transform.parent != null)
                     {
                         tempObj = tempObj.transform.parent.transform.gameObject;
                     }
@@ -1481,7 +1481,8 @@ public class GunMgr : MonoBehaviour
         lockFish = fish;
         panelGunList[myGun - 1].LockFish(fish);
         // OnLockFire checks every second and re-arms fire at the target. It stops by unlocking
-        // once the fish dies or leaves the screen.
+        // once the fish dies or leaves the screen; a new lock replaces the running loop.
+        CancelInvoke("OnLockFire");
         InvokeRepeating("OnLockFire", 0f, 1f);
     }
     public void OnLockFire()
@@ -1587,6 +1588,7 @@ public class GunMgr : MonoBehaviour
                 SelfOnLockFish(maxFish);
                 LockFishToService(maxFish.fishIndex);
                 FishMgr.Get().SetSuoDing(false);
+                CancelInvoke("SearchFish");
             }
         }
         else
@@ -1607,6 +1609,7 @@ public class GunMgr : MonoBehaviour
         }
         else
         {
+           robotLockSeat = seatId;
            InvokeRepeating("RobotSearchFish", 1f, 1f);
         }
     }
@@ -1615,8 +1618,7 @@ public class GunMgr : MonoBehaviour
         FishBehaviour maxFish = FishMgr.Get().SelectRateMaxFish();
         if (maxFish != null)
         {
-            // This locks on the local player's gun, not the seat given to RobotLock.
-            panelGunList[myGun - 1].LockFish(maxFish);
+            panelGunList[robotLockSeat].LockFish(maxFish);
             FishMgr.Get().SetSuoDing(false);
             CancelInvoke("RobotSearchFish");
         }
@@ -1630,7 +1632,7 @@ public class GunMgr : MonoBehaviour
                 return;
 
             FishBehaviour fish = FishMgr.Get().GetFishById(fishId);
-            if (fish != null)
+            if (fish != null && panelGunList[player.GetShort("SeatID", 0)] != null)
             {
                 panelGunList[player.GetShort("SeatID", 0)].followFish = fish;
             }

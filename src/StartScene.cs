@@ -21,6 +21,12 @@ public class StartScene : MB_Singleton<StartScene>
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += _sceneLoaded;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= _sceneLoaded;
+    }
+
     void Start()
     {
         Debug.Log("StartScene.Start");

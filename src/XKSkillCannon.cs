@@ -29,15 +29,6 @@ public class XKSkillCannon : BaseFunctionCannon
     }
 
     /// <summary>
-    /// The owner's end takes the beam off before its own close (8 s after another seat's beam opened).
-    /// </summary>
-    public override void OnSkillEnd()
-    {
-        beam.CancelInvoke("ClosePart");
-        base.OnSkillEnd();
-    }
-
-    /// <summary>
     /// The power meter, 0..100 percent.
     /// </summary>
     public void SetPowerShow(int percent)

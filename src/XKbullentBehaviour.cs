@@ -139,6 +139,7 @@ public class XKBullentBehaviour : MonoBehaviour
 
     public void ClosePart()//非玩家结束射击
     {
+        PowerChange = false;
         _CannonParent.SetPowerShow(0);
         PlayEffect(3);
     }
@@ -276,6 +277,7 @@ public class XKBullentBehaviour : MonoBehaviour
         PowerChange = false;
         _currentShowTime = _totalShowTime;
         CancelInvoke("RectangleCollider");
+        CancelInvoke("ClosePart");
         ShowchuchangEffect();
         PlayEffect(4);
         // After PlayEffect(4) hid everything, this current effect is turned back on for the next

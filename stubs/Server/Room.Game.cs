@@ -121,7 +121,7 @@ namespace ServerStub
                 Fish f = fishes.GetValueOrDefault(int.Parse(JsonMessage.Parser.ParseFrom(d).Value));
                 if (f != null && f.Owner == p.Uid.ToString())
                 {
-                    FarmDie(f);
+                    FarmDie(f.Id);
                     AddGold(p, PondValue);
                 }
             };
@@ -393,10 +393,10 @@ namespace ServerStub
             Cast(GameMsg.FARM_FISH, new JsonMessage { Value = "[" + f.Pond + "]" });
         }
 
-        void FarmDie(Fish f)
+        void FarmDie(params int[] ids)
         {
-            fishes.Remove(f.Id);
-            Cast(GameMsg.FARM_DIE, new JsonMessage { Value = "[{\"id\":" + f.Id + "}]" });
+            Array.ForEach(ids, id => fishes.Remove(id));
+            Cast(GameMsg.FARM_DIE, new JsonMessage { Value = Json(ids.Select(id => new { id })) });
         }
 
         /// <summary>A robot player (no link) at the highest free seat; the timer fires for it.</summary>
@@ -444,10 +444,11 @@ namespace ServerStub
         /// <summary>
         /// The game verbs of /admin/push: spawn (type, path, flag; flag=6 summons), formation (fmt), fishdead (id,
         /// default the oldest fish; drop=id:count,...), skillkill (n), sync (froze=1),
-        /// unfreeze, farm (type, mine=0|1, reward=0|1, size, path), farmdie (id), farmclear, bot, botprop (name, value,
-        /// type: a robot's property), botleave, syncfire (angle, bullet), bomb (n), tinder (level), skillinit (type
-        /// 1|2|3, angle), skillresult (type, gold), gold (value). seat= picks the seat (a player's or robot's); it
-        /// defaults to the player's, for syncfire, skillinit and the robot verbs to the first robot's.
+        /// unfreeze, farm (type, mine=0|1, reward=0|1, size, path), farmdie (id, or ids a,b,… in one message), farmclear,
+        /// bot, botprop (name, value, type: a robot's property), botleave, syncfire (angle, bullet), bomb (n), tinder
+        /// (level), skillinit (type 1|2|3, angle), skillresult (type, gold), gold (value). seat= picks the seat (a
+        /// player's or robot's); it defaults to the player's, for syncfire, skillinit and the robot verbs to the first
+        /// robot's.
         /// </summary>
         partial void PushGame(Player p, string what, Dictionary<string, string> q, ref bool done)
         {
@@ -479,7 +480,7 @@ namespace ServerStub
                     Farm(p, arg("type", 164), Arg(q, "mine", "1") == "1", Arg(q, "reward", "0") == "1", arg("size", 1), arg("path", 1));
                     break;
                 case "farmdie":
-                    FarmDie(q.ContainsKey("id") ? fishes[arg("id", 0)] : fishes.Values.First(f => f.Owner != null));
+                    FarmDie(q.ContainsKey("id") ? q["id"].Split(',').Select(int.Parse).ToArray() : new[] { fishes.Values.First(f => f.Owner != null).Id });
                     break;
                 case "farmclear":
                     fishes.Values.Where(f => f.Owner != null && f.Owner != p.Uid.ToString()).ToList().ForEach(f => fishes.Remove(f.Id));

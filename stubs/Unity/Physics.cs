@@ -206,8 +206,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        // GunMgr passes LayerMask.GetMask(...) as the 5th argument, which in this overload is maxDistance.
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
             return false;

@@ -56,7 +56,8 @@ public class FishFarmTests
         Assert.Equal(gold + 1000, main.GetLong("Gold"));
 
         label = mine.m_fishStatusTf;
-        w.Push("what=farmdie&id=" + mine.fishIndex);
+        // a death list whose first id this client doesn't have
+        w.Push("what=farmdie&id=424242," + mine.fishIndex);
         w.Until(() => !mine.gameObject.activeSelf, "the pond fish's death");
         Assert.False(label.gameObject.activeSelf);
         Assert.Null(FishMgr.Get().GetFishById(mine.fishIndex));

@@ -149,8 +149,9 @@ public class FishTests
         Assert.True(score.add.activeSelf);
         DropItem[] coins = Sea.Live<DropItem>("DropItem");
         Assert.Equal(3, coins.Length);
+        // it grows (0.4 s), then rises (1 s) and goes 0.1 s later
         Assert.True(Sea.Gone(score, 2));
-        Assert.InRange(Time.time - t, 1.05f, 1.2f);
+        Assert.InRange(Time.time - t, 1.45f, 1.6f);
         Assert.True(Sea.Gone(shark, 1));
         Assert.InRange(Time.time - t, 1.45f, 1.6f);
         Assert.True(Frames.RunUntil(() => coins.All(c => !c.gameObject.activeSelf), 2));

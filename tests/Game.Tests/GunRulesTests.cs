@@ -146,11 +146,17 @@ public class GunRulesTests
         Sea.Kill(w, small);
         Frames.RunFor(1.1f);
         Assert.Null(gun.lockFish);
-        // no fish left: the timer looks each second, and locks the next fish to come on the screen
+        // the battery skill cast into the empty sea: its reset finds no fish to lock
+        w.Lua("CS.GunMgr.Get():UseSkill(0)");
+        Frames.RunFor(5.6f);
+        Assert.False(mgr.banTouch.activeSelf);
+        // no fish left: the timer looks each second, and locks the next fish to come on the screen, once
         FishBehaviour next = Sea.Spawn(w, 3, 6);
         Assert.True(Frames.RunUntil(() => next.isOutScreen, 1) && Frames.RunUntil(() => !next.isOutScreen, 10));
         Assert.Null(gun.lockFish);
         Assert.True(Frames.RunUntil(() => gun.lockFish == next, 1.05f));
+        Assert.False(mgr.IsInvoking("SearchFish"));
+        Assert.DoesNotContain("[Exception]", w.Log);
         w.Lua("CS.GunMgr.Get():SuoDingTimer(0)");
         Assert.False(gun.bIsLocking);
         Assert.Equal(1, mgr.isLock);

@@ -255,7 +255,11 @@ public class GunTests
         Table.Enter(w);
         Wire wire = new Wire(w.Server);
         GunBehaviour bot = Table.Bot(w, 3);
+        // no fish yet: the robot's lock takes the first to come, on the robot's gun
+        w.Lua("CS.GunMgr.Get():RobotLock(3)");
         FishBehaviour small = Table.Still(w, 1, 5), shark = Table.Still(w, 20, 6);
+        Assert.Same(small, bot.lockFish);
+        Assert.Null(Table.Gun(0).lockFish);
         w.Lua("CS.GunMgr.Get():RobotLock(3)");
         Assert.Same(shark, bot.lockFish);
 

@@ -101,6 +101,8 @@ public class StartTests
         world.ToLogin();
         List<string> answers = new List<string>();
 
+        // a dialog shown over another answers only for itself
+        AlertDialog.ShowConfirm("stale", () => answers.Add("stale"));
         AlertDialog.ShowConfirm("c", () => answers.Add("confirm"));
         Assert.Equal("c", world.Dialog);
         Assert.Null(world.Button("btnSure"));

@@ -351,8 +351,8 @@ namespace NorvaBex.GameClient.Fish
             if (fish == null)
             {
                 Debug.LogError("鱼池没有此id：" + fishId);
-                // An unknown id stops the rest of the array from being processed.
-                return;
+                // An unknown id is skipped; the rest of the array still dies.
+                continue;
             }
 
             fish.Die();
@@ -1721,10 +1721,11 @@ namespace NorvaBex.GameClient.Fish
             return;
         }
 
+        // With no fish on screen the lock's first check unlocks, and the unlock searches each second.
         FishBehaviour fish = SelectRateMaxFish();
         GunMgr.Get().SelfOnLockFish(fish);
 
-        GunMgr.Get().LockFishToService(fish.fishIndex);
+        if (fish != null) GunMgr.Get().LockFishToService(fish.fishIndex);
 
         SetSuoDing(false);
     }
@@ -1757,9 +1758,8 @@ namespace NorvaBex.GameClient.Fish
             //cos = 临边距离比斜边
             float yDistance1 = Mathf.Cos((Mathf.PI / 180) * angle) * distance1;
 
-            // Fish behind the gun (angle above 90°) also pass this test, because only the sideways
-            // distance is compared.
-            if (xDistance1 < xDistance) //横向的距离小于固定的距离
+            // Only fish ahead of the gun (angle below 90°) count.
+            if (xDistance1 < xDistance && yDistance1 > 0) //横向的距离小于固定的距离
             {
                 fishes.Add(item.Value);
                 fishIndexs.Add(item.Value.fishIndex);
