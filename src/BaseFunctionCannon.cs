@@ -72,7 +72,7 @@ public class BaseFunctionCannon : MonoBehaviour
     /// The skill is over: the local player's gun can fire normally again, and the seat's gun takes the
     /// cannon off.
     /// </summary>
-    public virtual void OnSkillEnd()
+    public void OnSkillEnd()
     {
         GunMgr gunMgr = GunMgr.Get();
         if (isPlayer)

@@ -143,7 +143,7 @@ public class FishTests
         Sea.Kill(w, shark);
         float t = Time.time;
         Assert.Contains("[Lua] ShakeScene small", w.Log);
-        // the first pop-up of a new FishScore instance (Play runs before its Start): rate 120 × bet 10
+        // the first pop-up of a new FishScore instance (played in the frame it is spawned): rate 120 × bet 10
         FishScore score = Sea.Live<FishScore>("FishScore").Single();
         Assert.Equal("1200", score.scoreText.text);
         Assert.True(score.add.activeSelf);

@@ -24,12 +24,6 @@ namespace NorvaBex.GameClient.Fish
 
         Sequence sequence;
 
-
-        // Use this for initialization
-        void Start () {
-            sequence = DOTween.Sequence();
-        }
-
         /// <summary>
         /// 设置数值
         /// </summary>
@@ -66,7 +60,7 @@ namespace NorvaBex.GameClient.Fish
         /// </summary>
         void Play(float beginPos)
         {
-            // A new sequence each time: Start's may not exist yet, and the last one has played out.
+            // A new sequence each time, as the last one has played out.
             sequence = DOTween.Sequence();
             tween1 = transform.DOScale(Vector3.one, 0.4f );
             // Rises 30 units over one second, for example from y 100 to 130, and despawns 0.1 s
