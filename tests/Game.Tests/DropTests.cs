@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4, job 5: what a killed fish drops, and the drop rules it rests on.</summary>
+/// <summary>What a killed fish drops, and the drop rules it rests on.</summary>
 public class DropTests
 {
     static bool AtGun(Component c, GunBehaviour gun)

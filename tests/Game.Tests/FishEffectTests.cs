@@ -3,7 +3,7 @@ using NorvaBex.GameClient.Fish;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4, job 8: the effects' lifetimes, and the rabbit's smoke and cannon.</summary>
+/// <summary>The effects' lifetimes, and the rabbit's smoke and cannon.</summary>
 public class FishEffectTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 4, job 6: the fish pond's fish (养鱼池).</summary>
+/// <summary>The fish pond's fish (养鱼池).</summary>
 public class FishFarmTests
 {
     static bool Shown(FarmFishBehaviour fish, string child)

@@ -7,7 +7,7 @@ using NorvaBex.GameClient.Fish;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 4: the rules, branches and error paths under the fish jobs.</summary>
+/// <summary>The rules, branches and error paths under the fish tests.</summary>
 public class FishRulesTests
 {
     /// <summary>The server's sync message (62) with this JSON.</summary>

@@ -53,7 +53,7 @@ static class Sea
     }
 }
 
-/// <summary>Issue 4, jobs 1 to 4: the server's fish, formations, kills and the skills' and bombs' kills.</summary>
+/// <summary>The server's fish, formations, kills and the skills' and bombs' kills.</summary>
 public class FishTests
 {
     [Fact]

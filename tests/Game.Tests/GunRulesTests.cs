@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>The rules the gun jobs rest on: when fire is refused, how the bet steps down, the rooms' coin rules,
+/// <summary>The rules the gun tests rest on: when fire is refused, how the bet steps down, the rooms' coin rules,
 /// locking and unlocking, and the seats across the table.</summary>
 public class GunRulesTests
 {

@@ -117,7 +117,7 @@ sealed class Wire
     }
 }
 
-/// <summary>Issue 5, jobs 1 to 8: seats, firing, auto fire, locking, other seats, the battery skill, the skill
+/// <summary>Seats, firing, auto fire, locking, other seats, the battery skill, the skill
 /// cannons and tinder, played through the touches, the Lua layer's calls and the server's messages.</summary>
 public class GunTests
 {

@@ -8,7 +8,7 @@ using SimpleJson;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Device, account and channel login (issue 3, jobs 2 and 3) and the login settings (job 7).</summary>
+/// <summary>Device, account and channel login and the login settings.</summary>
 public class LoginTests
 {
     public LoginTests()

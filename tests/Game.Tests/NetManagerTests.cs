@@ -6,7 +6,7 @@ using NorvaBex.GameClient.Network;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game connection: messages, heartbeat and disconnects, login-server requests (issue 3, jobs 4, 5, 7).</summary>
+/// <summary>The game connection: messages, heartbeat and disconnects, login-server requests.</summary>
 public class NetManagerTests
 {
     const string Unstable = "您的网络不是很稳定，请选择？";

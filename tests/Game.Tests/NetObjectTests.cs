@@ -4,7 +4,7 @@ using NorvaBex.GameClient;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The gate's object changes read back through NetObject, Record and the viewports (issue 3, job 6).</summary>
+/// <summary>The gate's object changes read back through NetObject, Record and the viewports.</summary>
 public class NetObjectTests
 {
     public NetObjectTests()

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Start-up (issue 3, job 1) and the dialog it and the connection use (job 7).</summary>
+/// <summary>Start-up and the dialog it and the connection use.</summary>
 public class StartTests
 {
     public StartTests()

@@ -2,10 +2,8 @@ namespace NorvaBex.GameClient.Fish
 {
     /// <summary>
     /// The server's fish type ids. Servers' ints are cast straight to this enum (OutFish.Fishtype, the sync and farm
-    /// JSON, the desk's BossType), so each value is the id the server sends. The numbers FishMgr and FishMovement
-    /// test are kept (the groups, the bosses 21..25, 102..109, 131, 135..138, 148..160, the torpedo 139 and the
-    /// function fish 141..147); the rest are the project's choice. 79..81 and 119..121 (the types that show the
-    /// transporter) and 161..163 (the looping-path fish) have no FishInfo entry and so no name here.
+    /// JSON, the desk's BossType), so each value is the id the server sends. 79..81 and 119..121 (the types that
+    /// show the transporter) and 161..163 (the looping-path fish) have no FishInfo entry and so no name here.
     /// </summary>
     public enum FishType
     {

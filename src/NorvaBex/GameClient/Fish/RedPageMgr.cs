@@ -33,8 +33,8 @@ namespace NorvaBex.GameClient.Fish
 
         /// <summary>
         /// The gold rain for the local player's big prize: the award panel's icons (iconName, e.g.
-        /// "ico_gold_1") fly to the player's gun with the tip "金币*gold". What a and b mean is not known from the
-        /// callers, which pass 1, 1; they are not used.
+        /// "ico_gold_1") fly to the player's gun with the tip "金币*gold". a and b are not used (the callers
+        /// pass 1, 1).
         /// </summary>
         public void SpawnRedPage(long gold, string iconName, int a, int b)
         {

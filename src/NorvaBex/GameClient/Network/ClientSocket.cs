@@ -133,7 +133,7 @@ namespace NorvaBex.GameClient.Network
     }
 
     /// <summary>
-    /// Handed to each ClientSocket by NetManager; nothing in the game reads it.
+    /// Handed to each ClientSocket by NetManager.
     /// </summary>
     public class LogControl
     {
