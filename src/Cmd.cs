@@ -1,6 +1,6 @@
 /// <summary>
 /// Custom message ids of the gun code (carried in CustomMsg through NetManager.SendMsg/RegMsg). S2C_SYNC_FIRE is 3
-/// (NetManager.S2CMsgDef); the others are kept clear of FishMgr's raw ids (0, 1, 4, 29, 62, 63, 65,
+/// (NetManager.S2CMsgDef); the others are kept clear of FishMgr's ids (0, 1, 4, 29, 62, 63, 65,
 /// 66, 68, 102, 110) and of the envelope ids 201..203.
 /// </summary>
 public enum Cmd

@@ -1,6 +1,5 @@
 /// <summary>
 /// The skill fish's skills (功能炮): the message type of FishSkillInitData/FishSkillCommitData/FishSkillKillFish.
-/// Rabbit is 3 (EffectMgr and FishMgr send it as the literal 3).
 /// </summary>
 public enum FishSkillType
 {

@@ -2,8 +2,8 @@ namespace NorvaBex.GameClient.Fish
 {
     /// <summary>
     /// The kinds of drop a DropItem shows (DropItemInfo.type, DropItem.SetInfo's type). They share one number space
-    /// with the coins DropItemMgr passes as literals: 1 is the plain coin, 39 the bomb coin dropped in the BombCoin
-    /// rooms (desk types 12..15 and 17), hence BombCoin = 39 and no other value is 1 or 39.
+    /// with the coins DropItemMgr drops: 1 is the plain coin, BombCoin (39) the bomb coin dropped in the BombCoin
+    /// rooms (desk types 12..15 and 17), so no other value is 1 or 39.
     /// </summary>
     public enum DropItemType
     {

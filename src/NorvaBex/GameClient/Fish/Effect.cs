@@ -199,7 +199,7 @@ namespace NorvaBex.GameClient.Fish
                 Btypelist["seatId"] = NetObjMgr.Instance.GetMainRole().GetShort("SeatID", 0);
                 // Only the local player sends the positions to the server, so each bomb set is
                 // sent once rather than once per client.
-                MB_Singleton<Network.NetManager>.Get().FishSkillInitToS(3, Btypelist);
+                MB_Singleton<Network.NetManager>.Get().FishSkillInitToS((int)FishSkillType.Rabbit, Btypelist);
             }
             StartCoroutine(RobbitEffect(lists,Mine));
         }

@@ -71,9 +71,9 @@ namespace NorvaBex.GameClient.Fish
 
     private void RegisterNetMsg()
     {
-        MB_Singleton<NetManager>.Get().RegMsg(0, CreateFish);
-        MB_Singleton<NetManager>.Get().RegMsg(4, CreateFormation);
-        MB_Singleton<NetManager>.Get().RegMsg(1, FishDie);
+        MB_Singleton<NetManager>.Get().RegMsg((int)NetManager.S2CMsgDef.S2C_OUT_FISH, CreateFish);
+        MB_Singleton<NetManager>.Get().RegMsg((int)NetManager.S2CMsgDef.S2C_FORMATION, CreateFormation);
+        MB_Singleton<NetManager>.Get().RegMsg((int)NetManager.S2CMsgDef.S2C_FISH_DEAD, FishDie);
         MB_Singleton<NetManager>.Get().RegMsg(29, FishDieBySkill);
         MB_Singleton<NetManager>.Get().RegMsg(62, EnterInSyncFish);
 
@@ -86,9 +86,9 @@ namespace NorvaBex.GameClient.Fish
 
     private void OnDestroy()
     {
-        MB_Singleton<NetManager>.Get().UnRegMsg(0);
-        MB_Singleton<NetManager>.Get().UnRegMsg(4);
-        MB_Singleton<NetManager>.Get().UnRegMsg(1);
+        MB_Singleton<NetManager>.Get().UnRegMsg((int)NetManager.S2CMsgDef.S2C_OUT_FISH);
+        MB_Singleton<NetManager>.Get().UnRegMsg((int)NetManager.S2CMsgDef.S2C_FORMATION);
+        MB_Singleton<NetManager>.Get().UnRegMsg((int)NetManager.S2CMsgDef.S2C_FISH_DEAD);
         MB_Singleton<NetManager>.Get().UnRegMsg(29);
         MB_Singleton<NetManager>.Get().UnRegMsg(62);
 
@@ -1751,7 +1751,7 @@ namespace NorvaBex.GameClient.Fish
             Vector3 gunToFishVector = fishPos - gunPos;
 
             //计算枪管与发射方向的向量夹角
-            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * 57.29578f;//弧度=》角度
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * Mathf.Rad2Deg;//弧度=》角度
 
             //sin = 对边距离比斜边
             float xDistance1 = Mathf.Sin((Mathf.PI / 180) * angle) * distance1;
@@ -1791,8 +1791,8 @@ namespace NorvaBex.GameClient.Fish
             }
         }
 
-        // Skill type 3 reports every fish inside the circle, even when the list is empty.
-        MB_Singleton<NetManager>.Get().FishSkillCommitToS(3, fishIndexs);
+        // The rabbit skill reports every fish inside the circle, even when the list is empty.
+        MB_Singleton<NetManager>.Get().FishSkillCommitToS((int)FishSkillType.Rabbit, fishIndexs);
     }
 
     public void ShanXingCoiilder(int seatid, Vector3 gunPos, Vector3 firePos, long owner = -1)
@@ -1816,7 +1816,7 @@ namespace NorvaBex.GameClient.Fish
             Vector3 gunToFishVector = fishPos - gunPos;
 
             //计算枪管与发射方向的向量夹角
-            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * 57.29578f;//弧度=》角度
+            float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(gunVector.normalized, gunToFishVector.normalized), -1f, 1f)) * Mathf.Rad2Deg;//弧度=》角度
 
             //计算鱼到枪管的距离小于扇形的半径，而且处于扇形的角度范围内
             if (distance1 < SkinIndexMgr.Get().gunMall[seatid - 1].distance && angle < SkinIndexMgr.Get().gunMall[seatid - 1].angle)

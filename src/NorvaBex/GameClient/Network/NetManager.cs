@@ -277,8 +277,7 @@ namespace NorvaBex.GameClient.Network {
 
         /// <summary>
         /// Only a link that was fully connected produces a disconnect; a failure while still
-        /// connecting is reported through HandleConnect instead. The id 999 is queued as-is and
-        /// reaches a handler only if one is registered for it.
+        /// connecting is reported through HandleConnect instead.
         /// </summary>
         void ExceptionHandler(Exception ex) {
             if (netStatus == NetStatus.ConnectSuccess) {
@@ -286,7 +285,7 @@ namespace NorvaBex.GameClient.Network {
                 // does not queue a second disconnect.
                 CloseNet();
                 byte[] data = System.Text.Encoding.Default.GetBytes(ex.Message);
-                HandlePacketData(999, data);
+                HandlePacketData((int)InnerMsgDef.DISCONNECT, data);
             }
         }
 
