@@ -1316,10 +1316,8 @@ public class GunMgr : MonoBehaviour
             banTouch.SetActive(true);
         }
 
-        float nowAngle = angle;
-
         panelGunList[myGun - 1].PlaySkillVFX();
-        UseSkillToService(nowAngle);
+        UseSkillToService(angle);
 
         Vector3 gunPos = panelGunList[myGun - 1].gunObj.transform.position;
         gunPos.z = 0;

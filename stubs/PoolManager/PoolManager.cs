@@ -174,7 +174,7 @@ namespace PathologicalGames
 
         Transform MakeInstance(PrefabPool pp)
         {
-            GameObject go = (GameObject)Instantiate(pp.prefab.gameObject);
+            GameObject go = Instantiate(pp.prefab.gameObject);
             pp.made++;
             go.name = pp.prefab.name + pp.made.ToString("000");
             return go.transform;

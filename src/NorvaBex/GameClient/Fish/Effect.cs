@@ -231,10 +231,10 @@ namespace NorvaBex.GameClient.Fish
         /// </summary>
         public IEnumerator CreateRobbitYan(Vector3 startPos,Vector3 targetPos,GunBehaviour gunB,bool mine)
         {
-            Transform pre1 = CreatePrefab(startPos, EffectType.EFFECT_ROBBITYAN, 2);
+            CreatePrefab(startPos, EffectType.EFFECT_ROBBITYAN, 2);
             GlobalCSharpCallLua.Get().PlayAudio("tuzi01");
             yield return new WaitForSeconds(1.5f);
-            Transform pre2=CreatePrefab(targetPos, EffectType.EFFECT_ROBBITYAN, 0.8f);
+            CreatePrefab(targetPos, EffectType.EFFECT_ROBBITYAN, 0.8f);
             GlobalCSharpCallLua.Get().PlayAudio("tuzi01");
             yield return new WaitForSeconds(0.5f);
             gunB.InstantiateRobbitCannon(3, targetPos);

@@ -415,15 +415,13 @@ namespace NorvaBex.GameClient.Fish
             }
             else
             {
-                int flag = msg.Flag;
-
                 FishBehaviour fishBehaviour = CreateSingleFish(msg.Fishtype[i], msg.Fishindex[i], msg.Pathid[i], 0f);
                 // CreateSingleFish returns null for an existing id or an unknown type, and those
                 // entries are skipped.
                 if (fishBehaviour == null)
                     continue;
 
-                if (flag == 6)
+                if (msg.Flag == 6)
                 {
                     Debug.Log("summon fish type:" + msg.Fishtype[i] + " ,path id:" + msg.Pathid[i]);
 
@@ -596,13 +594,11 @@ namespace NorvaBex.GameClient.Fish
     {
         yield return new WaitForSeconds(subInfo.delay);
 
-        int fishIndex = startIndex;
-
         // Starts after the fish already counted as spawned. Each fish keeps the id it would have
         // had in an uninterrupted run (startIndex + i).
         for (int i = subInfo.pastFishCount; i < subInfo.fishCount; ++i)
         {
-            CreateFormationFish(subInfo.fishes[0], fishIndex + i, subInfo);
+            CreateFormationFish(subInfo.fishes[0], startIndex + i, subInfo);
 
             yield return new WaitForSeconds(subInfo.interval);
         }
@@ -979,11 +975,9 @@ namespace NorvaBex.GameClient.Fish
     {
         yield return new WaitForSeconds(subInfo.delay);
 
-        int fishIndex = startIndex;
-
         for (int i = 0; i < subInfo.fishCount; ++i)
         {
-            CreateFormationFish(subInfo.fishes[0], fishIndex + i, subInfo);
+            CreateFormationFish(subInfo.fishes[0], startIndex + i, subInfo);
 
             yield return new WaitForSeconds(subInfo.interval);
         }
@@ -1186,8 +1180,7 @@ namespace NorvaBex.GameClient.Fish
             else if (fish.belongType == 15) //养鱼池
             {
                 fish.Die();
-                int type = fish.fishType;
-                if (type == 139)
+                if (fish.fishType == 139)
                 {
                     MB_Singleton<EffectMgr>.Get().CreateEffect(fish.gameObject.transform.localPosition, EffectType.EFFECT_YULEI_BOOM);
                     int desType = 16;

@@ -266,11 +266,11 @@ namespace NorvaBex.GameClient.Fish
                 // On desk type 8, fish types 21 to 24 restart a boss attack path instead of
                 // ending.
                 if (NetObjMgr.Instance.GetDesk() != null && NetObjMgr.Instance.GetDesk().GetInt("Type") == 8
-                    && ((int)owner.fishType) >= 21 && ((int)owner.fishType) <= 24)
+                    && owner.fishType >= 21 && owner.fishType <= 24)
                 {
                     FishMgr.Get().RestBossAttackPath(owner);
                 }
-                else if (((int)owner.fishType) >= 161 && ((int)owner.fishType) <= 163)//武仙姬直接删除重来
+                else if (owner.fishType >= 161 && owner.fishType <= 163)//武仙姬直接删除重来
                 {
                     FishMgr.Get().RestCirculatePath(owner);
                 }

@@ -1103,7 +1103,6 @@ namespace NorvaBex.GameClient.Network {
         void OnLoadObj(byte[] data) {
             LoadObject loadObj = LoadObject.Parser.ParseFrom(data);
             byte[] props = loadObj.Data.ToByteArray();
-            int type = loadObj.Type;
 
             NetObject obj = NetObjMgr.Instance.AddNetObj(loadObj.ObjectId, props);
             Debug.Log("OnLoadObj, uid is " + obj.GetInt("Uid") + ", ObjectId = " + loadObj.ObjectId + " ,object type = " + loadObj.Type);
@@ -1163,7 +1162,7 @@ namespace NorvaBex.GameClient.Network {
             AddViewport addVp = AddViewport.Parser.ParseFrom(data);
             byte[] props = addVp.Data.ToByteArray();
 
-            ViewPort v = NetObjMgr.Instance.AddViewPort(addVp.Viewid, addVp.ObjectId, props);
+            NetObjMgr.Instance.AddViewPort(addVp.Viewid, addVp.ObjectId, props);
         }
 
         void OnRemoveViewport(byte[] data) {
