@@ -65,16 +65,16 @@ public class SecurityUtils : Singleton<SecurityUtils>
 
         byte[] bin = new byte[100]; long rdlen = 0; long totlen = fin.Length; int len;
         DES des = new DESCryptoServiceProvider();
-        CryptoStream encStream = new CryptoStream(fout, des.CreateDecryptor(desKey, desIV), CryptoStreamMode.Write);
+        CryptoStream decStream = new CryptoStream(fout, des.CreateDecryptor(desKey, desIV), CryptoStreamMode.Write);
 
         while (rdlen < totlen)
         {
             len = fin.Read(bin, 0, 100);
-            encStream.Write(bin, 0, len);
+            decStream.Write(bin, 0, len);
             rdlen = rdlen + len;
         }
 
-        encStream.Close();
+        decStream.Close();
         fout.Close();
     }
 
@@ -145,8 +145,8 @@ public class SecurityUtils : Singleton<SecurityUtils>
         MemoryStream ms = new MemoryStream(bytIn);
         mobjCryptoService.Key = GetLegalKey();
         mobjCryptoService.IV = GetLegalIV();
-        ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor();
-        CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Read);
+        ICryptoTransform decryptor = mobjCryptoService.CreateDecryptor();
+        CryptoStream cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read);
         StreamReader sr = new StreamReader(cs);
         return sr.ReadToEnd();
     }

@@ -39,7 +39,7 @@ public class StartScene : MB_Singleton<StartScene>
         CommonLoadingPanel.Get().ShowSplash(false);
     }
 
-    void _sceneLoaded(Scene arg0, LoadSceneMode arg1)
+    void _sceneLoaded(Scene scene, LoadSceneMode mode)
     {
         StartCoroutine(IE_WaitSomething());
     }

@@ -257,8 +257,8 @@ public class TBBullentBehaviour : MonoBehaviour
         if (!_isFlying)return;
 
         // Turns the collider's layer index into a bit so it can be tested against the mask.
-        int otherLayerIndex = 1 << other.gameObject.layer;
-        if ((otherLayerIndex & LayerMask.GetMask("Layer8")) > 0)
+        int otherLayerMask = 1 << other.gameObject.layer;
+        if ((otherLayerMask & LayerMask.GetMask("Layer8")) > 0)
         {
             // Only the owning player's client reports the hit; other clients show the hit effect
             // only.

@@ -203,14 +203,14 @@ public class XKBullentBehaviour : MonoBehaviour
             CancelInvoke("RectangleCollider");
             return;
         }
-        Vector3 dir = transform.position;
-        Vector3 origin = _firePos.transform.position;
+        Vector3 gunPos = transform.position;
+        Vector3 firePos = _firePos.transform.position;
         // The damage area is taken from the cannon position to the fire point, with a half-width
         // of xDistance.
-        List<int> fishlist = FishMgr.Get().RectangleCollider(_CannonParent.seatId, dir, origin, xDistance);
-        foreach (int fishId_other in fishlist)
+        List<int> fishlist = FishMgr.Get().RectangleCollider(_CannonParent.seatId, gunPos, firePos, xDistance);
+        foreach (int fishId in fishlist)
         {
-            FishBehaviour curFish = FishMgr.Get().GetFishById(fishId_other);
+            FishBehaviour curFish = FishMgr.Get().GetFishById(fishId);
             if (curFish == null)
                 continue;
             curFish.TakeDamage(_CannonParent.isPlayer);

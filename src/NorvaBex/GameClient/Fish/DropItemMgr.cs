@@ -149,9 +149,9 @@ namespace NorvaBex.GameClient.Fish
                 jinbiNum = 20;
 
             float startCD = 0;
-            int seatType = NetObjMgr.Instance.GetDesk().GetInt("Type");
+            int deskType = NetObjMgr.Instance.GetDesk().GetInt("Type");
             // Desk types 12 to 15 and 17 drop the type-39 coin. Every other desk drops type 1.
-            int type = (seatType >= 12 && seatType <= 15 || seatType == 17) ? (int)DropItemType.BombCoin : 1;
+            int type = (deskType >= 12 && deskType <= 15 || deskType == 17) ? (int)DropItemType.BombCoin : 1;
             for (int i = 0; i < jinbiNum; i++)
             {
                 Transform t = dropItemPool.Spawn(dropItemPrefab, dropItemPool.transform);

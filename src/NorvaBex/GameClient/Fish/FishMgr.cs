@@ -258,14 +258,14 @@ namespace NorvaBex.GameClient.Fish
         // is returned.
         if (fishMapWithId.ContainsKey(_info.fishId))
         {
-            FarmFishBehaviour farmFishTf = fishMapWithId[_info.fishId].transform.GetComponent<FarmFishBehaviour>();
-            farmFishTf.m_farmFishInfo.fishValue = _info.fishValue;
-            farmFishTf.m_farmFishInfo.fishName = _info.fishName;
-            farmFishTf.m_farmFishInfo.fishSize = _info.fishSize;
-            farmFishTf.m_farmFishInfo.fishCatchTimes = _info.fishCatchTimes;
-            farmFishTf.m_farmFishInfo.canGetReward = _info.canGetReward;
+            FarmFishBehaviour farmFishCS = fishMapWithId[_info.fishId].transform.GetComponent<FarmFishBehaviour>();
+            farmFishCS.m_farmFishInfo.fishValue = _info.fishValue;
+            farmFishCS.m_farmFishInfo.fishName = _info.fishName;
+            farmFishCS.m_farmFishInfo.fishSize = _info.fishSize;
+            farmFishCS.m_farmFishInfo.fishCatchTimes = _info.fishCatchTimes;
+            farmFishCS.m_farmFishInfo.canGetReward = _info.canGetReward;
 
-            farmFishTf.UpdateFarmFishInfo();
+            farmFishCS.UpdateFarmFishInfo();
             return null;
         }
         FishInfo fishInfo = null;
@@ -369,10 +369,10 @@ namespace NorvaBex.GameClient.Fish
     {
         if (fishMapWithId.ContainsKey(fishId))
         {
-            FarmFishBehaviour farmFishTf = fishMapWithId[fishId].transform.GetComponent<FarmFishBehaviour>();
+            FarmFishBehaviour farmFishCS = fishMapWithId[fishId].transform.GetComponent<FarmFishBehaviour>();
             SimpleJson.JsonObject replyJson = new SimpleJson.JsonObject();
             replyJson["uiName"] = "CatchFishInfoPanel";
-            replyJson["parm1"] = FarmFishGameMgr.Get().GetFarmFishData(farmFishTf.m_farmFishInfo);
+            replyJson["parm1"] = FarmFishGameMgr.Get().GetFarmFishData(farmFishCS.m_farmFishInfo);
             GlobalCSharpCallLua.Get().CLOpenUIAsyncOfS(replyJson.ToString());
         }
         else
@@ -1353,7 +1353,7 @@ namespace NorvaBex.GameClient.Fish
     }
 
     //播放boss鱼死亡动画
-    private IEnumerator PlayBosFishDieAnimBeforeDrop(int fishIndex, int fishType, long moneyCount, int gunID, Action dropAction)
+    private IEnumerator PlayBosFishDieAnimBeforeDrop(int fishIndex, int animType, long moneyCount, int gunID, Action dropAction)
     {
         //同一帧出现多次同一条鱼的死亡，则一次有效
         if (lastFishIndex != 0 && lastFishIndex == fishIndex)
@@ -1361,7 +1361,7 @@ namespace NorvaBex.GameClient.Fish
 
         // The Lua side returns the animation length in seconds, and the drop is held back for that
         // long.
-        float totalAnimTime = GlobalCSharpCallLua.Get().openAndPlayFishDieAnim(fishType, moneyCount, gunID);
+        float totalAnimTime = GlobalCSharpCallLua.Get().openAndPlayFishDieAnim(animType, moneyCount, gunID);
         lastFishIndex = fishIndex;
         yield return new WaitForSeconds(totalAnimTime);
 
@@ -1682,8 +1682,8 @@ namespace NorvaBex.GameClient.Fish
         if (pifuId == 1 || pifuId == 5)
         {
             // seatid is 1-based here, so the gunMall entry is seatid - 1.
-            List<int> temp = RectangleCollider(seatid, gunPos, firePos, SkinIndexMgr.Get().gunMall[seatid - 1].posX);
-            GunMgr.Get().HitFishToService(-1, temp.Count, temp);
+            List<int> fishIndexs = RectangleCollider(seatid, gunPos, firePos, SkinIndexMgr.Get().gunMall[seatid - 1].posX);
+            GunMgr.Get().HitFishToService(-1, fishIndexs.Count, fishIndexs);
         }
         else
         {
@@ -1791,7 +1791,7 @@ namespace NorvaBex.GameClient.Fish
     public void ShanXingCoiilder(int seatid, Vector3 gunPos, Vector3 firePos, long owner = -1)
     {
         List<FishBehaviour> fishes = new List<FishBehaviour>();//扇形碰撞的鱼集合
-        List<int> temp1 = new List<int>();
+        List<int> fishIndexs = new List<int>();
 
         //遍历所有鱼
         foreach (var item in fishMapWithId)
@@ -1815,11 +1815,11 @@ namespace NorvaBex.GameClient.Fish
             if (distance1 < SkinIndexMgr.Get().gunMall[seatid - 1].distance && angle < SkinIndexMgr.Get().gunMall[seatid - 1].angle)
             {
                 fishes.Add(item.Value);
-                temp1.Add(item.Value.fishIndex);
+                fishIndexs.Add(item.Value.fishIndex);
             }
         }
 
-        GunMgr.Get().HitFishToService(-1, fishes.Count, temp1, owner);
+        GunMgr.Get().HitFishToService(-1, fishes.Count, fishIndexs, owner);
     }
 
     public FishBehaviour SelectRateMaxFish()
