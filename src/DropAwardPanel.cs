@@ -102,9 +102,6 @@ public class DropAwardPanel : MonoBehaviour
             {
                 Utilss.SetActive(itemUIF, true);
             });
-            var startPos = item.position;
-            
-            var randomPos = new Vector3(startPos.x,startPos.y + 2,0);
             // Every item leaves together after all the reveals have finished plus 2.4s, for
             // example 5 items wait 2.9s.
             item.DOMove(endPos, 0.8f).SetEase(Ease.Linear).SetDelay(showNum * 0.1f + 0.4f + 2).OnComplete(() =>

@@ -1023,7 +1023,6 @@ public class GunMgr : MonoBehaviour
         }
 
         long coin = user.GetLong("Gold");
-        int bv = user.GetInt("BulletValue");
 
         int minBV = 0;			// 房间最低炮值，火龙房间和水晶炮台房间炮台数值不是固定的
         var desk = NetObjMgr.Instance.GetDesk();
@@ -1692,7 +1691,6 @@ public class GunMgr : MonoBehaviour
             return;
         }
 
-        int uid = panelGunList[gunId - 1].uid;
         NetObject p = panelGunList[gunId - 1].uidObj;
         int lockFish1 = p.GetInt("LockFish");
         long lockEnd = p.GetLong("LockEnd");
